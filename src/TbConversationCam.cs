@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class TbConversationCam : MonoBehaviour
+{
+
+	// Use this for initialization
+	void Start () 
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+			
+	}
+
+	/// <summary>
+	/// Draws the camera's view in the editor as a box spanning from the near to the far clip plane.
+	/// </summary>
+	void OnDrawGizmos()
+	{
+		Vector3 lowerLeftBottom = camera.ViewportToWorldPoint(new Vector3(0, 1, 0));
+		Vector3 upperRightBottom = camera.ViewportToWorldPoint(new Vector3(1, 1, 0));
+		Vector3 upperRightTop = camera.ViewportToWorldPoint(new Vector3(1, 0, 0));
+		Vector3 lowerLeftTop = camera.ViewportToWorldPoint(new Vector3(0, 0, 0));
+		
+		Gizmos.color = Color.red;
+		Vector3 wireCubePos = this.gameObject.transform.position;
+		// The box is centred halfway between the near and far clip distances.
+		wireCubePos.z = (camera.nearClipPlane + camera.farClipPlane)*0.5f;
+		Gizmos.DrawWireCube(wireCubePos, new Vector3(upperRightBottom.x - lowerLeftBottom.x, upperRightBottom.y - upperRightTop.y, camera.farClipPlane - camera.nearClipPlane));
+		
+	}
+
+	
+}
