@@ -39,7 +39,9 @@ public enum CAMERA_STATE
     INTERPOLATE_THROUGH,
     FPS,
     CHANGE,
-    BACK_TO_ORIGIN
+    BACK_TO_ORIGIN,
+    ZOOM_IN,
+    ZOOM_OUT
 };
 
 public enum CAUCAS_CHA_STATE

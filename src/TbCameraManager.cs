@@ -840,7 +840,7 @@ public class TbCameraManager : TbBasic
 			
 			m_currentCamera.transform.rotation = lerpQuat;
 		}
-		else if (mode == CAMERA_MODE.TARGET_OBJECT)
+		else if (mode == CAMERA_MODE.TARGET)
 		{
 			if(m_goTarget != null)
 			{

@@ -367,7 +367,7 @@ public class TbChefGame : TbBasicEvent
 						// accepting input.
 						if(m_iCurStage == 1)
 						{
-							m_gameUIManager.ViewNotice();
+							m_gameUIManager.ViewNotice(0, 0);
 							SetState(STATE.DISPLAY_NOTICE);
 						}
 						else

@@ -1,20 +1,5 @@
 using UnityEngine;
 
-public enum CHESHIRE_GAME_STATE
-{
-	IDLE = 0,
-	CHESHIRE_DANCEING,
-	DISPLAY_NOTICE,
-	GESTURE_ANIMATE,
-	GESTURE,
-	ALICE_DANCING,
-	REPLAY_FADE_OUT,
-	REPLAY_FADE_IN,
-	REPLAY,
-	GAME_RESULT_PREVIEW,
-	GAME_RESULT
-};
-
 /// <summary>
 /// Runs four rounds. In each, the cat dances, a hint shows the gesture, the player draws it, then
 /// Alice dances; afterwards the preview, replay and result follow.

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum CHESHIRE_CAT_STATE
-{
-	IDLE = 0,
-	WALK
-};
-
 /// <summary>
 /// TbCheshireCatGame.Init adds this to each character. It points the character at the path under
 /// "stage_N" of its move object.

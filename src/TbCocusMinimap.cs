@@ -1,5 +1,4 @@
 using UnityEngine;
-using TbResourceManager;
 
 /// <summary>
 /// Owns five icon quads created as children. Initialize must run before the icons have a mesh, size
@@ -94,7 +93,7 @@ public class TbCocusMinimap : MonoBehaviour
 		Vector2 vSizeWorld = new Vector2(vBotRightWorld.x-vTopLeftWorld.x, vTopLeftWorld.y-vBotRightWorld.y);
 		// Corners are ±half the size around the local origin at z 1, so the transform position
 		// becomes the icon's centre.
-		m_alice.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_ALICE], true);
+		m_alice.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_ALICE], true);
 
 		// The four companions share one 34 by 34 base-pixel size, computed once.
 		vTopLeftScreen = cam2DScene.ViewportToScreenPoint(new Vector3(0.5f -17f/vScreenSize.x, 0.5f + 17f/vScreenSize.y, 0f));
@@ -102,10 +101,10 @@ public class TbCocusMinimap : MonoBehaviour
 		vTopLeftWorld = minimapCam.ScreenToWorldPoint(vTopLeftScreen);
 		vBotRightWorld = minimapCam.ScreenToWorldPoint(vBotRightScreen);
 		vSizeWorld = new Vector2(vBotRightWorld.x-vTopLeftWorld.x, vTopLeftWorld.y-vBotRightWorld.y);
-		m_duck.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_DUCK], true);
-		m_eagle.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_EAGLE], true);
-		m_parrot.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_PARROT], true);
-		m_rat.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_RAT], true);
+		m_duck.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_DUCK], true);
+		m_eagle.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_EAGLE], true);
+		m_parrot.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_PARROT], true);
+		m_rat.SetUIPlaneMesh(new Vector3(vSizeWorld.x*(-0.5f), vSizeWorld.y*0.5f, 1f), new Vector3(vSizeWorld.x*0.5f, vSizeWorld.y*(-0.5f), 1f), Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_GUI_2D_SCENE.MINIMAP_NAVIGATION_RAT], true);
 		
 		// The y scale is multiplied after the mesh is built, so a height factor below 1 flattens
 		// each icon about its centre.

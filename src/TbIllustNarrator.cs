@@ -50,7 +50,7 @@ public class TbIllustNarrator : TbIllustBase {
         SetMaterialColor(texColor);
 
         SetEndEvent(ILLUST_EFFECT.FADEOUT, 1.10f);
-        StartEffect(ILLUST_EFFECT.FADEIN, 0.4f);
+        StartEffect(ILLUST_EFFECT.FADEIN, 0.4f, false);
 
         // These are viewport corners (0,0), (1,0) and (0,1) at z 0. The distances between them
         // give the viewport's world width and height.

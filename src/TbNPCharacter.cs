@@ -102,7 +102,7 @@ public class TbNPCharacter : TbCharacter
 			Transform shadow = transform.FindChild("Shadow");
 			if( shadow ) {
 				m_shadow = shadow.gameObject;		
-				m_fShadowSize = m_shadow.GetComponent<Projector>().orthoGraphicSize;
+				m_fShadowSize = m_shadow.GetComponent<Projector>().orthographicSize;
 			}
 		}
 		

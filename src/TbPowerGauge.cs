@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TbResourceManager;
 
 /// <summary>
 /// A power bar made of base, fill, top anchor and stage band, plus a button. Set builds it in a
@@ -296,7 +295,7 @@ public class TbPowerGauge : MonoBehaviour
 		// fill 75, stage band 37.5 and button 37.5.
 		float fBaseZ = vBotRightWorld.z = vTopLeftWorld.z = (m_2DSceneCam.nearClipPlane + m_2DSceneCam.farClipPlane)/2f;
 
-		m_planeMeshBase.SetUIPlaneMesh(vTopLeftWorld, vBotRightWorld, Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_BASIS], false);
+		m_planeMeshBase.SetUIPlaneMesh(vTopLeftWorld, vBotRightWorld, Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_BASIS], false);
 
 		Vector3 vTopLeftTopAnchor = new Vector3(569f/TbUIManager.ms_baseScreenSize.x, 413f/TbUIManager.ms_baseScreenSize.y, 0f);
 		Vector3 vBottRightAnchor = new Vector3(711f/TbUIManager.ms_baseScreenSize.x, 387f/TbUIManager.ms_baseScreenSize.y, 0f);
@@ -306,7 +305,7 @@ public class TbPowerGauge : MonoBehaviour
 		
 		vTopLeftTopAnchor.z = vBottRightAnchor.z = (m_2DSceneCam.nearClipPlane + vTopLeftWorld.z)/2f;
 		
-		m_planeMeshAnchor.SetUIPlaneMesh(vTopLeftTopAnchor, vBottRightAnchor, Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_ANCHOR], false);
+		m_planeMeshAnchor.SetUIPlaneMesh(vTopLeftTopAnchor, vBottRightAnchor, Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_ANCHOR], false);
 
 		m_fChildDepth = (m_2DSceneCam.farClipPlane + vTopLeftWorld.z)/2f;
 		m_vTopLeftWolrd = vTopLeftWorld;
@@ -372,14 +371,14 @@ public class TbPowerGauge : MonoBehaviour
 			break;
 		}
 		
-		m_planeMeshBlank.SetUIPlaneMesh(vStageAreaTopLeftWorld, vStageAreaBotRIghtWorld, Color.white, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_COMET_N], false);
+		m_planeMeshBlank.SetUIPlaneMesh(vStageAreaTopLeftWorld, vStageAreaBotRIghtWorld, Color.white, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_COMET_N], false);
 
 		vTopLeftWorld = m_2DSceneCam.ViewportToWorldPoint(m_vTopLeftViewportBtn);
 		vBotRightWorld = m_2DSceneCam.ViewportToWorldPoint(m_vBottRightViewportBtn);
 		
 		vTopLeftWorld.z = vBotRightWorld.z = (m_fChildDepth + m_2DSceneCam.nearClipPlane)/2f;
 		
-		m_button.MakeButton(vTopLeftWorld, vBotRightWorld, Color.white, false, ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_BTN_NN], ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_BTN_NP], false, true);
+		m_button.MakeButton(vTopLeftWorld, vBotRightWorld, Color.white, false, TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_BTN_NN], TbResourceManager.ResourceManager.m_texGameGizmos[(int)Const.RESOURCE_GAME_ICON.COCUS_ICON_POWER_GAUGE_BTN_NP], false, true);
 		
 		Vector3 vScaleTemp = m_button.transform.localScale;
 		vScaleTemp.y *= TbUIManager.ms_fHeightFactor;
