@@ -55,8 +55,8 @@ public class TbCharacterTrack : TbTimeTrack
 		startTime = alice.StartTime;
 		for(int i = 0; i < sectionData.Count; ++i)
 		{
-			TbSectionData section = sectionData[i];
-			endTime = startTime + TbMotionInfo.GetSectionTime(section, alice);
+			TbSectionData curSection = sectionData[i];
+			endTime = startTime + TbMotionInfo.GetSectionTime(curSection, alice);
 			if (i != sectionData.Count-1)
 				startTime = endTime;
 		}

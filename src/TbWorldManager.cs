@@ -168,6 +168,7 @@ public class TbWorldManager : MonoBehaviour
 		m_sketchManagerScrt = GetComponentInChildren<TbSketchManager>();
 		m_meshManagerScrt = GetComponentInChildren<TbMeshManager>();
 		m_cameraManagerScrt = GetComponentInChildren<TbCameraManager>();
+		m_timelineManagerScrt = GetComponentInChildren<TbTimelineManager>();
 		m_uiManagerScrt = GetComponentInChildren<TbUIManager>();
         m_soundManagerScrt = GetComponentInChildren<TbSoundManager>();
 		m_storyManagerScrt = GetComponentInChildren<TbStoryManager>();

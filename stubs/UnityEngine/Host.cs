@@ -92,7 +92,10 @@ namespace UnityEngine
 		/// <summary>Clears the scene, time, input and the other engine state (for tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray()) go.m_destroyed = true;
+			// The scene unloads as Unity's does: OnDisable and OnDestroy run, so scripts drop their static hooks.
+			foreach (GameObject go in s_objects.ToArray())
+				if (!go.m_destroyed && go.transform.m_parent == null) DestroyNow(go);
+			foreach (GameObject go in s_objects) go.m_destroyed = true;
 			foreach (MonoBehaviour b in s_behaviours) b.m_destroyed = true;
 			s_objects.Clear();
 			s_behaviours.Clear();

@@ -1,0 +1,48 @@
+// The player's command line: the level and the host-side settings of the run.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Player
+{
+	public sealed class PlayerOptions
+	{
+		public static readonly string[] Levels = { "English", "Korean", "lite-English", "lite-Korean" };
+
+		public string Level = "English";
+		public NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public string DataFolder;
+		public string ServerVersion;
+		public string FailingBundle;
+
+		public bool IsLite { get { return Level.StartsWith("lite-"); } }
+		public bool IsKorean { get { return Level.EndsWith("Korean"); } }
+
+		public static PlayerOptions Parse(string[] args)
+		{
+			PlayerOptions o = new PlayerOptions();
+			if (args.Length == 0 || Array.IndexOf(Levels, args[0]) < 0) throw new ArgumentException("first argument: a level");
+			o.Level = args[0];
+			for (int i = 1; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+					case "--offline": o.Reachability = NetworkReachability.NotReachable; break;
+					case "--carrier": o.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork; break;
+					case "--data": o.DataFolder = Value(args, ++i); break;
+					case "--server-version": o.ServerVersion = Value(args, ++i); break;
+					case "--fail-bundle": o.FailingBundle = Value(args, ++i); break;
+					default: throw new ArgumentException("unknown option " + args[i]);
+				}
+			}
+			if (o.DataFolder == null) o.DataFolder = Path.Combine(".player-data", o.Level);
+			return o;
+		}
+
+		private static string Value(string[] args, int i)
+		{
+			if (i >= args.Length) throw new ArgumentException(args[i - 1] + " needs a value");
+			return args[i];
+		}
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for the Standard Assets image effect GlobalFog: a camera component the scripts add and switch on and off; it renders nothing.
+using UnityEngine;
+
+public class GlobalFog : MonoBehaviour
+{
+}
