@@ -39,13 +39,23 @@ namespace Player
 			Application.internetReachability = Options.Reachability;
 			Scene = new SceneBuilder(this);
 			Scene.Build();
+			Step();
+		}
+
+		/// <summary>
+		/// One frame of the loop. Downloads still running are waited for first (a few seconds at most), so a
+		/// run's game time does not depend on how fast the server stand-in answers.
+		/// </summary>
+		public void Step()
+		{
+			for (int i = 0; i < 5000 && WWW.Pending > 0; i++) System.Threading.Thread.Sleep(1);
 			Host.Step(FrameTime);
 		}
 
 		public void Wait(float seconds)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-			for (int i = 0; i < frames && !HasQuit; i++) Host.Step(FrameTime);
+			for (int i = 0; i < frames && !HasQuit; i++) Step();
 		}
 
 		/// <summary>A finger press and release at a screen point (pixels, origin bottom left).</summary>
@@ -53,9 +63,9 @@ namespace Player
 		{
 			Input.SetMousePosition(point);
 			Input.SetMouseButton(0, true);
-			Host.Step(FrameTime);
+			Step();
 			Input.SetMouseButton(0, false);
-			Host.Step(FrameTime);
+			Step();
 		}
 
 		/// <summary>Taps the screen point where the camera that sees the named active object shows it.</summary>
@@ -83,25 +93,25 @@ namespace Player
 			if (points.Count == 0) return;
 			Input.SetMousePosition(points[0]);
 			Input.SetMouseButton(0, true);
-			Host.Step(FrameTime);
+			Step();
 			for (int i = 1; i < points.Count; i++)
 			{
 				const int steps = 3;
 				for (int s = 1; s <= steps; s++)
 				{
 					Input.SetMousePosition(Vector2.Lerp(points[i - 1], points[i], s / (float)steps));
-					Host.Step(FrameTime);
+					Step();
 				}
 			}
 			Input.SetMouseButton(0, false);
-			Host.Step(FrameTime);
+			Step();
 		}
 
 		public void Key(KeyCode key)
 		{
 			Input.PressKey(key);
-			Host.Step(FrameTime);
-			Host.Step(FrameTime);
+			Step();
+			Step();
 		}
 
 		/// <summary>Runs one typed command.</summary>

@@ -29,6 +29,13 @@ namespace Player
 
 		private void BuildScene()
 		{
+			BuildCameras();
+			BuildResources();
+			BuildWorld();
+			BuildUI();
+			BuildTitle();
+			BuildLoading();
+			BuildBundles();
 		}
 
 		// ---- helpers ----
@@ -46,7 +53,7 @@ namespace Player
 		public static GameObject Child(GameObject parent, string name, params Type[] components)
 		{
 			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
+			go.transform.SetParent(parent.transform, false);
 			go.layer = parent.layer;
 			foreach (Type t in components) go.AddComponent(t);
 			return go;
