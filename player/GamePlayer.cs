@@ -23,6 +23,8 @@ namespace Player
 			Server = new ContentServer();
 			if (options.ServerVersion != null) Server.VersionNumber = options.ServerVersion;
 			if (options.FailingBundle != null) Server.FailingBundles.Add(options.FailingBundle);
+			// Offline: the device has no network, so the server is out of its reach (requests to it fail to connect).
+			if (options.Reachability == NetworkReachability.NotReachable) Server.Dispose();
 		}
 
 		public bool HasQuit { get { return Application.HasQuit; } }

@@ -1,7 +1,8 @@
 // The player: starts a level (English, Korean, lite-English, lite-Korean) and reads typed commands, one a line:
 // wait <seconds> | tap <x> <y> | tap <object name> | drag <x1> <y1> <x2> <y2> ... | key <KeyCode> | quit
 // Options: --offline | --carrier (network state), --data <dir> (prefs and cache), --server-version <n>,
-// --fail-bundle <name> (the server stand-in answers that bundle with an error).
+// --fail-bundle <name> (the server stand-in answers that bundle with an error; "asset": asset.tbd). Offline, the
+// server is out of reach. At the end it prints what the server received.
 using System;
 
 namespace Player
@@ -28,6 +29,7 @@ namespace Player
 					catch (ArgumentException e) { Console.WriteLine("? " + e.Message); }
 				}
 				player.Quit();
+				Console.WriteLine(player.Server.Report());
 			}
 			return 0;
 		}

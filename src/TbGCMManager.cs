@@ -25,7 +25,7 @@ public class TbGCMManager : MonoBehaviour
 	void Awake()
 	{
 		// The level name keeps one stored token per app variant.
-		ms_strRegisterPreferenceName += Application.loadedLevelName;
+		ms_strRegisterPreferenceName = "GCMRegister_ID_" + Application.loadedLevelName;
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			// Describes the device as name and model, followed by the OS (only the version number

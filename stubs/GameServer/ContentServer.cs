@@ -19,7 +19,7 @@ namespace GameServer
 		public string Version;
 		public string VersionNumber;
 
-		/// <summary>Bundle names whose download fails (answered 500).</summary>
+		/// <summary>Bundle names whose download fails (answered 500); "asset" fails asset.tbd.</summary>
 		public readonly HashSet<string> FailingBundles = new HashSet<string>();
 
 		/// <summary>Every token post received: token, param, app, os (the fields sent).</summary>
@@ -78,6 +78,7 @@ namespace GameServer
 				Write(ctx, 200, "registered " + (fields.ContainsKey("token") ? fields["token"] : ""));
 				return;
 			}
+			if (FailingBundles.Contains(Path.GetFileNameWithoutExtension(path))) { Write(ctx, 500, "failed"); return; }
 			if (path == "asset.tbd")
 			{
 				Write(ctx, 200, Version + "|" + VersionNumber + "|x|" + BaseUrl);
@@ -85,7 +86,6 @@ namespace GameServer
 			}
 			string file = Path.Combine(m_folder, path);
 			if (path.Contains("..") || !File.Exists(file)) { Write(ctx, 404, "not found"); return; }
-			if (FailingBundles.Contains(Path.GetFileNameWithoutExtension(path))) { Write(ctx, 500, "failed"); return; }
 			byte[] data = File.ReadAllBytes(file);
 			ctx.Response.StatusCode = 200;
 			ctx.Response.OutputStream.Write(data, 0, data.Length);
@@ -98,6 +98,23 @@ namespace GameServer
 			ctx.Response.OutputStream.Write(data, 0, data.Length);
 		}
 
+		/// <summary>One line of what the server received: asset.tbd reads, bundle downloads, token posts.</summary>
+		public string Report()
+		{
+			List<string> requests, tokens = new List<string>();
+			lock (Requests) requests = new List<string>(Requests);
+			lock (Tokens)
+				foreach (Dictionary<string, string> t in Tokens)
+				{
+					List<string> fields = new List<string>();
+					foreach (KeyValuePair<string, string> f in t) fields.Add(f.Key + "=" + f.Value);
+					tokens.Add("{" + string.Join(", ", fields) + "}");
+				}
+			return "server: asset.tbd " + requests.FindAll(r => r == "asset.tbd").Count + ", bundles " + requests.FindAll(r => r.EndsWith(".assetbundle")).Count
+				+ ", token posts " + tokens.Count + (tokens.Count > 0 ? " " + string.Join(" ", tokens) : "");
+		}
+
+		/// <summary>Stops answering (connections to it are refused); a second call does nothing.</summary>
 		public void Dispose()
 		{
 			if (m_listener.IsListening) m_listener.Stop();

@@ -186,7 +186,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The stand-in's own: the folder of the cache's index file (null = memory only). Setting it reads the
-		/// index, so a later run finds what an earlier one downloaded. One line an entry: version, space, URL escaped.
+		/// index, so a later run finds what an earlier one downloaded. One line an entry: version, space, the URL's file
+		/// name escaped (as in Unity, a cached bundle is known by its file name and version; host and path are ignored).
 		/// </summary>
 		public static string Folder
 		{
@@ -226,7 +227,13 @@ namespace UnityEngine
 		// Host.Reset: a memory-only cache is emptied, a folder's index is read again.
 		internal static void ResetState() { Load(); }
 
-		private static string Entry(string url, int version) { return version + " " + Uri.EscapeDataString(url); }
+		private static string Entry(string url, int version) { return version + " " + Uri.EscapeDataString(BundleFile(url)); }
+
+		private static string BundleFile(string url)
+		{
+			Uri uri;
+			return Path.GetFileName(Uri.TryCreate(url, UriKind.Absolute, out uri) ? Uri.UnescapeDataString(uri.AbsolutePath) : url);
+		}
 
 		private static void Load()
 		{
