@@ -255,6 +255,9 @@ namespace Player
 				h.m_fReadyTimeInterval = 1f;
 				g.m_uiTexHolder[i] = h;
 			}
+			// The chef's game (5): one notice over the first frozen object.
+			g.m_uiTexHolder[5].m_strNoticeArray = new[] { "Swipe across it to cut it in two!" };
+			g.m_uiTexHolder[5].m_fNoticeDisplayTimeArray = new[] { 3f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
