@@ -999,7 +999,7 @@ public class TbBookManager : TbBasic
         }
         else
         {
-            m_bookState = TBBOOK_STATE.TBS_DRAWING;
+            BookState = TBBOOK_STATE.TBS_DRAWING;
         }
 
         Debug.Log("drawing Scene");

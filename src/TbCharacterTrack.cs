@@ -205,6 +205,7 @@ public class TbCharacterTrack : TbTimeTrack
 				tmpSect.Next = thisSect;
 				thisSect.Prev = tmpSect;
 			}
+			startTime = endTime;
 		}
 	}
 }

@@ -320,14 +320,14 @@ public class TbSketchObject : TbBasic {
     }
 
     /// <summary>
-    /// Bounding boxes of the two segments on x and y only; touching boxes count as overlapping.
+    /// Bounding boxes of the two segments on x and z (the ground) only; touching boxes count as overlapping.
     /// </summary>
     public static bool IsCrossBB(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4)
     {
         return Mathf.Max(p1.x, p2.x) >= Mathf.Min(p3.x, p4.x)
             && Mathf.Max(p3.x, p4.x) >= Mathf.Min(p1.x, p2.x)
-            && Mathf.Max(p1.y, p2.y) >= Mathf.Min(p3.y, p4.y)
-            && Mathf.Max(p3.y, p4.y) >= Mathf.Min(p1.y, p2.y);
+            && Mathf.Max(p1.z, p2.z) >= Mathf.Min(p3.z, p4.z)
+            && Mathf.Max(p3.z, p4.z) >= Mathf.Min(p1.z, p2.z);
     }
 
     /// <summary>
@@ -339,10 +339,10 @@ public class TbSketchObject : TbBasic {
     {
         if (IsCrossBB(p1, p2, p3, p4))
         {
-            double a = (p3.x - p1.x) * (p2.y - p1.y) - (p3.y - p1.y) * (p2.x - p1.x);
-            double b = (p4.x - p1.x) * (p2.y - p1.y) - (p4.y - p1.y) * (p2.x - p1.x);
-            double c = (p1.x - p3.x) * (p4.y - p3.y) - (p1.y - p3.y) * (p4.x - p3.x);
-            double d = (p2.x - p3.x) * (p4.y - p3.y) - (p2.y - p3.y) * (p4.x - p3.x);
+            double a = (p3.x - p1.x) * (p2.z - p1.z) - (p3.z - p1.z) * (p2.x - p1.x);
+            double b = (p4.x - p1.x) * (p2.z - p1.z) - (p4.z - p1.z) * (p2.x - p1.x);
+            double c = (p1.x - p3.x) * (p4.z - p3.z) - (p1.z - p3.z) * (p4.x - p3.x);
+            double d = (p2.x - p3.x) * (p4.z - p3.z) - (p2.z - p3.z) * (p4.x - p3.x);
 
             if (a * b <= 0 && c * d <= 0)
                 return true;

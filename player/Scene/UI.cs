@@ -88,8 +88,12 @@ namespace Player
 			m.m_tickLayerRoot = NguiRoot("Tick Root", "Tick Layer", 4f, out m.m_tickCamera).transform.parent.GetComponent<UIRoot>();
 			m.m_trackLayerRoot = NguiRoot("Track Root", "Track Layer", 4f, out m.m_trackCamera).transform.parent.GetComponent<UIRoot>();
 			GameObject section = NguiRoot("Section Root", "Section Layer", 4f, out m.m_sectionCamera);
-			Child(section, "SectionContainer");
+			// TbCharacterTrack looks the container up as a direct child of the root.
+			Child(section.transform.parent.gameObject, "SectionContainer");
 			m.m_sectionLayerRoot = section.transform.parent.GetComponent<UIRoot>();
+			// The timeline's ruler ends in the UI camera's world: 30 s (m_fWindowTime) across the screen's lower part.
+			m_timelineManager.m_goLeftTopPos = Child(panel, "TimelineLeftTop", new Vector3(-540f, -250f, 0f));
+			m_timelineManager.m_goRightBottomPos = Child(panel, "TimelineRightBottom", new Vector3(540f, -330f, 0f));
 
 			m.m_copyRightSprite = Sprite(panel, "CopyRight", Vector3.zero, new Vector2(400f, 20f), false);
 			m.m_goTimingScoreList = new List<GameObject> { Sprite(panel, "Perfect", Vector3.zero, Vector2.one, false).gameObject,

@@ -13,6 +13,7 @@ namespace Player
 		private TbBookManager m_bookManager;
 		private TbUIManager m_uiManager;
 		private TbSketchManager m_sketchManager;
+		private TbTimelineManager m_timelineManager;
 		private TbTitleManager m_titleManager;
 		private TbSettingManager m_settingManager;
 
@@ -42,7 +43,7 @@ namespace Player
 			Child(m_sketchManager.gameObject, "SketchCamera", typeof(TbSketchCamera));
 			Child(wm, "MeshManager", typeof(TbMeshManager));
 			Child(wm, "CameraManager", typeof(TbCameraManager));
-			Child(wm, "TimelineManager", typeof(TbTimelineManager));
+			m_timelineManager = Child(wm, "TimelineManager", typeof(TbTimelineManager)).GetComponent<TbTimelineManager>();
 			m_uiManager = Child(wm, "UIManager", typeof(TbUIManager)).GetComponent<TbUIManager>();
 			Child(wm, "SoundManager", typeof(TbSoundManager));
 			Child(wm, "StoryManager", typeof(TbStoryManager));

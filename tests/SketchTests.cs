@@ -1,0 +1,246 @@
+// Drawing with the finger (TbSketchManager) on a story page: a path Alice walks (J8), gestures recorded as her
+// motion sections (J9), and her sections laid out as timeline bars (J25).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class SketchTests
+{
+	private const string Walk = "drag 200 400 1000 400";
+	private const string Run = "drag 200 400 350 500 500 300 650 500 800 300 950 400";
+	private const string Jump = "drag 300 300 450 500 640 560 830 500 980 300";
+	private const string Dance = "drag 640 250 780 310 840 400 780 490 640 550 500 490 440 400 500 310 640 250";
+	private const string ShakeTail = "drag 560 400 720 400 560 400 720 400 560 400 720 400";
+
+	private static TbWorldManager World { get { return TbWorldManager.WorldManager; } }
+
+	/// <summary>
+	/// A first run whose saved progress has every page open, from the title through the map (two taps on page 9's
+	/// button) to page 9, a story page without a game, until drawing is on.
+	/// </summary>
+	private static GamePlayer OpenPage9()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "prefs.txt"), "s\tPagePreference\t1/0/0/0/0/0/0/0/0/0\n");
+		Host.EchoLogs = false;
+		GamePlayer player = new GamePlayer(PlayerOptions.Parse(new[] { "English", "--data", data }));
+		player.Start();
+		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
+		player.Execute("tap DownloadBtn");
+		Assert.True(player.WaitUntil(() => TbUIManager.UIManager.m_copyRightSprite.gameObject.activeSelf, 40f));
+		player.Execute("tap 640 400");
+		Assert.True(player.WaitUntil(() => GameObject.Find("8") != null, 5f));
+		player.Wait(2f);
+		player.Execute("tap 8");
+		player.Execute("tap 8");
+		Assert.True(player.WaitUntil(() => World.SketchManager.SketchState == TBSKETCH_STATE.TSS_PATH
+			&& World.CameraManager.CameraState == CAMERA_STATE.NONE, 20f));
+		Assert.Equal(9, World.BookManager.CurPage);
+		return player;
+	}
+
+	private static float MaxStep(List<Vector3> points)
+	{
+		float max = 0f;
+		for (int i = 1; i < points.Count; i++) max = Mathf.Max(max, (points[i] - points[i - 1]).magnitude);
+		return max;
+	}
+
+	[Fact]
+	public void DrawnPathIsWalkedByAliceWithTheSketchCameraBeside()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			Assert.Equal(TBBOOK_STATE.TBS_DRAWING, World.BookManager.BookState);
+			player.Execute("drag 400 300 600 350 900 300");
+			TbSketchObject path = World.SketchManager.m_curSketchObjScrt;
+			TbAlice alice = (TbAlice)World.CharacterManager.CurCharacter;
+			// Ground points 0.5 apart from the path's origin, where Alice now stands.
+			Assert.True(path.Count > 15);
+			Assert.All(path.m_vDrawPositionList, p => Assert.Equal(0f, p.y, 3));
+			Assert.Equal(0.5f, (path.m_vDrawPositionList[1] - path.m_vDrawPositionList[0]).magnitude, 3);
+			Assert.Same(path, alice.m_sketchObj);
+			Assert.Equal(path.m_vOriginPos, alice.transform.position);
+
+			player.Execute("key Z");
+			player.Wait(2f);
+			Vector3 aliceAt = alice.transform.position;
+			Transform cam = World.SketchManager.m_sketchCameraScrt.transform;
+			Vector3 side = cam.position - aliceAt;
+			side.y = 0f;
+			Assert.True((aliceAt - path.m_vOriginPos).magnitude > 1f);
+			Assert.InRange(side.magnitude, 3f, 6f);
+			Assert.True(Vector3.Dot(cam.forward, (aliceAt + Vector3.up - cam.position).normalized) > 0.9f);
+			Assert.True(alice.animation.IsPlaying("run"));
+
+			Assert.True(player.WaitUntil(() => alice.m_bFinished, 15f));
+			player.Step();
+			Assert.True(alice.animation.IsPlaying("idle"));
+			Assert.True((path.m_vOriginPos + path.m_vDrawPositionList[path.Count - 1] - alice.transform.position).magnitude < 0.1f);
+			Assert.Equal(TBSKETCH_STATE.TSS_PATH, World.SketchManager.SketchState);
+
+			// Drawing is on again: a detour crossing the path twice replaces the part between the crossings.
+			player.Execute("drag 500 250 550 450 750 450 800 250");
+			TbSketchObject merged = World.SketchManager.m_curSketchObjScrt;
+			Assert.True(merged.Count > path.Count);
+			Assert.InRange(MaxStep(merged.m_vDrawPositionList), 0.4f, 0.75f);
+			Assert.Same(merged, alice.m_sketchObj);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	private static void Gesture(GamePlayer player, string drag)
+	{
+		player.Execute(drag);
+		player.Wait(1.5f);
+	}
+
+	[Fact]
+	public void GesturesAreReadAndRecordedAsAlicesSections()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			player.Execute("drag 100 300 400 350 700 250 1000 350 1200 300");
+			TbAlice alice = (TbAlice)World.CharacterManager.CurCharacter;
+			player.Execute("key V");
+			player.Wait(3f);
+			Assert.Equal(TBSKETCH_STATE.TSS_GESTURE, World.SketchManager.SketchState);
+			Assert.True(World.SketchManager.m_goGestureButton.activeSelf);
+			Assert.True(World.SketchManager.m_sketchCameraScrt.Camera.enabled);
+
+			foreach (string g in new[] { Walk, Run, Jump, Dance, ShakeTail }) Gesture(player, g);
+			player.Execute("tap 640 400"); // a touch closes the section running; a tap is no gesture
+			Assert.Equal(new[] { "Gesture : walk", "Gesture : run", "Gesture : jump", "Gesture : dance", "Gesture : shaketail", "Unknown gesture" },
+				Host.Logs.FindAll(l => l.StartsWith("Gesture") || l == "Unknown gesture").ToArray());
+
+			List<TbSectionData> s = alice.m_sectionData;
+			Assert.Equal(new[] { 5, 7, 3, 1, 2 }, s.ConvertAll(d => d.Motion).ToArray());
+			for (int i = 0; i < 3; i++)
+			{
+				// Travelling sections follow on along the path, each with a strip in its motion's colour.
+				Assert.Equal(i == 0 ? 0 : s[i - 1].End, s[i].Start);
+				Assert.True(s[i].End > s[i].Start);
+				Assert.Equal(TbMotionInfo.GetMotionColor(s[i].Motion), s[i].SequenceMesh.renderer.material.color);
+			}
+			// The jump owns its vertical window, in place motions hold their seconds.
+			Assert.NotNull(s[2].Object);
+			Assert.NotNull(s[2].Object.GetComponent<TbVerticalWindow>());
+			Assert.InRange(s[2].Appendix, 0.5f, 2f);
+			Assert.InRange(s[3].Appendix, 1f, 2f);
+			Assert.InRange(s[4].Appendix, 1f, 2f);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AlicesSectionsAreLaidOutAsTimelineBars()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			player.Execute("drag 100 300 400 350 700 250 1000 350 1200 300");
+			TbAlice alice = (TbAlice)World.CharacterManager.CurCharacter;
+			player.Execute("key V");
+			player.Wait(3f);
+			foreach (string g in new[] { Walk, Run, Dance }) Gesture(player, g);
+			player.Execute("tap 640 400");
+
+			// Alice's row on the track layer; the ruler shows 30 s over 1080 pixels from x 100.
+			TbUIManager ui = World.UIManager;
+			GameObject row = new GameObject("AliceTrack");
+			row.layer = LayerMask.NameToLayer("Track Layer");
+			row.transform.parent = ui.m_trackLayerRoot.transform;
+			row.transform.localPosition = new Vector3(-600f, -290f, 0f);
+			TbCharacterTrack track = new TbCharacterTrack(0, row, alice);
+			track.ArrangeSection();
+			player.Step();
+
+			float start = 100f;
+			int n = 0;
+			for (TbTimelineSection bar = track.Head; bar != null; bar = bar.Next, n++)
+			{
+				TbSectionData d = alice.m_sectionData[n];
+				Bounds b = bar.renderer.bounds;
+				float left = ui.SectionCamera.WorldToScreenPoint(b.min).x, right = ui.SectionCamera.WorldToScreenPoint(b.max).x;
+				Assert.Equal(TbMotionInfo.GetMotionString(d.Motion), bar.name);
+				Assert.Equal(TbMotionInfo.GetMotionColor(d.Motion), bar.renderer.material.color);
+				Assert.Equal(LayerMask.NameToLayer("Section Layer"), bar.gameObject.layer);
+				Assert.Equal(start, left, 1);
+				Assert.Equal(TbMotionInfo.GetSectionTime(d, alice) * 36f, right - left, 1);
+				start = right;
+			}
+			Assert.Equal(3, n);
+
+			// The next recorded section is appended after the last bar; clearing removes every bar.
+			Gesture(player, Walk);
+			player.Execute("tap 640 400");
+			track.AddSectionToTimeline();
+			TbTimelineSection last = track.Head.Next.Next.Next;
+			Assert.Equal("walk", last.name);
+			Assert.Equal(start, ui.SectionCamera.WorldToScreenPoint(last.renderer.bounds.min).x, 1);
+			track.ClearSectionData();
+			player.Step();
+			Assert.Null(track.Head);
+			Assert.Equal(0, ui.SectionLayerRoot.transform.Find("SectionContainer").childCount);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	/// <summary>A finger stroke through the points, the action run every frame of it (as callers that set the state each frame).</summary>
+	private static void Stroke(GamePlayer player, Action everyFrame, params float[] xy)
+	{
+		for (int i = 0; i < xy.Length; i += 2)
+		{
+			Input.SetMousePosition(new Vector2(xy[i], xy[i + 1]));
+			Input.SetMouseButton(0, true);
+			everyFrame();
+			player.Step();
+		}
+		Input.SetMouseButton(0, false);
+		everyFrame();
+		player.Step();
+	}
+
+	[Fact]
+	public void StrokesKeepToTheSketchStateRules()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			TbSketchManager sketch = World.SketchManager;
+			player.Execute("drag 400 300 900 300");
+			TbSketchObject path = sketch.m_curSketchObjScrt;
+			int count = path.Count;
+
+			// A tap is no path, and idle ignores strokes: the drawn path stays.
+			player.Execute("tap 640 550");
+			sketch.SketchState = TBSKETCH_STATE.TSS_IDLE;
+			player.Execute("drag 400 550 900 550");
+			Assert.Same(path, sketch.m_curSketchObjScrt);
+			Assert.Equal(count, path.Count);
+			Assert.Empty(sketch.GetComponentsInChildren<TbSketchObject>());
+
+			// A change of state drops the stroke in progress; setting the same state every frame does not.
+			sketch.SketchState = TBSKETCH_STATE.TSS_PATH;
+			Stroke(player, () => sketch.SketchState = Input.mousePosition.x > 600 ? TBSKETCH_STATE.TSS_GESTURE : TBSKETCH_STATE.TSS_PATH, 400, 550, 500, 550, 600, 550, 700, 550, 800, 550);
+			Assert.Same(path, sketch.m_curSketchObjScrt);
+			Assert.Empty(sketch.GetComponentsInChildren<TbSketchObject>());
+			sketch.SketchState = TBSKETCH_STATE.TSS_PATH;
+			Stroke(player, () => sketch.SketchState = TBSKETCH_STATE.TSS_PATH, 400, 550, 500, 550, 600, 550, 700, 550, 800, 550);
+			Assert.NotSame(path, sketch.m_curSketchObjScrt);
+
+			// In gesture mode a stroke turning back once is no gesture and records nothing.
+			player.Execute("key V");
+			player.Wait(3f);
+			TbAlice alice = (TbAlice)World.CharacterManager.CurCharacter;
+			player.Execute("drag 300 400 900 400 600 400");
+			Assert.Contains("Unknown gesture", Host.Logs);
+			Assert.Equal((int)TbMotionInfo.MotionIndex.IDLE, Assert.Single(alice.m_sectionData).Motion);
+			Stroke(player, () => sketch.SketchState = TBSKETCH_STATE.TSS_GESTURE, 200, 400, 400, 400, 600, 400, 800, 400, 1000, 400);
+			Assert.Contains("Gesture : walk", Host.Logs);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
