@@ -147,6 +147,7 @@ public class TbCaveGame : TbBasicEvent
 		m_curBookScrt.Init();
 		m_curBookScrt.LaunchObject(prefab.transform.position, FLYING_TIME);
 		m_iLaunchCount++;
+		Debug.Log("Cave object " + m_iLaunchCount + ": " + prefab.name);
 	}
 
 	/// <summary>
@@ -161,7 +162,7 @@ public class TbCaveGame : TbBasicEvent
 		}
 
 		m_iHitCount++;
-		Debug.Log("Cave hit " + m_iHitCount + (bEnemy ? " by an enemy" : " by the cave"));
+		Debug.Log("Cave hit " + m_iHitCount + (bEnemy ? " by an enemy" : ""));
 		WorldManager.SoundManager.Play("EFX_09");
 
 		if (m_iHitCount >= MAX_HIT)
@@ -175,6 +176,7 @@ public class TbCaveGame : TbBasicEvent
 		m_bIsPlaying = false;
 		ClearFlyingObject();
 
+		Debug.Log("Cave result: " + (bSuccess ? "success" : "fail") + ", hits " + m_iHitCount);
 		m_gameUIManager.ViewFinalResult(bSuccess);
 
 		if (bSuccess && m_iHitCount == 0)

@@ -106,6 +106,7 @@ public class TbLarvaGame : TbBasicEvent
 			// ReadyToUse drops when the display time is over and the fade-out starts.
 			if (!m_curFader.ReadyToUse)
 			{
+				Debug.Log("Larva shape missed");
 				WorldManager.SoundManager.Play("EFX_09");
 				m_state = STATE.FADE_OUT;
 			}
@@ -180,6 +181,7 @@ public class TbLarvaGame : TbBasicEvent
 	{
 		// Place -1, 0 or 1: left, middle or right.
 		m_goCurMesh = m_larvaEffect.SpawnShape(m_shapeOrder[m_iRound], Random.Range(-1, 2));
+		Debug.Log("Larva round " + (m_iRound + 1) + ": " + m_shapeOrder[m_iRound]);
 		m_goCurShape = m_goCurMesh.transform.parent.gameObject;
 		m_curFader = m_goCurShape.GetComponentInChildren<TbLarvaFader>();
 		m_curJewels = m_goCurShape.GetComponentsInChildren<TbLarvaJewel>();
@@ -198,6 +200,7 @@ public class TbLarvaGame : TbBasicEvent
 
 	private void Success()
 	{
+		Debug.Log("Larva shape drawn");
 		m_iScore++;
 		m_state = STATE.FADE_OUT;
 		ResetDrawing();
@@ -219,6 +222,7 @@ public class TbLarvaGame : TbBasicEvent
 		}
 
 		m_bIsPlaying = false;
+		Debug.Log("Larva result: " + m_iScore + " of " + ROUND_COUNT);
 		m_gameUIManager.ViewFinalResult(m_iScore >= 2);
 
 		if (m_iScore > 2)

@@ -255,6 +255,9 @@ namespace Player
 				h.m_fReadyTimeInterval = 1f;
 				g.m_uiTexHolder[i] = h;
 			}
+			// Page 5's caterpillar game (holder 4) shows one notice over its first shape: ViewNotice(0, 0).
+			g.m_uiTexHolder[4].m_strNoticeArray = new[] { "Draw the smoke's shape:\\ntouch its jewels all the way round." };
+			g.m_uiTexHolder[4].m_fNoticeDisplayTimeArray = new[] { 3f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
