@@ -262,6 +262,9 @@ namespace Player
 			// The chef's game (5): one notice over the first frozen object.
 			g.m_uiTexHolder[5].m_strNoticeArray = new[] { "Swipe across it to cut it in two!" };
 			g.m_uiTexHolder[5].m_fNoticeDisplayTimeArray = new[] { 3f };
+			// Page 5's caterpillar game (holder 4) shows one notice over its first shape: ViewNotice(0, 0).
+			g.m_uiTexHolder[4].m_strNoticeArray = new[] { "Draw the smoke's shape:\\ntouch its jewels all the way round." };
+			g.m_uiTexHolder[4].m_fNoticeDisplayTimeArray = new[] { 3f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
