@@ -130,8 +130,8 @@ public class TbTitleManager : TbBasic {
 	
 	public void StartTitle( bool bStart = true )
 	{
-		// The continue option is offered only when a saved page above 0 exists.
-		WorldManager.UIManager.SetActiveGameTitle( bStart, PlayerPrefs.GetInt("currentPage") > 0 ? true : false );
+		// The continue option is offered only when the book has saved a page past the first (PagePreference slot 0).
+		WorldManager.UIManager.SetActiveGameTitle( bStart, WorldManager.BookManager.GetCurrentPagePreference() > 1 ? true : false );
 	}
 	
 	public void TitleStart()
@@ -157,6 +157,7 @@ public class TbTitleManager : TbBasic {
 			WorldManager.SketchManager.CreateSketchObject(TbSketchObject.TYPE.TSO_2D);
 			
 			StartTitle(false);
+			m_keyCamera.gameObject.SetActive(false);
 			
 		}
 	}
@@ -172,8 +173,9 @@ public class TbTitleManager : TbBasic {
 			WorldManager.BookManager.IsOpen = true;
 			// get data
 			
-			if ( PlayerPrefs.GetInt("currentPage") > 0 )
-				WorldManager.BookManager.CurPage = PlayerPrefs.GetInt( "currentPage" ) + 1;
+			// The book reopens at the page last reached, as it saved it.
+			if ( WorldManager.BookManager.GetCurrentPagePreference() > 1 )
+				WorldManager.BookManager.CurPage = WorldManager.BookManager.GetCurrentPagePreference();
 			
 			WorldManager.BookManager.TurnPage(true, false);
 			// Restarts camera interpolation from the first point at 2 s per segment.
@@ -187,6 +189,7 @@ public class TbTitleManager : TbBasic {
 			WorldManager.SketchManager.CreateSketchObject(TbSketchObject.TYPE.TSO_2D);
 			
 			StartTitle(false);
+			m_keyCamera.gameObject.SetActive(false);
 
 		}
 	}

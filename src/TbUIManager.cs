@@ -268,6 +268,7 @@ public class TbUIManager : TbBasic {
 	
 	public void SetActiveGameTitle(bool bActive, bool bContinueBtn=false) {
 		m_goTitlePanel.SetActive (bActive);
+		m_goTitlePanel.transform.FindChild ("ContinueBtn").gameObject.SetActive (bContinueBtn);
 	}
 	
 	public void SetActiveGameManual(int iPageNumber, bool bActive) {

@@ -1,6 +1,6 @@
 // The UI: the NGUI root (UIRoot scaled so that one local unit is one screen pixel, its orthographic camera on the
 // GUI Layer) with TbUIManager's panels and buttons, each UIButtonMessage bound to its handler as the scene binds
-// it; the settings panel of TbSettingManager; the caption root (TbUIMesh, on the 2D rig, inactive until a
+// it; the settings panel of TbSettingManager and the escape panel (their own root, over the 2D rig); the caption root (TbUIMesh, on the 2D rig, inactive until a
 // character talks); TbGameUIManager, TbButtonReceiver, the EasyTouch instance, TbEndingCredit, TbTestInput and
 // TbGCMManager (its token receiver is the server stand-in's).
 using System.Collections.Generic;
@@ -84,7 +84,13 @@ namespace Player
 			TbUIManager m = m_uiManager;
 			m.m_UICamera = uiCamera;
 			m.m_2DSceneCamera = m_2DSceneCamera;
-			m.m_GUILayerRoot = m.m_settingLayerRoot = m.m_rhythmLayerRoot = panel.transform.parent.GetComponent<UIRoot>();
+			m.m_GUILayerRoot = m.m_rhythmLayerRoot = panel.transform.parent.GetComponent<UIRoot>();
+			// The settings and escape panels open over the map and the 2D rig (camera depth 10), so their root's camera
+			// draws and takes taps above it; it sits apart from the other roots on a layer of its own.
+			Camera settingCamera;
+			GameObject top = NguiRoot("UI Root (Setting)", "UI", 12f, out settingCamera);
+			top.transform.parent.position += new Vector3(0f, 100f, 0f);
+			m.m_settingLayerRoot = top.transform.parent.GetComponent<UIRoot>();
 			m.m_tickLayerRoot = NguiRoot("Tick Root", "Tick Layer", 4f, out m.m_tickCamera).transform.parent.GetComponent<UIRoot>();
 			m.m_trackLayerRoot = NguiRoot("Track Root", "Track Layer", 4f, out m.m_trackCamera).transform.parent.GetComponent<UIRoot>();
 			GameObject section = NguiRoot("Section Root", "Section Layer", 4f, out m.m_sectionCamera);
@@ -159,7 +165,7 @@ namespace Player
 				return board;
 			});
 
-			m.m_goOnEscapePanel = Group(panel, "EscapePanel", false);
+			m.m_goOnEscapePanel = Group(top, "EscapePanel", false);
 			Sprite(m.m_goOnEscapePanel, "Background", Vector3.zero, new Vector2(600f, 300f));
 			Button(m.m_goOnEscapePanel, "YesButton", new Vector3(-120f, -80f, 0f), new Vector2(180f, 60f), receiver, "OnEscapeGameButton");
 			Button(m.m_goOnEscapePanel, "NoButton", new Vector3(120f, -80f, 0f), new Vector2(180f, 60f), receiver, "OnEscapeGameButton");
@@ -184,7 +190,7 @@ namespace Player
 			captionMesh.m_characterPanel = Child(caption, "CharacterPanel", typeof(TbUIPlaneMesh));
 			m.m_goCaptionRoot = caption;
 
-			BuildSettings(panel);
+			BuildSettings(top);
 			BuildGameUI();
 			BuildCredits();
 		}
