@@ -130,14 +130,118 @@ public class TitleMapTests
 			Assert.Equal(0, GameObject.Find("1").transform.Cast<Transform>().Count(t => t.name == "mushroom"));
 			player.Execute("tap 3");
 			Assert.Equal(2, map.SelectedPage);
-			// A first tap selects page 2, a second goes there.
+			// A first tap selects a page, a second goes there.
 			player.Execute("tap 1");
 			Assert.Equal(1, map.SelectedPage);
 			Assert.True(GameObject.Find("1").animation.IsPlaying("TickTock"));
-			Assert.DoesNotContain("Page 2 is created", Host.Logs);
-			player.Execute("tap 1");
-			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Page 2 is created"), 5f));
+			player.Execute("tap 2");
+			Assert.Equal(2, map.SelectedPage);
+			Assert.DoesNotContain("Page 3 is created", Host.Logs);
+			player.Execute("tap 2");
+			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Page 3 is created"), 5f));
 			Assert.True(player.WaitUntil(() => !map.gameObject.activeSelf, 3f));
+			// From the page's 3D part the map button brings the map back, and Exit returns to the page.
+			// (The intro's skip button skips a speech at a time, then goes to the 3D part.)
+			for (int i = 0; i < 40 && GameObject.Find("MapBtn") == null; i++)
+				player.Execute(GameObject.Find("2DSceneSkipBtn") != null ? "tap 2DSceneSkipBtn" : "wait 0.5");
+			Assert.NotNull(GameObject.Find("MapBtn"));
+			player.Execute("tap MapBtn");
+			Assert.True(player.WaitUntil(() => map.IsViewing, 2f));
+			player.Wait(1f);
+			player.Execute("tap ExitBtn");
+			Assert.True(player.WaitUntil(() => !map.gameObject.activeSelf && GameObject.Find("MapBtn") != null, 3f));
+			Assert.Equal(3, World.BookManager.CurPage);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void EscapePausesUntilNoAndYesQuits()
+	{
+		using (GamePlayer player = PlayerRun.Boot())
+		{
+			ToTitle(player);
+			// A sound of the pool playing when the pause comes (the BGM is not paused).
+			World.SoundManager.Play("EFX_02", true);
+			AudioSource effect = GameObject.Find("EFX_02").audio;
+			Assert.True(effect.isPlaying);
+			player.Execute("key Escape");
+			Assert.Equal(0f, Time.timeScale);
+			Assert.NotNull(GameObject.Find("EscapePanel"));
+			Assert.False(effect.isPlaying);
+			player.Execute("tap NoButton");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Null(GameObject.Find("EscapePanel"));
+			Assert.True(effect.isPlaying);
+			// Over the map the panel still takes the taps, and the map is off until it closes.
+			player.Execute("tap 640 400");
+			player.Wait(2f);
+			player.Execute("key Escape");
+			player.Execute("tap 0");
+			player.Execute("tap 0");
+			Assert.Equal(-1, World.BookManager.CurPage);
+			player.Execute("tap YesButton");
+			Assert.True(player.HasQuit);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void SettingsSlidersSetTheVolumesAndTheCheckBoxTurnsBgmOffAndOn()
+	{
+		using (GamePlayer player = PlayerRun.Boot())
+		{
+			ToMap(player);
+			TbSoundManager sound = World.SoundManager;
+			player.Execute("tap OptionBtn");
+			GameObject panel = GameObject.Find("SettingPanel");
+			Assert.True(player.WaitUntil(() => panel.GetComponent<UIPanel>().alpha == 1f, 1f));
+			// The map takes no taps while the settings are up.
+			player.Execute("tap 0");
+			player.Execute("tap 0");
+			// The sliders are 400 px wide, centred on x 640 (main y 520, narration 440, BGM 360).
+			player.Execute("tap 540 520");
+			Assert.Equal(0.25f, AudioListener.volume, 2);
+			player.Execute("drag 640 440 740 440");
+			Assert.Equal(0.75f, SceneBuilder.Get<float>(sound, "m_fNarrationVolume"), 2);
+			player.Execute("tap 800 360");
+			Assert.Equal(0.9f, sound.BGMAudio.audio.volume, 2);
+			player.Execute("tap BGMCheckbox");
+			Assert.Equal(0f, sound.BGMAudio.audio.volume);
+			Assert.Null(GameObject.Find("BGMVolSliderActive"));
+			Assert.Equal(0.9f, GameObject.Find("BGMVolSliderDim").GetComponent<UISlider>().sliderValue, 2);
+			player.Execute("tap BGMCheckbox");
+			Assert.Equal(0.9f, sound.BGMAudio.audio.volume, 2);
+			player.Execute("tap SettingCloseBtn");
+			Assert.True(player.WaitUntil(() => !panel.activeSelf, 1f));
+			player.Execute("tap 0");
+			player.Execute("tap 0");
+			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Page 1 is created"), 5f));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void CreditsMoveThroughTheirStopsAndEndOnAnyKey()
+	{
+		using (GamePlayer player = PlayerRun.Boot())
+		{
+			ToTitle(player);
+			player.Execute("tap CreditBtn");
+			TbEndingCredit credits = TbEndingCredit.EndingCredit;
+			Assert.True(credits.gameObject.activeSelf && credits.ISViewing);
+			Transform cam = credits.transform.Find("CreditCamera");
+			Transform[] stops = Enumerable.Range(1, 3).Select(i => credits.transform.Find("credit_set_eng/credit_camera0" + i)).ToArray();
+			// 3 s at each stop, then a 1 s slide to the next.
+			player.Wait(2.5f);
+			Assert.Equal(stops[0].position.x, cam.position.x, 2);
+			player.Wait(2f);
+			Assert.Equal(stops[1].position.x, cam.position.x, 2);
+			player.Wait(4f);
+			Assert.Equal(stops[2].position.x, cam.position.x, 2);
+			player.Execute("key Return");
+			Assert.False(credits.ISViewing);
+			Assert.True(player.WaitUntil(() => !credits.gameObject.activeSelf, 1.5f));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
