@@ -1,8 +1,8 @@
 // The UI: the NGUI root (UIRoot scaled so that one local unit is one screen pixel, its orthographic camera on the
 // GUI Layer) with TbUIManager's panels and buttons, each UIButtonMessage bound to its handler as the scene binds
 // it; the settings panel of TbSettingManager and the escape panel (on a root of their own, over the 2D rig); the
-// caption root (TbUIMesh, on the 2D rig, inactive until a character talks); TbGameUIManager, TbButtonReceiver, the EasyTouch instance, TbEndingCredit, TbTestInput and
-// TbGCMManager (its token receiver is the server stand-in's).
+// caption root (TbUIMesh, on the 2D rig, inactive until a character talks); TbGameUIManager, TbButtonReceiver, the
+// EasyTouch instance, TbEndingCredit, TbTestInput and TbGCMManager (its token receiver is the server stand-in's).
 using System.Collections.Generic;
 using UnityEngine;
 
