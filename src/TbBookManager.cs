@@ -999,7 +999,8 @@ public class TbBookManager : TbBasic
         }
         else
         {
-            m_bookState = TBBOOK_STATE.TBS_DRAWING;
+            // Through the property, so that the drawing state lets the player draw Alice's path.
+            BookState = TBBOOK_STATE.TBS_DRAWING;
         }
 
         Debug.Log("drawing Scene");

@@ -21,9 +21,9 @@ public class TbCharacterManager : TbBasic
 	}
 
 	/// <summary>
-	/// Every list entry is cast to TbBasicMover, so each must be one or this throws. An empty list
-	/// counts as all finished and resets at once. CharacterStartPosition sets m_bPause, so the
-	/// reset runs only once.
+	/// Only the movers in the list are played; NPCs are passed over. A list without movers counts
+	/// as all finished and resets at once. CharacterStartPosition sets m_bPause, so the reset runs
+	/// only once.
 	/// </summary>
 	void Update ()
 	{
@@ -32,6 +32,8 @@ public class TbCharacterManager : TbBasic
 			bool bFinished = true;
 			for (int i = 0; i < m_characterList.Count; i++) {
 				TbBasicMover mover = m_characterList [i] as TbBasicMover;
+				if (mover == null)
+					continue;
 				if (!mover.m_bInterpolation && !mover.m_bFinished && !mover.m_bException)
 					mover.StartMove ();
 				bFinished = bFinished && mover.m_bFinished;
@@ -180,6 +182,8 @@ public class TbCharacterManager : TbBasic
 		// Leaves m_bPause true so Update does not repeat the reset until StartCharacter clears it.
 		for (int i = 0; i < m_characterList.Count; i++) {
 			TbBasicMover mover = m_characterList [i] as TbBasicMover;
+			if (mover == null)
+				continue;
 			mover.m_bInterpolation = false;
 			mover.StartPosition ();
 			mover.SetAnimation (0);
@@ -196,6 +200,8 @@ public class TbCharacterManager : TbBasic
 
 		for (int i = 0; i < m_characterList.Count; i++) {
 			TbBasicMover mover = m_characterList [i] as TbBasicMover;
+			if (mover == null)
+				continue;
 			if (bStartPosition)
 				mover.StartPosition ();
 			if (fTime > mover.StartTime)
@@ -241,6 +247,8 @@ public class TbCharacterManager : TbBasic
 			
 			for (int i = 0; i < m_characterList.Count; i++) {
 				TbBasicMover mover = m_characterList [i] as TbBasicMover;
+				if (mover == null)
+					continue;
 				mover.PauseCharacter ();
 			}
 		}
