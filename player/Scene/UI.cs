@@ -258,6 +258,11 @@ namespace Player
 			// The chef's game (5): one notice over the first frozen object.
 			g.m_uiTexHolder[5].m_strNoticeArray = new[] { "Swipe across it to cut it in two!" };
 			g.m_uiTexHolder[5].m_fNoticeDisplayTimeArray = new[] { 3f };
+			// The Cheshire Cat's game (6): after each of the cat's four motions (the fourth in two parts), the hint, the preview.
+			g.m_uiTexHolder[6].m_strNoticeArray = new[] { "The Cheshire Cat runs! Can you run too?", "The Cheshire Cat jumps! Can you jump too?",
+				"The Cheshire Cat dances! Can you dance too?", "The Cheshire Cat shakes its tail!", "Can you shake your tail too?",
+				"Draw the gesture as the finger does!", "Let's see how you danced together!" };
+			g.m_uiTexHolder[6].m_fNoticeDisplayTimeArray = new[] { 2f, 2f, 2f, 1.5f, 1.5f, 2f, 2f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
