@@ -141,8 +141,7 @@ public class StoryTests
 			Assert.Equal(0.1f, cat.transform.localScale.x, 3);
 			Assert.True(player.WaitUntil(() => Book.CurPage == 8, 5f));
 			Assert.Contains("Finished Story : StoryMove_end", Host.Logs);
-			// The page-7 game's own objects are its developer's: only its failures are left out here.
-			Assert.DoesNotContain(Host.Exceptions, e => !e.ToString().Contains("TbCheshireCatGame"));
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 

@@ -271,6 +271,11 @@ namespace Player
 			// Page 5's caterpillar game (holder 4) shows one notice over its first shape: ViewNotice(0, 0).
 			g.m_uiTexHolder[4].m_strNoticeArray = new[] { "Draw the smoke's shape:\\ntouch its jewels all the way round." };
 			g.m_uiTexHolder[4].m_fNoticeDisplayTimeArray = new[] { 3f };
+			// The Cheshire Cat's game (6): after each of the cat's four motions (the fourth in two parts), the hint, the preview.
+			g.m_uiTexHolder[6].m_strNoticeArray = new[] { "The Cheshire Cat runs! Can you run too?", "The Cheshire Cat jumps! Can you jump too?",
+				"The Cheshire Cat dances! Can you dance too?", "The Cheshire Cat shakes its tail!", "Can you shake your tail too?",
+				"Draw the gesture as the finger does!", "Let's see how you danced together!" };
+			g.m_uiTexHolder[6].m_fNoticeDisplayTimeArray = new[] { 2f, 2f, 2f, 1.5f, 1.5f, 2f, 2f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
