@@ -98,6 +98,16 @@ namespace Player
 				Face(body, "Alice_Face");
 				body.AddComponent<TbBlinkEyes>().m_blinkTexture = Tex("alice_blink");
 				npc.m_faceTextureList = new List<Texture2D> { Tex("alice_face_down"), Tex("alice_face_sad"), Tex("alice_face_fright"), Tex("alice_face") };
+				// The caucus race: bumped by a mushroom, and the win at the end.
+				Anim(body, ("bump", 1f), ("win", 2f));
+			}
+			else if (index >= 5 && index <= 8)
+			{
+				// The caucus racers (rat, eagle, duck, parrot): TbCaucusGame makes their BoxCollider a trigger.
+				Object.DestroyImmediate(body.GetComponent<CapsuleCollider>());
+				BoxCollider box = body.AddComponent<BoxCollider>();
+				box.center = new Vector3(0f, 0.5f, 0f);
+				box.size = new Vector3(0.5f, 1f, 0.5f);
 			}
 			else if (index == 14)
 			{

@@ -255,6 +255,9 @@ namespace Player
 				h.m_fReadyTimeInterval = 1f;
 				g.m_uiTexHolder[i] = h;
 			}
+			// The caucus race (holder 3): its notice nets show notices 0 (mushroom), 2 (stone) and 4 (puddle).
+			g.m_uiTexHolder[3].m_strNoticeArray = new[] { "Mushroom ahead!\\nChange lanes to get past it.", "", "Stone ahead!\\nJump over it.", "", "Puddle ahead!\\nIt slows you down." };
+			g.m_uiTexHolder[3].m_fNoticeDisplayTimeArray = new[] { 2f, 2f, 2f, 2f, 2f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>

@@ -1,0 +1,132 @@
+using Guid = System.Guid;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class CaucusTests
+{
+	private static TbBookManager Book { get { return TbWorldManager.WorldManager.BookManager; } }
+
+	/// <summary>
+	/// A first run whose saved progress has reached the page (PagePreference slot 0; the pages up to it visited):
+	/// the download, the key prompt, then two taps on the page's map button (the first arms the current page).
+	/// </summary>
+	private static GamePlayer OpenFromMap(int page)
+	{
+		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		PlayerPrefs.FilePath = Path.Combine(data, "prefs.txt");
+		string[] prefs = new string[10];
+		for (int i = 0; i < 10; i++) prefs[i] = i == 0 ? page.ToString() : i <= page ? "0" : "-1";
+		PlayerPrefs.SetString("PagePreference", string.Join("/", prefs));
+		PlayerPrefs.Save();
+		GamePlayer player = PlayerRun.Start("English", "--data", data);
+		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
+		player.Execute("tap DownloadBtn");
+		TbTitleManager title = Object.FindObjectOfType<TbTitleManager>();
+		Assert.True(player.WaitUntil(() => title.m_keyCamera.gameObject.activeInHierarchy, 20f));
+		player.Wait(1f);
+		player.Execute("tap 640 400");
+		string button = (page - 1).ToString();
+		Assert.True(player.WaitUntil(() => GameObject.Find(button) != null, 5f));
+		player.Wait(3f);
+		player.Execute("tap " + button);
+		player.Wait(1f);
+		player.Execute("tap " + button);
+		Assert.True(player.WaitUntil(() => Book.CurPage == page && Book.CurPageScrt.IsStart, 40f));
+		return player;
+	}
+
+	private static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+	/// <summary>The minimap icon of an animal sits where that animal runs (placed before it moves in the frame).</summary>
+	private static void AssertIcon(string icon, Transform runner)
+	{
+		float d = (Object.FindObjectOfType<TbCocusMinimap>().transform.Find(icon).position - runner.position).magnitude;
+		Assert.True(d < 0.2f, icon + " icon is " + d + " off its runner");
+	}
+
+	[Fact]
+	public void CaucusRaceFromTheMapToALossThenARetryWonSavesMushrooms()
+	{
+		using (GamePlayer player = OpenFromMap(4))
+		{
+			TbCaucusGame game = Book.CurPageScrt.m_currentEvent as TbCaucusGame;
+			Assert.NotNull(game);
+			// The page starts its game: the manual with START.
+			Assert.True(player.WaitUntil(() => Shown("02-startBtn"), 10f));
+			player.Execute("tap 02-startBtn");
+			// The count-down, then the buttons, rank and lap, and the minimap.
+			Assert.True(player.WaitUntil(() => Shown("01-counter"), 3f));
+			Assert.True(player.WaitUntil(() => Shown("left") && Shown("right") && Shown("jump"), 6f));
+			player.Wait(1f);
+			AssertIcon("eagle", game.m_eagle.transform);
+			AssertIcon("rat", game.m_rat.transform);
+			TbCaucusPlayers alice = game.m_alice.GetComponent<TbCaucusPlayers>();
+
+			// No input: Alice runs into the mushroom on her lane and stays stuck while the others run three laps.
+			Assert.True(player.WaitUntil(() => Shown("02-retrybtn"), 90f));
+			Assert.True(alice.m_bStuckByMushroom);
+			Assert.True(Shown("01-fail"));
+			Assert.Equal(3, game.m_eagle.GetComponent<TbCaucusPlayers>().m_iTurnningCount);
+			Assert.Equal(1, Book.GetPagePreference(4));
+
+			// Retry: the manual again; a tap on "left" takes Alice off the mushroom's lane, and she wins.
+			player.Execute("tap 02-retrybtn");
+			Assert.True(player.WaitUntil(() => Shown("02-startBtn"), 5f));
+			player.Execute("tap 02-startBtn");
+			Assert.True(player.WaitUntil(() => Shown("left"), 6f));
+			player.Execute("tap left");
+			Assert.True(player.WaitUntil(() => Shown("03-nextbtn"), 80f));
+			Assert.True(Shown("01-success"));
+			Assert.Equal(3, alice.m_iTurnningCount);
+			Assert.Equal(3, Book.GetPagePreference(4));
+
+			// Next: the story's end event ends the page; the book turns to page 5 and saves the mushrooms.
+			player.Execute("tap 03-nextbtn");
+			Assert.True(player.WaitUntil(() => PlayerPrefs.GetString("PagePreference") == "5/0/0/0/3/0/-1/-1/-1/-1", 10f), PlayerPrefs.GetString("PagePreference"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void OlderRaceRunsThroughItsCallsToItsEndAndRetries()
+	{
+		using (GamePlayer player = OpenFromMap(3))
+		{
+			TbRacingRefree refree = RacingScene.Build(Book.CurPageScrt);
+			refree.StartInit = true;
+			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Player's ready!"), 2f));
+			refree.SetPlay();
+			Assert.True(player.WaitUntil(() => refree.m_bIsPlayingEvent && Shown("right"), 6f));
+			Transform alice = refree.m_alice.transform.parent;
+
+			// The right button, then a swipe to the left (EasyTouch), change lanes.
+			player.Execute("tap right");
+			Assert.True(player.WaitUntil(() => alice.parent == refree.m_vPlayerRight, 3f));
+			player.Execute("drag 900 400 500 400");
+			Assert.True(player.WaitUntil(() => alice.parent == refree.m_vPlayerMiddle, 3f));
+			AssertIcon("rat", refree.m_npc1Pos);
+			AssertIcon("eagle", refree.m_npc2Pos);
+			AssertIcon("duck", refree.m_npc3Pos);
+			AssertIcon("parrot", refree.m_npc4Pos);
+
+			// Alice runs the two laps first: the referee names her the winner.
+			Assert.True(player.WaitUntil(() => Shown("02-retrybtn"), 60f));
+			Assert.True(Shown("01-success"));
+			Assert.Equal(2, refree.PlayerTurningCount);
+
+			// Retry: the manual's START plays a new race with new runners, one mover per slot.
+			player.Execute("tap 02-retrybtn");
+			Assert.True(player.WaitUntil(() => Shown("02-startBtn"), 5f));
+			player.Execute("tap 02-startBtn");
+			Assert.True(player.WaitUntil(() => refree.m_bIsPlayingEvent, 6f));
+			player.Wait(2f);
+			Assert.Equal(0, refree.PlayerTurningCount);
+			Assert.All(refree.m_goEvent.transform.Find("NPCs").GetComponentsInChildren<TbRacingNPCMove>(), m => Assert.True(m.m_npc != null));
+			Assert.Equal(4, refree.m_goEvent.transform.Find("NPCs").GetComponentsInChildren<TbRacingNPCMove>().Length);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
