@@ -91,6 +91,52 @@ public class CaucusTests
 	}
 
 	[Fact]
+	public void CaucusObstaclesFellSlowOrHoldAliceUnlessSheJumpsOrChangesLane()
+	{
+		using (GamePlayer player = OpenFromMap(4))
+		{
+			TbCaucusGame game = Book.CurPageScrt.m_currentEvent as TbCaucusGame;
+			Assert.True(player.WaitUntil(() => Shown("02-startBtn"), 10f));
+			player.Execute("tap 02-startBtn");
+			Assert.True(player.WaitUntil(() => Shown("left"), 6f));
+			TbCaucusPlayers alice = game.m_alice.GetComponent<TbCaucusPlayers>();
+			Animation anim = game.m_alice.animation;
+			// Runs until Alice is past the angle round the track (laps added); true if the falldown clip played on the way.
+			System.Func<float, CAUCAS_POS_STATE?, bool> runTo = (angle, lane) =>
+			{
+				bool fell = false;
+				Assert.True(player.WaitUntil(() => { fell |= anim.IsPlaying("falldown"); return alice.m_fTotalAngle >= angle && (lane == null || alice.PlayerPosState == lane); }, 20f), "at " + alice.m_fTotalAngle);
+				return fell;
+			};
+
+			// The left lane passes the mushroom (90 degrees); back on the middle one, the stone (180) fells her.
+			player.Execute("tap left");
+			Assert.False(runTo(100f, CAUCAS_POS_STATE.LEFT));
+			player.Execute("tap right");
+			Assert.True(runTo(190f, null));
+			// The puddle (270) starts her again from a walk.
+			runTo(265f, null);
+			Assert.True(player.WaitUntil(() => anim.IsPlaying("walk"), 3f));
+			// Next lap the mushroom bumps her and holds her until she changes lane.
+			Assert.True(player.WaitUntil(() => alice.m_bStuckByMushroom, 15f));
+			player.Wait(0.5f);
+			float held = alice.m_fTotalAngle;
+			player.Wait(2f);
+			Assert.Equal(held, alice.m_fTotalAngle);
+			player.Execute("tap left");
+			runTo(held + 10f, CAUCAS_POS_STATE.LEFT);
+			Assert.False(alice.m_bStuckByMushroom);
+			// A jump just before the stone clears it.
+			player.Execute("tap right");
+			runTo(500f, CAUCAS_POS_STATE.MIDDLE);
+			runTo(525f, null);
+			player.Execute("tap jump");
+			Assert.False(runTo(560f, null));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void OlderRaceRunsThroughItsCallsToItsEndAndRetries()
 	{
 		using (GamePlayer player = OpenFromMap(3))
