@@ -276,6 +276,9 @@ namespace Player
 				"The Cheshire Cat dances! Can you dance too?", "The Cheshire Cat shakes its tail!", "Can you shake your tail too?",
 				"Draw the gesture as the finger does!", "Let's see how you danced together!" };
 			g.m_uiTexHolder[6].m_fNoticeDisplayTimeArray = new[] { 2f, 2f, 2f, 1.5f, 1.5f, 2f, 2f };
+			// The caucus race (holder 3): its notice nets show notices 0 (mushroom), 2 (stone) and 4 (puddle).
+			g.m_uiTexHolder[3].m_strNoticeArray = new[] { "Mushroom ahead!\\nChange lanes to get past it.", "", "Stone ahead!\\nJump over it.", "", "Puddle ahead!\\nIt slows you down." };
+			g.m_uiTexHolder[3].m_fNoticeDisplayTimeArray = new[] { 2f, 2f, 2f, 2f, 2f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
