@@ -359,11 +359,12 @@ public class TbBookManager : TbBasic
             {
                 // This branch runs before the paging block below in the same frame. CreatePage
                 // sets m_bPageCreated and sets m_iCurPage to 1, so the paging block does not build
-                // a second page this frame.
+                // a second page this frame. A map jump back to page 1 ends here.
                 if (m_bFirstPageCreated == false)	// create first Page
                 {
                     CreatePage(1);
                     m_bFirstPageCreated = true;
+                    m_bGoToPage = false;
                 }
                 else
                     // when finish

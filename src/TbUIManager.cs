@@ -589,8 +589,9 @@ public class TbUIManager : TbBasic {
 	private IEnumerator SetActiveMapViewButtonCo() {
 		TbBookManager bookManager = WorldManager.BookManager;
 		
-		// Polls every 0.1 s until the current page has started.
-		while(bookManager.CurPageScrt.IsStart == false) {
+		// Polls every 0.1 s until the current page has started. Leaving page 1 clears the current
+		// page until the next one is created.
+		while(bookManager.CurPageScrt == null || bookManager.CurPageScrt.IsStart == false) {
 			yield return new WaitForSeconds(0.1f);
 		}
 		

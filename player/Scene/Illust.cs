@@ -1,7 +1,7 @@
 // The seven 2D illustration prefabs (the intros of pages 1-6 and 8; TbBookManager gives pages 7-10 the seventh).
 // Each is a minimal TbIllustSceneA: a base image, one TbIllustLayer (inactive until the scroll opens) holding a
 // chain of narrator captions (inactive until due), each with its "Caption" panel, its "Text" and a voice clip: a
-// silent clip of a set length, which times the caption. The 2D-intro job extends them.
+// silent clip of a set length, which times the caption. Pages 1 and 3 have two captions each.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,7 +14,7 @@ namespace Player
 		{
 			new[] { ("Alice was beginning to get very tired of sitting by her sister on the bank.", 4f), ("Then a White Rabbit with pink eyes ran close by her.", 3f) },
 			new[] { ("Down, down, down. Would the fall never come to an end?", 4f) },
-			new[] { ("Alice found herself in a long, low hall, lit by a row of lamps.", 4f) },
+			new[] { ("Alice found herself in a long, low hall, lit by a row of lamps.", 4f), ("On a little glass table lay a tiny golden key.", 3f) },
 			new[] { ("They were indeed a queer-looking party that assembled on the bank.", 4f) },
 			new[] { ("A large caterpillar sat on the top of a mushroom, smoking a long hookah.", 4f) },
 			new[] { ("The kitchen was full of smoke, and the cook was stirring a large cauldron.", 4f) },

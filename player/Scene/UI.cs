@@ -107,6 +107,9 @@ namespace Player
 			m.m_goMapButton = Button(panel, "MapBtn", Vector3.zero, Vector2.one, receiver, "HomeButton", false);
 			m.m_go2DSceneSkipButton = Button(panel, "2DSceneSkipBtn", Vector3.zero, Vector2.one, receiver, "SceneSkipButton", false);
 			m.m_go3DSceneSkipButton = Button(panel, "3DSceneSkipBtn", Vector3.zero, Vector2.one, receiver, "SceneSkipButton", false);
+			// The book's page buttons (no manager shows or hides them): bottom centre, under the other widgets.
+			Button(panel, "PrevPageBtn", new Vector3(-80f, -372f, 0f), new Vector2(140f, 50f), receiver, "PrevPageButton");
+			Button(panel, "NextPageBtn", new Vector3(80f, -372f, 0f), new Vector2(140f, 50f), receiver, "NextPageButton");
 			m.m_goTutorialGameScoreList = new List<GameObject> { Sprite(panel, "TutorialGood", Vector3.zero, Vector2.one, false).gameObject,
 				Sprite(panel, "TutorialRetry", Vector3.zero, Vector2.one, false).gameObject };
 			m.m_goGameResultSpriteList = new List<GameObject> { Sprite(panel, "ResultSuccess", Vector3.zero, Vector2.one, false).gameObject,

@@ -1,0 +1,188 @@
+// The book (J5 paging and progress, J6 2D intros, J22 lite close) through the player's scene and typed input.
+using System;
+using System.IO;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class BookTests
+{
+	private static TbBookManager Book { get { return TbWorldManager.WorldManager.BookManager; } }
+	private static TbUIManager UI { get { return TbWorldManager.WorldManager.UIManager; } }
+
+	/// <summary>From the title: answers the key prompt and waits for the map's page buttons.</summary>
+	private static void OpenMap(GamePlayer player)
+	{
+		Assert.True(player.WaitUntil(() => GameObject.Find("KeyCamera") != null, 10f));
+		player.Execute("tap 640 400");
+		Assert.True(player.WaitUntil(() => TbWonderLandMap.WonderLandMap != null && TbWonderLandMap.WonderLandMap.IsViewing, 5f));
+	}
+
+	/// <summary>Two taps on a map page button ("0" is page 1).</summary>
+	private static void MapGo(GamePlayer player, int page)
+	{
+		player.Execute("tap " + (page - 1));
+		player.Wait(0.3f);
+		player.Execute("tap " + (page - 1));
+	}
+
+	/// <summary>Waits until the book shows the page with its 2D intro up and the map, if it was up, gone.</summary>
+	private static bool OnIntro(GamePlayer player, int page)
+	{
+		return player.WaitUntil(() => Book.CurPage == page && Book.CurPageScrt != null && Book.CurPageScrt.GetShowIllust()
+			&& !TbWonderLandMap.WonderLandMap.gameObject.activeInHierarchy, 6f);
+	}
+
+	private static int Count(string line) { return Host.Logs.Count(l => l == line); }
+
+	[Fact]
+	public void J5_PagesTurnAndJumpAndProgressIsReadBackOnTheNextStart()
+	{
+		string data;
+		using (var player = PlayerRun.Boot())
+		{
+			data = Path.GetDirectoryName(PlayerPrefs.FilePath);
+			OpenMap(player);
+			MapGo(player, 1);
+			Assert.True(OnIntro(player, 1));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+
+			// Skip the speech, then the intro's button goes to the 3D page; Home brings the map back.
+			player.Wait(2.5f);
+			player.Execute("tap 2DScene/2DSceneSkipBtn");
+			Assert.Contains("Endof2DScene", Host.Logs);
+			player.Wait(0.5f);
+			player.Execute("tap 2DScene/2DSceneSkipBtn");
+			Assert.True(player.WaitUntil(() => GameObject.Find("MapBtn") != null, 3f));
+			Assert.True(Book.CurPageScrt.IsStart);
+			player.Execute("tap MapBtn");
+			Assert.True(player.WaitUntil(() => TbWonderLandMap.WonderLandMap.IsViewing, 1f));
+
+			// A map jump from page 2 back to page 1, then the next turn goes on to page 2, not page 1 again.
+			MapGo(player, 1);
+			Assert.True(OnIntro(player, 1));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 3));
+			player.Execute("tap PrevPageBtn");
+			Assert.True(OnIntro(player, 2));
+			Assert.Equal(new[] { 2, 3, 1 }, new[] { 1, 2, 3 }.Select(n => Count("Page " + n + " is created")));
+			Assert.Equal("2/0/0/0/-1/-1/-1/-1/-1/-1", PlayerPrefs.GetString("PagePreference"));
+			// Page 2's own game has no part in the book's turns (its content is the cave job's).
+			Assert.DoesNotContain(Host.Exceptions, e => !e.ToString().Contains("TbCaveGame"));
+		}
+
+		// The next start reads the progress back: the map opens on page 2 and goes on from there.
+		using (var player = PlayerRun.Start("English", "--data", data))
+		{
+			Assert.True(player.WaitUntil(() => TbWorldManager.WorldManager.WorldState == TBWORLD_STATE.TWS_TITLE, 15f));
+			OpenMap(player);
+			MapGo(player, 2);
+			Assert.True(OnIntro(player, 2));
+			Assert.Equal(0, Count("Page 1 is created"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TurningPastTheLastPageClosesTheBookThenCreditsTheEndAndTheEscapePanel()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.FilePath = Path.Combine(data, "prefs.txt");
+		PlayerPrefs.SetString("PagePreference", "9/0/0/0/0/0/0/0/0/0");
+		PlayerPrefs.Save();
+		using (var player = PlayerRun.Start("English", "--data", data))
+		{
+			Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
+			player.Execute("tap DownloadBtn");
+			OpenMap(player);
+			MapGo(player, 9);
+			Assert.True(player.WaitUntil(() => Book.CurPage == 9 && Book.CurPageScrt.IsStart, 6f));
+			player.Execute("tap NextPageBtn");
+			Assert.True(player.WaitUntil(() => Book.CurPage == 10 && Book.CurPageScrt.IsStart, 6f));
+			Assert.Equal(1, PlayerPrefs.GetInt("LastPage"));
+			player.Execute("tap NextPageBtn");
+			Assert.True(player.WaitUntil(() => TbEndingCredit.EndingCredit.ISViewing, 3f));
+			Assert.True(Book.IsEndBook);
+			Assert.False(UI.m_goTheEnd.activeSelf);
+			Assert.True(player.WaitUntil(() => UI.m_goTheEnd.activeSelf, 30f));
+			Assert.False(TbEndingCredit.EndingCredit.ISViewing);
+			Assert.True(player.WaitUntil(() => UI.m_goOnEscapePanel.activeSelf, 4f));
+			Assert.Equal(0f, Time.timeScale);
+			Assert.DoesNotContain("Page 11 is created", Host.Logs);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void J6_CaptionsFollowTheirVoiceClipsASkipEndsTheSpeechAndThe3DPageStartsOnce()
+	{
+		using (var player = PlayerRun.Boot())
+		{
+			OpenMap(player);
+			MapGo(player, 1);
+			Assert.True(OnIntro(player, 1));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 3));
+
+			TbIllustNarrator[] captions = UnityEngine.Object.FindObjectOfType<TbIllustSceneA>().GetComponentsInChildren<TbIllustNarrator>(true);
+			Assert.Equal(2, captions.Length);
+			Assert.True(player.WaitUntil(() => captions[0].gameObject.activeSelf, 3f));
+			Assert.False(captions[1].gameObject.activeSelf);
+			Assert.Equal(4f, captions[0].ViewingTime, 2);
+			player.Wait(3.8f);
+			Assert.False(captions[1].gameObject.activeSelf);
+			Assert.True(player.WaitUntil(() => captions[1].gameObject.activeSelf, 0.4f));
+			Assert.Equal(3f, captions[1].ViewingTime, 2);
+
+			// The skip button ends the second speech at once; the intro then waits 5 s for the button.
+			player.Wait(1f);
+			player.Execute("tap 2DScene/2DSceneSkipBtn");
+			Assert.Contains("Endof2DScene", Host.Logs);
+			player.Wait(4.5f);
+			Assert.True(Book.CurPageScrt.GetShowIllust());
+			Assert.True(player.WaitUntil(() => Book.CurPageScrt.IsStart, 1f));
+			Assert.False(Book.CurPageScrt.GetShowIllust());
+			player.Wait(2f);
+			Assert.Equal(1, Count("drawing Scene"));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<TbIllustSceneA>());
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void J22_TheLiteBookClosesAfterPage2AndOffersTheFullVersion()
+	{
+		using (var player = PlayerRun.Boot("lite-English"))
+		{
+			OpenMap(player);
+			MapGo(player, 3);
+			player.Wait(1f);
+			Assert.Equal(-1, Book.CurPage);
+			MapGo(player, 1);
+			Assert.True(OnIntro(player, 1));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+			player.Execute("tap NextPageBtn");
+			Assert.True(player.WaitUntil(() => UI.m_goBuyFullVersionPanel.activeSelf, 4f));
+			Assert.True(Book.m_goBook.animation.IsPlaying("close") == false);
+			player.Execute("tap NextPageBtn");
+			player.Wait(3f);
+			Assert.Equal(2, Book.CurPage);
+			Assert.DoesNotContain("Page 3 is created", Host.Logs);
+
+			player.Execute("tap RateBtn");
+			player.Execute("tap DownloadFullBtn");
+			Assert.Equal(new[] { "market://details?id=com.sample.aliceinwllite", "market://details?id=com.sample.aliceinwl" }, Application.OpenedURLs);
+			Assert.False(player.HasQuit);
+			player.Execute("tap CloseBtn");
+			Assert.True(player.HasQuit);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
