@@ -48,9 +48,17 @@ public class BookTests
 			Assert.True(OnIntro(player, 1));
 			player.Execute("tap NextPageBtn");
 			Assert.True(OnIntro(player, 2));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 3));
+			player.Execute("tap PrevPageBtn");
+			Assert.True(OnIntro(player, 2));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 3));
 
-			// Skip the speech, then the intro's button goes to the 3D page; Home brings the map back.
+			// Skip the first speech, the second, then the intro's button goes to the 3D page; Home brings the map back.
 			player.Wait(2.5f);
+			player.Execute("tap 2DScene/2DSceneSkipBtn");
+			player.Wait(0.5f);
 			player.Execute("tap 2DScene/2DSceneSkipBtn");
 			Assert.Contains("Endof2DScene", Host.Logs);
 			player.Wait(0.5f);
@@ -59,20 +67,11 @@ public class BookTests
 			Assert.True(Book.CurPageScrt.IsStart);
 			player.Execute("tap MapBtn");
 			Assert.True(player.WaitUntil(() => TbWonderLandMap.WonderLandMap.IsViewing, 1f));
-
-			// A map jump from page 2 back to page 1, then the next turn goes on to page 2, not page 1 again.
-			MapGo(player, 1);
-			Assert.True(OnIntro(player, 1));
-			player.Execute("tap NextPageBtn");
+			MapGo(player, 2);
 			Assert.True(OnIntro(player, 2));
-			player.Execute("tap NextPageBtn");
-			Assert.True(OnIntro(player, 3));
-			player.Execute("tap PrevPageBtn");
-			Assert.True(OnIntro(player, 2));
-			Assert.Equal(new[] { 2, 3, 1 }, new[] { 1, 2, 3 }.Select(n => Count("Page " + n + " is created")));
+			Assert.Equal(new[] { 1, 3, 2 }, new[] { 1, 2, 3 }.Select(n => Count("Page " + n + " is created")));
 			Assert.Equal("2/0/0/0/-1/-1/-1/-1/-1/-1", PlayerPrefs.GetString("PagePreference"));
-			// Page 2's own game has no part in the book's turns (its content is the cave job's).
-			Assert.DoesNotContain(Host.Exceptions, e => !e.ToString().Contains("TbCaveGame"));
+			Assert.Empty(Host.Exceptions);
 		}
 
 		// The next start reads the progress back: the map opens on page 2 and goes on from there.
@@ -83,6 +82,26 @@ public class BookTests
 			MapGo(player, 2);
 			Assert.True(OnIntro(player, 2));
 			Assert.Equal(0, Count("Page 1 is created"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AJumpFromPage2BackToPage1ThenTurnsOnToPage2()
+	{
+		using (var player = PlayerRun.Boot())
+		{
+			OpenMap(player);
+			MapGo(player, 1);
+			Assert.True(OnIntro(player, 1));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+			// The map's second tap on page 1's button (page 2's game covers the map button in its 3D part).
+			Book.GoToPage(1);
+			Assert.True(OnIntro(player, 1));
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+			Assert.Equal(2, Count("Page 1 is created"));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
