@@ -255,6 +255,7 @@ namespace Player
 				h.m_fReadyTimeInterval = 1f;
 				g.m_uiTexHolder[i] = h;
 			}
+			CroquetUI(g.m_uiTexHolder[7]);
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>

@@ -201,7 +201,8 @@ namespace UnityEngine
 			{
 				if (pair.Value.m_step == s_step) continue;
 				s_contacts.Remove(pair.Key);
-				Notify(messages, pair.Value, "Exit");
+				// As in Unity, a collider deactivated, disabled or destroyed while touching sends no Exit.
+				if (Live(pair.Value.m_a) && Live(pair.Value.m_b)) Notify(messages, pair.Value, "Exit");
 			}
 
 			foreach (Message m in messages) Host.Deliver(m.m_target, m.m_name, m.m_arg);
