@@ -247,6 +247,7 @@ public class TbOverheadLadderGame : TbBasicEvent {
   void FinalizeGame() {
     Debug.Log("finalize");
     m_character.gameObject.GetComponent<Rigidbody>().useGravity = false;
+    Physics.gravity = new Vector3(0f, -9.81f, 0f);
     m_character.transform.localScale = Vector3.one;
     m_rabbit.transform.localScale = Vector3.one;
 

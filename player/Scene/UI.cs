@@ -141,6 +141,10 @@ namespace Player
 			m.m_jumpBtnSpriteLeft.spriteName = "game_btn02_left";
 			m.m_jumpBtnSpriteRight.spriteName = "game_btn02_right";
 
+			// The race's count-in (TbReadySetGoPlayer shows its "Ready", "Set" and "Go" children in turn).
+			GameObject readySetGo = Child(panel, "ReadySetGo", typeof(TbReadySetGoPlayer));
+			foreach (string word in new[] { "Ready", "Set", "Go" }) Sprite(readySetGo, word, new Vector3(0f, 100f, 0f), new Vector2(300f, 120f), false);
+
 			m.m_goSteppingStoneGamePanel = Group(panel, "SteppingStonePanel", false);
 			m.m_goSteppingStoneGuidePrefab = Host.Prefab(() =>
 			{
@@ -262,6 +266,9 @@ namespace Player
 			// The chef's game (5): one notice over the first frozen object.
 			g.m_uiTexHolder[5].m_strNoticeArray = new[] { "Swipe across it to cut it in two!" };
 			g.m_uiTexHolder[5].m_fNoticeDisplayTimeArray = new[] { 3f };
+			// The page-1 tutorial (SCORE_TYPE.ST_TUTORIAL, 0): drawing the path (NOTICE_OBJECT.NO_DRAW0), the stepping stones (NO_DRAW1).
+			g.m_uiTexHolder[0].m_strNoticeArray = new[] { "Draw a line from Alice to the end mark!", "Tap the buttons in time to hop\\nacross the stepping stones!" };
+			g.m_uiTexHolder[0].m_fNoticeDisplayTimeArray = new[] { 3f, 3f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
