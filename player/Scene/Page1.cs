@@ -1,21 +1,22 @@
 // Page 1, the riverbank: the tutorial (TbTutorialGame, which StartPage adds to "Event_01") and the rabbit race
 // (TbOverheadLadderGame, which the "FollowRabbit" board starts when Alice reaches the trigger "Event_01").
-// The tutorial looks up, under "Event_01": "Tutorial" with the finger hints it plays (tagged "Tutorial", active
-// until its Init hides them, each with an Animation clip), "StepPos" (firstStep..finalStep, the stepping stones'
-// landing points), "Stone" (the stone Alice jumps over on her path; inactive until stage 1 shows it), "TouchEnd"
-// (the path's end mark, a BoxCollider child the released finger must be over) and "JewelPos" (shown with the
-// mark) and "Effects". Its camera (CreateTbCameraForScene(1, 1): at (0, 8, 9) looking 40 degrees down toward -z)
-// sees the ground from about z 6 (the screen's bottom) to far away, x from +9 on the left to -9 on the right on the
-// middle row: the path is drawn from left to right across that row (a 1280 x 800 drag from 100 400 to 1160 400 is
-// about 20 units, 40 points, ending on the mark at (-9, 0, -0.5)). The stepping stones lead from the mark away
-// from the camera across the brook; the last one, finalStep, is inside the trigger "Event_01" on the far bank.
+// The page opens with TbCameraSceneControl's page-1 flight through the "StartCamera" markers "1".."6", turning
+// toward "Target"; TbPage starts the tutorial once it has arrived. The tutorial looks up, under "Event_01":
+// "Tutorial" with the finger hints it plays (tagged "Tutorial", active until its Init hides them, each with an
+// Animation clip), "StepPos" (firstStep..finalStep, the stepping stones' landing points), "Stone" (the stone Alice
+// jumps over on her path; inactive until stage 1 shows it), "TouchEnd" (the path's end mark, a BoxCollider child
+// the released finger must be over), "JewelPos" (shown with the mark) and "Effects". Its camera
+// (CreateTbCameraForScene(1, 1): at (0, 8, 9) looking 40 degrees down toward -z) sees the middle row of the screen
+// on the ground at z -0.5, from x +9.7 at its left to -9.3 at its right: the path is drawn from left to right
+// across it (a 1280 x 800 drag from 100 400 to 1160 400 gives 39 points, ending on the mark at (-9, 0, -0.5)). The
+// stepping stones lead from the mark away from the camera across the brook; the last one, finalStep, is inside
+// the trigger "Event_01" on the far bank, so the tutorial's last hop opens the race's board.
 // The crowd (TbPage.SetNPCToMap), two rabbits (character 3; the lite levels have characters 0-4 only): [0] the one
 // Alice first sees, beside her path's start, which leaves when the tutorial's stage 1 starts (the tutorial's own
 // rabbit then runs ahead of Alice), [1] the one waiting at the path's end, shown when the running rabbit gets
-// there, and the race's rabbit. The race looks up
-// "Ground" (RunStart, RunEnd, FinalPos) and "Stone" (Stone1..3) by name in the scene; they lie beyond the far
-// bank. "StoryMove_end", which the tutorial's end sets, holds the rabbit waiting on the far bank (ten minutes), so
-// that the page is ended by the race's last hop.
+// there, and the race's rabbit. The race looks up "Ground" (RunStart, RunEnd, FinalPos) and "Stone" (Stone1..3) by
+// name in the scene; they lie beyond the far bank. "StoryMove_end", which the tutorial's end sets, holds the
+// rabbit waiting on the far bank (ten minutes), so that the page is ended by the race's last hop.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -82,8 +83,7 @@ namespace Player
 		{
 			GameObject scene = page.transform.Find("Scene_01").gameObject;
 
-			// The page's opening camera (TbCameraSceneControl's page-1 way): through the markers "1".."6" down to the
-			// riverbank, turning toward "Target"; the page starts the tutorial once it has arrived.
+			// The page's opening camera flies down to the riverbank.
 			GameObject startCamera = Child(page, "StartCamera", typeof(TbCameraSceneControl));
 			startCamera.tag = "StartCamera";
 			for (int i = 1; i <= 6; i++) Child(startCamera, i.ToString(), new Vector3(0f, 24f - 3f * i, 26f - 3.4f * i));
