@@ -150,6 +150,10 @@ namespace Player
 			m.m_jumpBtnSpriteLeft.spriteName = "game_btn02_left";
 			m.m_jumpBtnSpriteRight.spriteName = "game_btn02_right";
 
+			// The race's count-in (TbReadySetGoPlayer shows its "Ready", "Set" and "Go" children in turn).
+			GameObject readySetGo = Child(panel, "ReadySetGo", typeof(TbReadySetGoPlayer));
+			foreach (string word in new[] { "Ready", "Set", "Go" }) Sprite(readySetGo, word, new Vector3(0f, 100f, 0f), new Vector2(300f, 120f), false);
+
 			m.m_goSteppingStoneGamePanel = Group(panel, "SteppingStonePanel", false);
 			m.m_goSteppingStoneGuidePrefab = Host.Prefab(() =>
 			{
@@ -283,6 +287,9 @@ namespace Player
 			g.m_uiTexHolder[3].m_strNoticeArray = new[] { "Mushroom ahead!\\nChange lanes to get past it.", "", "Stone ahead!\\nJump over it.", "", "Puddle ahead!\\nIt slows you down." };
 			g.m_uiTexHolder[3].m_fNoticeDisplayTimeArray = new[] { 2f, 2f, 2f, 2f, 2f };
 			CroquetUI(g.m_uiTexHolder[7]);
+			// The page-1 tutorial (SCORE_TYPE.ST_TUTORIAL, 0): drawing the path (NOTICE_OBJECT.NO_DRAW0), the stepping stones (NO_DRAW1).
+			g.m_uiTexHolder[0].m_strNoticeArray = new[] { "Draw a line from Alice to the end mark!", "Tap the buttons in time to hop\\nacross the stepping stones!" };
+			g.m_uiTexHolder[0].m_fNoticeDisplayTimeArray = new[] { 3f, 3f };
 		}
 
 		/// <summary>TbEndingCredit: a credit set per language ("text" and the "credit_cameraNN" stops) and its camera.</summary>
