@@ -78,13 +78,19 @@ public class TbTestInput : MonoBehaviour {
 		}
 		if( Input.GetKeyUp( KeyCode.B ) )
 		{
+			// As key N, also before the page's 3D part has started: its intro is closed and another page gets built.
+			m_worldManager.BookManager.CurPageScrt.HideIllustScene();
 			m_worldManager.BookManager.RemoveMapObjects();
+			m_worldManager.BookManager.SetPageCreated(false);
 			m_worldManager.BookManager.TurnPage( false, true );
 			m_worldManager.SketchManager.SketchState = TBSKETCH_STATE.TSS_IDLE;
 			m_worldManager.BookManager.PageEnd = false;
 		}
 		if( Input.GetKeyUp( KeyCode.N ) )
 		{
+			// As TbStoryBook ends a page: the book builds another page only once the created flag is cleared,
+			// which StartPage does only when the page's 3D part starts.
+			m_worldManager.BookManager.SetPageCreated(false);
 			m_worldManager.BookManager.CurPageScrt.End = true;
 			m_worldManager.BookManager.PageEnd = true;
 		}
@@ -102,13 +108,11 @@ public class TbTestInput : MonoBehaviour {
 			m_worldManager.WorldState = TBWORLD_STATE.TWS_INTERACTIVE_MODE;
 			m_worldManager.BookManager.IsOpen = true;
 			
-			// PlayerPrefs.GetInt returns 0 for a missing key, so with no saved page the current
-			// page is kept.
-			if ( PlayerPrefs.GetInt("currentPage") > 0 )
-				m_worldManager.BookManager.CurPage = PlayerPrefs.GetInt("currentPage");
+			// The book reopens at the page last reached, as it saved it (as TitleContinue).
+			if ( m_worldManager.BookManager.GetCurrentPagePreference() > 0 )
+				m_worldManager.BookManager.CurPage = m_worldManager.BookManager.GetCurrentPagePreference();
 			
-			// The page is turned without the turn flag that TitleContinue passes.
-			m_worldManager.BookManager.TurnPage(false, false);
+			m_worldManager.BookManager.TurnPage(true, false);
 			m_worldManager.SketchManager.SketchState = TBSKETCH_STATE.TSS_IDLE;
 			m_worldManager.SketchManager.CreateSketchObject (TbSketchObject.TYPE.TSO_2D);
 			m_worldManager.CameraManager.CameraState = CAMERA_STATE.INTERPOLATE;
@@ -127,7 +131,10 @@ public class TbTestInput : MonoBehaviour {
 		}
 		if( Input.GetKeyUp( KeyCode.B ) )
 		{
-			m_worldManager.CharacterManager.EndCharacterGesture();
+			// Only gesture mode (key V, its button up) is ended: EndCharacterGesture toggles that button and glides
+			// the sketch camera back, and with no sketch camera in use the camera manager failed every frame.
+			if( m_worldManager.SketchManager.m_goGestureButton.activeSelf )
+				m_worldManager.CharacterManager.EndCharacterGesture();
 		}
 		if( Input.GetKeyUp( KeyCode.Z ) )
 		{
