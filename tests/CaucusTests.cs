@@ -14,27 +14,10 @@ public class CaucusTests
 	/// </summary>
 	private static GamePlayer OpenFromMap(int page)
 	{
-		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		PlayerPrefs.FilePath = Path.Combine(data, "prefs.txt");
 		string[] prefs = new string[10];
 		for (int i = 0; i < 10; i++) prefs[i] = i == 0 ? page.ToString() : i <= page ? "0" : "-1";
-		PlayerPrefs.SetString("PagePreference", string.Join("/", prefs));
-		PlayerPrefs.Save();
-		GamePlayer player = PlayerRun.Start("English", "--data", data);
-		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
-		player.Execute("tap DownloadBtn");
-		TbTitleManager title = Object.FindObjectOfType<TbTitleManager>();
-		Assert.True(player.WaitUntil(() => title.m_keyCamera.gameObject.activeInHierarchy, 20f));
-		player.Wait(1f);
-		player.Execute("tap 640 400");
-		string button = (page - 1).ToString();
-		Assert.True(player.WaitUntil(() => GameObject.Find(button) != null, 5f));
-		player.Wait(3f);
-		player.Execute("tap " + button);
-		player.Wait(1f);
-		player.Execute("tap " + button);
-		Assert.True(player.WaitUntil(() => Book.CurPage == page && Book.CurPageScrt.IsStart, 40f));
+		GamePlayer player = PlayerRun.OpenPage(page, string.Join("/", prefs));
+		Assert.True(player.WaitUntil(() => Book.CurPageScrt.IsStart, 40f));
 		return player;
 	}
 

@@ -18,19 +18,7 @@ public class ChefTests
 	/// <summary>A first run whose saved progress has reached page 6, through the key prompt and the map to the game's manual.</summary>
 	private static GamePlayer ToChefManual()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "s\tPagePreference\t6/0/0/0/0/0/-1/-1/-1/-1\n");
-		GamePlayer player = PlayerRun.Start("English", "--data", data);
-		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
-		player.Execute("tap DownloadBtn");
-		Assert.True(player.WaitUntil(() => TbWorldManager.WorldManager.TitleManager.m_keyCamera.gameObject.activeInHierarchy, 30f));
-		player.Execute("tap 640 400");
-		Assert.True(player.WaitUntil(() => TbWonderLandMap.WonderLandMap.IsViewing, 5f));
-		player.Wait(2f);
-		player.Execute("tap 5");
-		player.Wait(1f);
-		player.Execute("tap 5");
+		GamePlayer player = PlayerRun.OpenPage(6, "6/0/0/0/0/0/-1/-1/-1/-1");
 		Assert.True(player.WaitUntil(() => GameObject.Find("2DSceneSkipBtn") != null, 15f));
 		player.Execute("tap 2DSceneSkipBtn");
 		Assert.True(player.WaitUntil(() => GameObject.Find("02-startBtn") != null, 15f));

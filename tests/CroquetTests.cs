@@ -19,23 +19,8 @@ public class CroquetTests
 	/// page 8's START.</summary>
 	static GamePlayer ToPage8()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "s\tPagePreference\t8/1/1/1/1/1/1/1/0/-1\n");
-		Host.EchoLogs = false;
-		GamePlayer player = new GamePlayer(PlayerOptions.Parse(new[] { "English", "--data", data }));
-		player.Start();
-		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
-		player.Execute("tap DownloadBtn");
-		Assert.True(player.WaitUntil(() => TbWorldManager.WorldManager.TitleManager.m_keyCamera.gameObject.activeSelf, 25f));
-		player.Execute("tap 640 400");
-		player.Wait(3f);
-		// Page 8 is the saved page: its button's first tap arms it, the second goes.
-		player.Execute("tap 7");
-		player.Wait(1f);
-		player.Execute("tap 7");
+		GamePlayer player = PlayerRun.OpenPage(8, "8/1/1/1/1/1/1/1/0/-1");
 		Assert.True(player.WaitUntil(() => GameObject.Find("02-startBtn") != null, 20f));
-		Assert.Equal(8, Book.CurPage);
 		player.Wait(1f);
 		player.Execute("tap 02-startBtn");
 		return player;

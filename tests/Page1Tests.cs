@@ -25,18 +25,10 @@ public class Page1Tests
 	/// <summary>A first run from the title's key prompt through the map (two taps on page button "0") to page 1, the intro skipped, until the path may be drawn.</summary>
 	private static GamePlayer ToPage1()
 	{
-		GamePlayer player = PlayerRun.Boot();
-		Assert.True(player.WaitUntil(() => World.TitleManager.m_keyCamera.gameObject.activeInHierarchy, 30f));
-		player.Execute("tap 640 400");
-		Assert.True(player.WaitUntil(() => TbWonderLandMap.WonderLandMap.IsViewing, 5f));
-		player.Wait(2f);
-		player.Execute("tap 0");
-		player.Wait(1f);
-		player.Execute("tap 0");
+		GamePlayer player = PlayerRun.OpenPage(1, "1/0/-1/-1/-1/-1/-1/-1/-1/-1");
 		Assert.True(player.WaitUntil(() => GameObject.Find("2DSceneSkipBtn") != null, 15f));
 		player.Execute("tap 2DSceneSkipBtn");
 		Assert.True(player.WaitUntil(() => World.SketchManager.SketchState == TBSKETCH_STATE.TSS_PATH, 30f));
-		Assert.Equal(1, World.BookManager.CurPage);
 		return player;
 	}
 

@@ -23,23 +23,9 @@ public class SketchTests
 	/// </summary>
 	private static GamePlayer OpenPage9()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "prefs.txt"), "s\tPagePreference\t1/0/0/0/0/0/0/0/0/0\n");
-		Host.EchoLogs = false;
-		GamePlayer player = new GamePlayer(PlayerOptions.Parse(new[] { "English", "--data", data }));
-		player.Start();
-		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
-		player.Execute("tap DownloadBtn");
-		Assert.True(player.WaitUntil(() => TbUIManager.UIManager.m_copyRightSprite.gameObject.activeSelf, 40f));
-		player.Execute("tap 640 400");
-		Assert.True(player.WaitUntil(() => GameObject.Find("8") != null, 5f));
-		player.Wait(2f);
-		player.Execute("tap 8");
-		player.Execute("tap 8");
+		GamePlayer player = PlayerRun.OpenPage(9, "1/0/0/0/0/0/0/0/0/0");
 		Assert.True(player.WaitUntil(() => World.SketchManager.SketchState == TBSKETCH_STATE.TSS_PATH
 			&& World.CameraManager.CameraState == CAMERA_STATE.NONE, 20f));
-		Assert.Equal(9, World.BookManager.CurPage);
 		return player;
 	}
 

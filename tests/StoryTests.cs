@@ -15,22 +15,7 @@ public class StoryTests
 	/// </summary>
 	private static GamePlayer OpenPage(int page, bool waitStart = true)
 	{
-		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		PlayerPrefs.FilePath = Path.Combine(data, "prefs.txt");
-		PlayerPrefs.SetString("PagePreference", "9/0/0/0/0/0/0/0/0/0");
-		PlayerPrefs.Save();
-		Host.EchoLogs = false;
-		GamePlayer player = new GamePlayer(PlayerOptions.Parse(new[] { "English", "--data", data }));
-		player.Start();
-		Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
-		player.Execute("tap DownloadBtn");
-		Assert.True(player.WaitUntil(() => World.TitleManager.m_keyCamera.gameObject.activeInHierarchy, 40f));
-		player.Execute("tap 640 400");
-		Assert.True(player.WaitUntil(() => TbWonderLandMap.WonderLandMap.IsViewing, 5f));
-		player.Execute("tap " + (page - 1));
-		player.Execute("tap " + (page - 1));
-		Assert.True(player.WaitUntil(() => Book.CurPage == page && Book.CurPageScrt != null, 10f));
+		GamePlayer player = PlayerRun.OpenPage(page, "9/0/0/0/0/0/0/0/0/0");
 		if (waitStart) Assert.True(player.WaitUntil(() => Book.CurPageScrt.IsStart, 20f));
 		return player;
 	}
