@@ -1195,6 +1195,8 @@ public class TbBookManager : TbBasic
 			{
 				// RemoveMapObjects also destroys m_sceneMapObject and its scene objects.
 				RemoveMapObjects();
+				// StartPage hid the current character (Alice) on this page; she comes back with the page's end.
+				WorldManager.CharacterManager.CurCharacter.gameObject.SetActive(true);
 			}
 			else if(m_iCurPage == 6)
 			{

@@ -195,8 +195,9 @@ namespace UnityEngine
 
 		private static void Propagate(Transform t, bool nowActive)
 		{
+			// The object whose active state was set is always passed on (deactivated, its own components are disabled
+			// too); below it, a child inactive itself does not change.
 			GameObject go = t.m_gameObject;
-			if (!go.m_activeSelf) return;
 			foreach (Component c in go.m_components.ToArray())
 			{
 				if (c.m_destroyed) continue;
@@ -209,7 +210,7 @@ namespace UnityEngine
 				}
 				if (go.activeInHierarchy != nowActive) return;
 			}
-			foreach (Transform child in t.m_children.ToArray()) Propagate(child, nowActive);
+			foreach (Transform child in t.m_children.ToArray()) if (child.m_gameObject.m_activeSelf) Propagate(child, nowActive);
 		}
 
 		private static void RunPendingStarts()
