@@ -1190,6 +1190,9 @@ public class TbBookManager : TbBasic
 				m_curPageScript = null;
 				// Page 1 is the first entry in m_pageList, index CurPage-1 = 0.
 				m_pageList.RemoveAt(CurPage-1);
+				// Alice's trigger handler opens the race's board again only after another trigger
+				// name; the next visit of page 1 starts from none.
+				WorldManager.CharacterManager.CurCharacter.GetComponentInChildren<TbTriggerEventHandler>().Init();
 			}
 			else if(m_iCurPage == 3)
 			{
@@ -1305,6 +1308,8 @@ public class TbBookManager : TbBasic
             m_fTime = 0.0f;
 
             m_bCloseBookForLite = true;
+            // No next page comes to save the last page's mushrooms, so they are saved here.
+            WritePagePreference();
         }
     }
 	
