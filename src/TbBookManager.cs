@@ -1190,11 +1190,16 @@ public class TbBookManager : TbBasic
 				m_curPageScript = null;
 				// Page 1 is the first entry in m_pageList, index CurPage-1 = 0.
 				m_pageList.RemoveAt(CurPage-1);
+				// Alice's trigger handler opens the race's board again only after another trigger
+				// name; the next visit of page 1 starts from none.
+				WorldManager.CharacterManager.CurCharacter.GetComponentInChildren<TbTriggerEventHandler>().Init();
 			}
 			else if(m_iCurPage == 3)
 			{
 				// RemoveMapObjects also destroys m_sceneMapObject and its scene objects.
 				RemoveMapObjects();
+				// StartPage hid the current character (Alice) on this page; she comes back with the page's end.
+				WorldManager.CharacterManager.CurCharacter.gameObject.SetActive(true);
 			}
 			else if(m_iCurPage == 6)
 			{
@@ -1303,6 +1308,8 @@ public class TbBookManager : TbBasic
             m_fTime = 0.0f;
 
             m_bCloseBookForLite = true;
+            // No next page comes to save the last page's mushrooms, so they are saved here.
+            WritePagePreference();
         }
     }
 	
