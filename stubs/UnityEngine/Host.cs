@@ -208,7 +208,7 @@ namespace UnityEngine
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb != null) mb.StopAllCoroutines();
 				}
-				if (go.activeInHierarchy != nowActive) return;
+				if (nowActive && !go.activeInHierarchy) return;
 			}
 			foreach (Transform child in t.m_children.ToArray()) if (child.m_gameObject.m_activeSelf) Propagate(child, nowActive);
 		}
