@@ -109,17 +109,9 @@ public class BookTests
 	[Fact]
 	public void TurningPastTheLastPageClosesTheBookThenCreditsTheEndAndTheEscapePanel()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.FilePath = Path.Combine(data, "prefs.txt");
-		PlayerPrefs.SetString("PagePreference", "9/0/0/0/0/0/0/0/0/0");
-		PlayerPrefs.Save();
-		using (var player = PlayerRun.Start("English", "--data", data))
+		using (var player = PlayerRun.OpenPage(9, "9/0/0/0/0/0/0/0/0/0"))
 		{
-			Assert.True(player.WaitUntil(() => GameObject.Find("DownloadBtn") != null, 5f));
-			player.Execute("tap DownloadBtn");
-			OpenMap(player);
-			MapGo(player, 9);
-			Assert.True(player.WaitUntil(() => Book.CurPage == 9 && Book.CurPageScrt.IsStart, 6f));
+			Assert.True(player.WaitUntil(() => Book.CurPageScrt.IsStart, 6f));
 			player.Execute("tap NextPageBtn");
 			Assert.True(player.WaitUntil(() => Book.CurPage == 10 && Book.CurPageScrt.IsStart, 6f));
 			Assert.Equal(1, PlayerPrefs.GetInt("LastPage"));
