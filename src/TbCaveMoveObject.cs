@@ -95,6 +95,9 @@ public class TbCaveMoveObject : MonoBehaviour
 		m_vDestPoint = m_dest.transform.position;
 		m_vDestPoint.x += fRandX;
 		m_vDestPoint.z += fRandZ;
+		// Adds |y| to y, so a positive height doubles (1.5 becomes 3) and a negative one becomes
+		// 0.
+		m_vDestPoint.y += Mathf.Abs(m_vDestPoint.y);
 
 
 		rigidbody.AddTorque(Random.Range(-20f, 20f), Random.Range(-20f, 20f), Random.Range(-20f, 20f));

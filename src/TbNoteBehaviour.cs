@@ -35,8 +35,7 @@ public class TbNoteBehaviour : MonoBehaviour {
       // whole flight lasts one sixteenth.
       transform.position = Vector3.Lerp(m_vOriginPosition, m_vTargetPosition, m_fAccumTime);
       transform.localScale = Vector3.Lerp(m_vOriginScale, m_vTargetScale, m_fAccumTime);
-      // The first frame that finds the fraction at 0.95 or more still places the note there
-      // (Lerp clamps at 1), then destroys it.
+      // The note is destroyed at fraction 0.95, just short of the exact target and scale.
       if (m_fAccumTime < 0.95f) {
         m_fAccumTime += Time.deltaTime / m_fDurationTime;
       }

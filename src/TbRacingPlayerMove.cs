@@ -104,18 +104,6 @@ public class TbRacingPlayerMove : MonoBehaviour
 	{	
 	}
 	
-	void OnEnable()
-	{
-		EasyTouch.On_TouchStart += On_TouchStart;
-		EasyTouch.On_TouchUp += On_TouchUp;
-	}
-	
-	void OnDisable()
-	{
-		EasyTouch.On_TouchStart -= On_TouchStart;
-		EasyTouch.On_TouchUp -= On_TouchUp;
-	}
-	
 	void Update () 
 	{	
 		if (m_bSetReady)

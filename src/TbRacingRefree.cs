@@ -159,10 +159,10 @@ public partial class TbRacingRefree : TbBasicEvent {
 			if( m_minimap )
 			{
 				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.ALICE, m_player.position, m_player.transform.forward );
-				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.RAT, m_npc1Pos.position );
+				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.DUCK, m_npc1Pos.position );
 				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.EAGLE, m_npc2Pos.position );
-				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.DUCK, m_npc3Pos.position );
-				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.PARROT, m_npc4Pos.position );
+				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.PARROT, m_npc3Pos.position );
+				m_minimap.SetMinimapCharacter( TbCocusMinimap.MINIMAP_CHARACTER.RAT, m_npc4Pos.position );
 			}
 		}
 	}
@@ -374,7 +374,6 @@ public partial class TbRacingRefree : TbBasicEvent {
 			m_vPlayerMiddle = tempgoPos.transform.FindChild( "PosMiddle" );
 			
 			Transform scene4 = transform.parent.FindChild( "Scene_04" );
-			m_transformObstacleList.Clear( );
 			
 			Transform o = scene4.FindChild( "Mushrooms" );
 			int iTemp = o.childCount;
@@ -556,7 +555,6 @@ public partial class TbRacingRefree : TbBasicEvent {
 	{
 		Debug.Log( "SetObstaclesAngle()" );
 		int iCount = m_transformObstacleList.Count;
-		m_fObstaclesAnglePositionList.Clear( );
 		
 		for( int i = 0; i < iCount; i++ )
 		{
@@ -794,15 +792,13 @@ public partial class TbRacingRefree : TbBasicEvent {
 			WorldManager.CharacterManager.DeleteCharacter( m_npc4 );
 			WorldManager.CharacterManager.DeleteCharacter( m_npc5 );
 
-			// Update runs SetPlayerNPC and Init again on the next frame.
+			// Clearing this lets Update run SetPlayerNPC and Init again once StartInit is set.
 			m_bInitialized = false;
-			m_bStartInit = true;
 			m_playerScrt.SetReady( false );
-			// Init adds new movers to the Npc slots; the old ones would drive the deleted characters.
-			Destroy( m_NPC1Scrt );
-			Destroy( m_NPC2Scrt );
-			Destroy( m_NPC3Scrt );
-			Destroy( m_NPC4Scrt );
+			m_NPC1Scrt.SetReady( false );
+			m_NPC2Scrt.SetReady( false );
+			m_NPC3Scrt.SetReady( false );
+			m_NPC4Scrt.SetReady( false );
 		}
 		
 		return true;

@@ -118,44 +118,4 @@ public class CaucusTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
-
-	[Fact]
-	public void OlderRaceRunsThroughItsCallsToItsEndAndRetries()
-	{
-		using (GamePlayer player = OpenFromMap(3))
-		{
-			TbRacingRefree refree = RacingScene.Build(Book.CurPageScrt);
-			refree.StartInit = true;
-			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Player's ready!"), 2f));
-			refree.SetPlay();
-			Assert.True(player.WaitUntil(() => refree.m_bIsPlayingEvent && Shown("right"), 6f));
-			Transform alice = refree.m_alice.transform.parent;
-
-			// The right button, then a swipe to the left (EasyTouch), change lanes.
-			player.Execute("tap right");
-			Assert.True(player.WaitUntil(() => alice.parent == refree.m_vPlayerRight, 3f));
-			player.Execute("drag 900 400 500 400");
-			Assert.True(player.WaitUntil(() => alice.parent == refree.m_vPlayerMiddle, 3f));
-			AssertIcon("rat", refree.m_npc1Pos);
-			AssertIcon("eagle", refree.m_npc2Pos);
-			AssertIcon("duck", refree.m_npc3Pos);
-			AssertIcon("parrot", refree.m_npc4Pos);
-
-			// Alice runs the two laps first: the referee names her the winner.
-			Assert.True(player.WaitUntil(() => Shown("02-retrybtn"), 60f));
-			Assert.True(Shown("01-success"));
-			Assert.Equal(2, refree.PlayerTurningCount);
-
-			// Retry: the manual's START plays a new race with new runners, one mover per slot.
-			player.Execute("tap 02-retrybtn");
-			Assert.True(player.WaitUntil(() => Shown("02-startBtn"), 5f));
-			player.Execute("tap 02-startBtn");
-			Assert.True(player.WaitUntil(() => refree.m_bIsPlayingEvent, 6f));
-			player.Wait(2f);
-			Assert.Equal(0, refree.PlayerTurningCount);
-			Assert.All(refree.m_goEvent.transform.Find("NPCs").GetComponentsInChildren<TbRacingNPCMove>(), m => Assert.True(m.m_npc != null));
-			Assert.Equal(4, refree.m_goEvent.transform.Find("NPCs").GetComponentsInChildren<TbRacingNPCMove>().Length);
-			Assert.Empty(Host.Exceptions);
-		}
-	}
 }

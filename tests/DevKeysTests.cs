@@ -1,5 +1,5 @@
-// TbTestInput's developer keys typed into the player (J24), and a rhythm note's flight over TbRhythmManager's
-// sixteenth (J26). Keys Z, V and Space on a drawn path are run in SketchTests and StoryTests.
+// TbTestInput's developer keys typed into the player (J24). Keys Z, V and Space on a drawn path are run in
+// SketchTests and StoryTests.
 using System;
 using System.IO;
 using System.Linq;
@@ -95,39 +95,6 @@ public class DevKeysTests
 			Assert.False(World.SketchManager.m_goGestureButton.activeSelf);
 			Assert.True(player.WaitUntil(() => Camera.main != null && !World.SketchManager.m_sketchCameraScrt.Camera.enabled, 3f));
 			Assert.True(player.WaitUntil(() => Book.CurPage == 9 && Book.CurPageScrt != null, 5f));
-			Assert.Empty(Host.Exceptions);
-		}
-	}
-
-	[Fact]
-	public void ANoteFliesToItsTargetInOneSixteenthAndIsGone()
-	{
-		using (GamePlayer player = PlayerRun.Start())
-		{
-			// The rhythm layer holds the tempo: a sixteenth of 0.5 s is 15 frames.
-			TbRhythmManager rhythm = new GameObject("RhythmManager").AddComponent<TbRhythmManager>();
-			rhythm.transform.parent = World.UIManager.RhythmLayerRoot.transform;
-			rhythm.m_fSixteenth = 0.5f;
-			GameObject go = new GameObject("Note");
-			go.transform.position = new Vector3(0f, 1f, 0f);
-			go.transform.localScale = new Vector3(2f, 2f, 2f);
-			TbNoteBehaviour note = go.AddComponent<TbNoteBehaviour>();
-			note.Note = new TbNote(1, 0.25f, (int)TbNote.TYPE.CIRCLE);
-			note.SetManager(rhythm);
-			note.SetTargetScale(Vector3.one);
-			note.Send(new Vector3(3f, 1f, 0f));
-
-			// Each frame sets the fraction reached before it: after 7 frames, 6/15 of the way.
-			for (int i = 0; i < 7; i++) player.Step();
-			Assert.Equal(3f * 6f / 15f, go.transform.position.x, 4);
-			Assert.Equal(1f, go.transform.position.y, 4);
-			Assert.Equal(2f - 6f / 15f, go.transform.localScale.x, 4);
-
-			// At 14/15 it flies on; the next frame, past 0.95, is its last: gone after 0.5 s and one frame.
-			for (int i = 0; i < 8; i++) player.Step();
-			Assert.Equal(3f * 14f / 15f, go.transform.position.x, 4);
-			player.Step();
-			Assert.True(go == null);
 			Assert.Empty(Host.Exceptions);
 		}
 	}

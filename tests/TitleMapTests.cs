@@ -110,6 +110,9 @@ public class TitleMapTests
 		{
 			ToTitle(player);
 			player.Execute("tap StartBtn");
+			// The book opens with its "open" clip, not the title's fall.
+			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Play book opening"), 5f));
+			Assert.True(World.BookManager.m_goBook.animation.IsPlaying("open"));
 			Assert.True(player.WaitUntil(() => Host.Logs.Contains("Page 1 is created"), 5f));
 			Assert.False(World.TitleManager.m_keyCamera.gameObject.activeSelf);
 			Assert.Empty(Host.Exceptions);
@@ -227,6 +230,11 @@ public class TitleMapTests
 		using (GamePlayer player = PlayerRun.Boot())
 		{
 			ToTitle(player);
+			// The credit button's sprite pulses: over a 4 s cycle it rises to full alpha and falls to 0.4.
+			UISprite pulse = GameObject.Find("CreditBtn").transform.Find("Background").GetComponent<UISprite>();
+			float lo = 1f, hi = 0f;
+			for (int i = 0; i < 120; i++) { player.Step(); lo = Mathf.Min(lo, pulse.color.a); hi = Mathf.Max(hi, pulse.color.a); }
+			Assert.True(lo < 0.45f && hi > 0.95f);
 			player.Execute("tap CreditBtn");
 			TbEndingCredit credits = TbEndingCredit.EndingCredit;
 			Assert.True(credits.gameObject.activeSelf && credits.ISViewing);

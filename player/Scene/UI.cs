@@ -110,7 +110,7 @@ namespace Player
 			m.m_goTitlePanel = Group(panel, "TitlePanel", false);
 			Sprite(m.m_goTitlePanel, "TitleSprite", Vector3.zero, Vector2.one);
 			Sprite(m.m_goTitlePanel, "BorderSprite", Vector3.zero, Vector2.one);
-			Button(m.m_goTitlePanel, "CreditBtn", Vector3.zero, Vector2.one, receiver, "OnViewCreditButton");
+			Button(m.m_goTitlePanel, "CreditBtn", Vector3.zero, Vector2.one, receiver, "OnViewCreditButton").transform.Find("Background").gameObject.AddComponent<TbCreditBtnEffect>();
 			Button(m.m_goTitlePanel, "StartBtn", new Vector3(-160f, -300f, 0f), new Vector2(200f, 60f), title, "TitleStart");
 			Button(m.m_goTitlePanel, "ContinueBtn", new Vector3(160f, -300f, 0f), new Vector2(200f, 60f), title, "TitleContinue");
 

@@ -1,7 +1,8 @@
 // "WorldManager" and its manager children (TbWorldManager's Awake finds them with GetComponentInChildren, so the
-// children come first and TbWorldManager last), and the book the title drops into the room: Animation fall, open,
-// close and paging, the camera's look-at child "old_book_path_object" and the page mesh with three materials
-// (TbBookManager turns the page textures on materials 1 and 2).
+// children come first and TbWorldManager last), and the book the title drops into the room: Animation open (the
+// default clip, which TbBookManager plays to open the book), fall, close and paging, the camera's look-at child
+// "old_book_path_object" and the page mesh with three materials (TbBookManager turns the page textures on materials
+// 1 and 2).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,7 +21,7 @@ namespace Player
 		private void BuildWorld()
 		{
 			GameObject book = Root("old_book");
-			Anim(book, ("fall", 4f), ("open", 2f), ("close", 2f), ("paging", 1.5f));
+			Anim(book, ("open", 2f), ("fall", 4f), ("close", 2f), ("paging", 1.5f));
 			Child(book, "old_book_path_object", new Vector3(0f, 0.5f, 0f));
 			SkinnedMeshRenderer page = Child(book, "book_page").AddComponent<SkinnedMeshRenderer>();
 			page.sharedMesh = Quad();
