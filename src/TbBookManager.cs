@@ -1548,7 +1548,11 @@ public class TbBookManager : TbBasic
 				if(_talk.IsTalking)
 				{
 					Debug.Log("Stop character talk :" + _talk.gameObject.name);
-					m_curPageScript.CurrentStoryObj.GetComponent<TbTalkingController>().EndTalking(_chara.GetComponent<TbCharacterTalk>());
+					// Page 1's narrator talks outside any story object (its tutorial starts it).
+					if(m_curPageScript.CurrentStoryObj != null)
+						m_curPageScript.CurrentStoryObj.GetComponent<TbTalkingController>().EndTalking(_chara.GetComponent<TbCharacterTalk>());
+					else
+						_talk.StopTalk();
 				}
 			}
 		}

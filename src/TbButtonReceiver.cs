@@ -47,7 +47,8 @@ public class TbButtonReceiver : TbBasic {
     /// Skip the current page and then go to the next page.
     /// </summary>
     public void NextPageButton() {
-        WorldManager.BookManager.SkipPage(true, false);
+        // At the title the book has no page yet (CurPage -1), so there is none to skip.
+        if (WorldManager.BookManager.CurPage > 0) WorldManager.BookManager.SkipPage(true, false);
     }
 
     /// <summary>

@@ -324,7 +324,7 @@ public class TbGameUIManager : MonoBehaviour
                 m_bControlNotice = false;
 				TbPage curPageScrt = TbWorldManager.WorldManager.BookManager.CurPageScrt;
 				TbBasicEvent pageCurEvent = curPageScrt.m_currentEvent;
-                pageCurEvent.OnNoticeEnd();
+                if (pageCurEvent != null) pageCurEvent.OnNoticeEnd();
                 m_iCurPage = 0;
             }
             else

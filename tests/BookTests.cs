@@ -87,6 +87,34 @@ public class BookTests
 	}
 
 	[Fact]
+	public void NextPageLeavesTheTitleAloneAndTurnsPage1WhileItsNarratorTalks()
+	{
+		using (var player = PlayerRun.Boot())
+		{
+			// At the title the book has no page yet: the button leaves it alone.
+			Assert.True(player.WaitUntil(() => GameObject.Find("KeyCamera") != null, 10f));
+			player.Execute("tap NextPageBtn");
+			player.Wait(1f);
+			Assert.Equal(-1, Book.CurPage);
+			Assert.DoesNotContain("Skip Page", Host.Logs);
+			OpenMap(player);
+			MapGo(player, 1);
+
+			// Page 1's tutorial: its narrator talks (outside any story object) while its notice is up; the page turns,
+			// the caption goes, and the notice runs out on page 2's intro.
+			Assert.True(player.WaitUntil(() => Book.CurPage == 1 && UI.m_goCaptionRoot.activeSelf, 40f));
+			player.Wait(2f);
+			Assert.True(UI.m_goCaptionRoot.activeSelf);
+			player.Execute("tap NextPageBtn");
+			Assert.True(OnIntro(player, 2));
+			Assert.False(UI.m_goCaptionRoot.activeSelf);
+			player.Wait(5f);
+			Assert.Equal(2, Book.CurPage);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AJumpFromPage2BackToPage1ThenTurnsOnToPage2()
 	{
 		using (var player = PlayerRun.Boot())
