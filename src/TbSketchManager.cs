@@ -339,6 +339,7 @@ public class TbSketchManager : TbBasic
 			return;
 
 		mover.ConnectSketchObject(stroke);
+		WorldManager.TimelineManager.ArrangeAliceTrack((TbAlice)mover);
 
 		if (tutorial != null)
 		{
@@ -405,7 +406,10 @@ public class TbSketchManager : TbBasic
 
 		TbBasicMover mover = RecordingCharacter();
 		if (mover != null)
+		{
 			mover.SetCurrentSectionData();
+			WorldManager.TimelineManager.ArrangeAliceTrack((TbAlice)mover);
+		}
 	}
 
 	/// <summary>

@@ -20,6 +20,7 @@ public class TbTimelineManager : TbBasic
 
 	private float m_fCurrentStartTime = 0.0f;
 	private Vector3 m_vCamSectionOriginPos;
+	private TbCharacterTrack m_aliceTrack;
 
 	/// <summary>
 	/// Left end of the ruler. Without an inspector value, a child named "LeftTopPos" is used.
@@ -85,6 +86,29 @@ public class TbTimelineManager : TbBasic
 
 		m_fCurrentStartTime = 0.0f;
 		m_bInitialized = true;
+	}
+
+	/// <summary>
+	/// Lays out Alice's sections as bars on her track, which the first call creates: its identifier row
+	/// on the track layer, where the track camera shows it at the ruler's height. A path with nothing
+	/// recorded on it yet (a single IDLE section) leaves the track empty.
+	/// </summary>
+	public void ArrangeAliceTrack(TbAlice alice)
+	{
+		if (m_aliceTrack == null)
+		{
+			TbUIManager uiManager = TbUIManager.UIManager;
+			GameObject goIdentifier = new GameObject("AliceTrack");
+			goIdentifier.layer = LayerMask.NameToLayer("Track Layer");
+			goIdentifier.transform.parent = uiManager.TrackLayerRoot.transform;
+			goIdentifier.transform.position = uiManager.TrackCamera.ScreenToWorldPoint(uiManager.UICamera.WorldToScreenPoint(
+				(LeftTopPos.transform.position + RightBottomPos.transform.position) * 0.5f));
+			m_aliceTrack = new TbCharacterTrack(0, goIdentifier, alice);
+		}
+
+		m_aliceTrack.ClearSectionData();
+		if (alice.m_sectionData.Count > 1 || alice.m_sectionData[0].Motion != (int)TbMotionInfo.MotionIndex.IDLE)
+			m_aliceTrack.ArrangeSection();
 	}
 
 	public float GetCurrentStartTime()

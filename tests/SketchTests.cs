@@ -127,50 +127,48 @@ public class SketchTests
 	{
 		using (GamePlayer player = OpenPage9())
 		{
+			// A path, a run along it (key Z), three strokes in gesture mode (key V), played back (key Space): the last
+			// section closes when the playback ends and drawing is on again.
 			player.Execute("drag 100 300 400 350 700 250 1000 350 1200 300");
 			TbAlice alice = (TbAlice)World.CharacterManager.CurCharacter;
+			player.Execute("key Z");
+			Assert.True(player.WaitUntil(() => alice.m_bFinished, 15f));
 			player.Execute("key V");
 			player.Wait(3f);
-			foreach (string g in new[] { Walk, Run, Dance }) Gesture(player, g);
-			player.Execute("tap 640 400");
+			foreach (string g in new[] { Run, Dance, Walk }) Gesture(player, g);
+			player.Execute("key Space");
+			Assert.True(player.WaitUntil(() => World.SketchManager.SketchState == TBSKETCH_STATE.TSS_PATH, 30f));
+			player.Step();
 
-			// Alice's row on the track layer; the ruler shows 30 s over 1080 pixels from x 100.
+			// Alice's row on the track layer, seen by the track camera; her bars on it one after another along the
+			// ruler (30 s over 1080 pixels from x 100).
 			TbUIManager ui = World.UIManager;
-			GameObject row = new GameObject("AliceTrack");
-			row.layer = LayerMask.NameToLayer("Track Layer");
-			row.transform.parent = ui.m_trackLayerRoot.transform;
-			row.transform.localPosition = new Vector3(-600f, -290f, 0f);
-			TbCharacterTrack track = new TbCharacterTrack(0, row, alice);
-			track.ArrangeSection();
-			player.Step();
-
+			Transform row = GameObject.Find("AliceTrack").transform;
+			Assert.Same(ui.TrackLayerRoot.transform, row.parent);
+			Assert.Equal(ui.TrackCamera.cullingMask, 1 << row.gameObject.layer);
+			float rowY = ui.TrackCamera.WorldToScreenPoint(row.position).y;
+			Assert.InRange(rowY, 0f, Screen.height);
+			Transform container = ui.SectionLayerRoot.transform.Find("SectionContainer");
+			Assert.Equal(3, container.childCount);
 			float start = 100f;
-			int n = 0;
-			for (TbTimelineSection bar = track.Head; bar != null; bar = bar.Next, n++)
+			for (int i = 0; i < 3; i++)
 			{
-				TbSectionData d = alice.m_sectionData[n];
-				Bounds b = bar.renderer.bounds;
-				float left = ui.SectionCamera.WorldToScreenPoint(b.min).x, right = ui.SectionCamera.WorldToScreenPoint(b.max).x;
-				Assert.Equal(TbMotionInfo.GetMotionString(d.Motion), bar.name);
-				Assert.Equal(TbMotionInfo.GetMotionColor(d.Motion), bar.renderer.material.color);
-				Assert.Equal(LayerMask.NameToLayer("Section Layer"), bar.gameObject.layer);
-				Assert.Equal(start, left, 1);
-				Assert.Equal(TbMotionInfo.GetSectionTime(d, alice) * 36f, right - left, 1);
-				start = right;
+				TbSectionData d = alice.m_sectionData[i];
+				Bounds b = container.GetChild(i).renderer.bounds;
+				Vector3 min = ui.SectionCamera.WorldToScreenPoint(b.min), max = ui.SectionCamera.WorldToScreenPoint(b.max);
+				Assert.Equal(new[] { "run", "dance", "walk" }[i], container.GetChild(i).name);
+				Assert.Equal(TbMotionInfo.GetMotionColor(d.Motion), container.GetChild(i).renderer.material.color);
+				Assert.Equal(start, min.x, 1);
+				Assert.Equal(TbMotionInfo.GetSectionTime(d, alice) * 36f, max.x - min.x, 1);
+				Assert.Equal(rowY, (min.y + max.y) / 2f, 1);
+				start = max.x;
 			}
-			Assert.Equal(3, n);
 
-			// The next recorded section is appended after the last bar; clearing removes every bar.
-			Gesture(player, Walk);
-			player.Execute("tap 640 400");
-			track.AddSectionToTimeline();
-			TbTimelineSection last = track.Head.Next.Next.Next;
-			Assert.Equal("walk", last.name);
-			Assert.Equal(start, ui.SectionCamera.WorldToScreenPoint(last.renderer.bounds.min).x, 1);
-			track.ClearSectionData();
+			// A new path takes the place of her sections, and their bars go; the track stays the one made.
+			player.Execute("drag 100 500 1200 500");
 			player.Step();
-			Assert.Null(track.Head);
-			Assert.Equal(0, ui.SectionLayerRoot.transform.Find("SectionContainer").childCount);
+			Assert.Equal(0, container.childCount);
+			Assert.Single(ui.TrackLayerRoot.GetComponentsInChildren<Transform>(), t => t.name == "AliceTrack");
 			Assert.Empty(Host.Exceptions);
 		}
 	}
