@@ -90,8 +90,7 @@ public class TbTimelineManager : TbBasic
 
 	/// <summary>
 	/// Lays out Alice's sections as bars on her track, which the first call creates: its identifier row
-	/// on the track layer, where the track camera shows it at the ruler's height. A path with nothing
-	/// recorded on it yet (a single IDLE section) leaves the track empty.
+	/// on the track layer, where the track camera shows it at the ruler's height.
 	/// </summary>
 	public void ArrangeAliceTrack(TbAlice alice)
 	{
@@ -107,8 +106,7 @@ public class TbTimelineManager : TbBasic
 		}
 
 		m_aliceTrack.ClearSectionData();
-		if (alice.m_sectionData.Count > 1 || alice.m_sectionData[0].Motion != (int)TbMotionInfo.MotionIndex.IDLE)
-			m_aliceTrack.ArrangeSection();
+		m_aliceTrack.ArrangeSection();
 	}
 
 	public float GetCurrentStartTime()

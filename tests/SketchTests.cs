@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -164,10 +165,11 @@ public class SketchTests
 				start = max.x;
 			}
 
-			// A new path takes the place of her sections, and their bars go; the track stays the one made.
+			// A new path takes the place of her sections: their bars go, and the path's one idle section gets its bar on
+			// the track made before.
 			player.Execute("drag 100 500 1200 500");
 			player.Step();
-			Assert.Equal(0, container.childCount);
+			Assert.Equal("idle", Assert.Single(container.Cast<Transform>()).name);
 			Assert.Single(ui.TrackLayerRoot.GetComponentsInChildren<Transform>(), t => t.name == "AliceTrack");
 			Assert.Empty(Host.Exceptions);
 		}
