@@ -177,6 +177,8 @@ public class TbAssetManager : MonoBehaviour
 								yield break;
 							}
 						}
+						// The version read is stored by Ready, so a later start does not count it as new.
+						m_fVersion = fVersion;
 					}
 					
 					m_bDownloaded = true;
@@ -229,7 +231,7 @@ public class TbAssetManager : MonoBehaviour
 		
         m_strBasePath = splitter[3];
 		
-		return float.Parse(splitter[1]);
+		return float.Parse(splitter[1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,22 @@ public class BootTests
 			Assert.True(TbWorldManager.WorldManager.BookManager.m_goBook.animation.IsPlaying("fall"));
 			Assert.Equal(CAMERA_STATE.INTERPOLATE_THROUGH, TbWorldManager.WorldManager.CameraManager.CameraState);
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TheServersVersionReadsTheSameOnADeviceWithACommaDecimalSeparator()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			using (var player = PlayerRun.Boot())
+				Assert.Equal(1f, PlayerPrefs.GetFloat("AssetBundlesVersionNumber"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

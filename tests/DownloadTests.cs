@@ -64,6 +64,20 @@ public class DownloadTests
 	}
 
 	[Fact]
+	public void ANewerVersionThatKeepsTheCacheIsStoredSoACarrierStartBootsWithoutAsking()
+	{
+		GamePlayer wifi = Restart(PlayerRun.Boot(), "--server-version", "2.0");
+		Assert.True(wifi.WaitUntil(() => TbWorldManager.WorldManager.WorldState == TBWORLD_STATE.TWS_TITLE, 10f));
+		Assert.Equal(2f, PlayerPrefs.GetFloat("AssetBundlesVersionNumber"));
+		using (var player = Restart(wifi, "--carrier", "--server-version", "2.0"))
+		{
+			Assert.True(player.WaitUntil(() => TbWorldManager.WorldManager.WorldState == TBWORLD_STATE.TWS_TITLE, 10f));
+			Assert.False(Shows("NetworkPopup"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void ThePushTokenIsPostedOnceAndStoredUnderTheLevelsKey()
 	{
 		GamePlayer first = PlayerRun.Boot();
