@@ -933,10 +933,10 @@ public class TbCameraManager : TbBasic
 			vPos = goTarget.transform.position + new Vector3(0, fHeight, -fDistance);
 			break;
 		case 3 :
-			vPos = goTarget.transform.position + new Vector3(0, fHeight, fDistance);
+			vPos = goTarget.transform.position + new Vector3(-fDistance, fHeight, 0);
 			break;
 		case 4 :
-			vPos = goTarget.transform.position + new Vector3(0, fHeight, -fDistance);
+			vPos = goTarget.transform.position + new Vector3(fDistance, fHeight, 0);
 			break;
 		case 5 :
 			vPos = goTarget.transform.position + new Vector3(fDistance * 0.66f, fHeight, fDistance * 0.66f);
@@ -1032,7 +1032,7 @@ public class TbCameraManager : TbBasic
 	/// <summary>
 	/// goTarget must be set. Zooming in eases toward the target and stops within 2 units. Zooming
 	/// out steps fSpeed / 5 (0.06 at 0.3) per frame and stops at 20 units, so its rate depends on
-	/// frame rate.
+	/// frame rate. The finish flag rises once the camera has stopped.
 	/// </summary>
 	private void Zoom(GameObject goTarget, float fSpeed, bool isZoomIn)
 	{
@@ -1045,9 +1045,10 @@ public class TbCameraManager : TbBasic
 				m_currentCamera.transform.position = Vector3.Lerp(m_currentCamera.transform.position, goTarget.transform.position, Time.deltaTime * fSpeed);
 				
 				m_currentCamera.transform.LookAt(goTarget.transform);
-				
+			}
+			else
+			{
 				m_bFinishToInterpolate = true;
-				
 			}
 		}
 		else
@@ -1057,9 +1058,10 @@ public class TbCameraManager : TbBasic
 				m_currentCamera.transform.position += (Vector3.Normalize(m_currentCamera.transform.position - goTarget.transform.position) * (fSpeed / 5));
 				
 				m_currentCamera.transform.LookAt(goTarget.transform);
-				
+			}
+			else
+			{
 				m_bFinishToInterpolate = true;
-				
 			}
 		}
 	}
@@ -1163,8 +1165,8 @@ public class TbCameraManager : TbBasic
 	}
 
 	/// <summary>
-	/// Runs on every reported state change. Entering an interpolating state, NONE or IDLE clears
-	/// the finish flag and resets m_fTime. Code that finishes a transition therefore sets
+	/// Runs on every reported state change. Entering an interpolating, move or zoom state, NONE or
+	/// IDLE clears the finish flag and resets m_fTime. Code that finishes a transition therefore sets
 	/// CameraState to NONE first and raises m_bFinishToInterpolate afterwards, or this handler
 	/// would clear it again.
 	/// </summary>
@@ -1173,7 +1175,9 @@ public class TbCameraManager : TbBasic
 		Debug.Log("ChangeCamera! : " + curState);
 		if(curState == CAMERA_STATE.INTERPOLATE || curState == CAMERA_STATE.INTERPOLATE_SKETCH || 
 			curState == CAMERA_STATE.INTERPOLATE_TRANSFORM || curState == CAMERA_STATE.NONE ||
-			curState == CAMERA_STATE.IDLE)
+			curState == CAMERA_STATE.IDLE || curState == CAMERA_STATE.INTERPOLATE_THROUGH ||
+			curState == CAMERA_STATE.BACK_TO_ORIGIN || curState == CAMERA_STATE.INTERPOLATE_WITH_TARGETTING ||
+			curState == CAMERA_STATE.MOVE || curState == CAMERA_STATE.ZOOM)
 		{
 			m_bFinishToInterpolate = false;
 

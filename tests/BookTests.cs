@@ -135,6 +135,23 @@ public class BookTests
 	}
 
 	[Fact]
+	public void Page1sCameraFlightIsNotReportedFinishedUntilItEnds()
+	{
+		using (var player = PlayerRun.OpenPage(1, "1/-1/-1/-1/-1/-1/-1/-1/-1/-1"))
+		{
+			// The move onto the page ended with the finish flag raised; the flight through the markers starts anew.
+			TbCameraManager cameras = TbWorldManager.WorldManager.CameraManager;
+			for (int i = 0; i < 40 && cameras.CameraState != CAMERA_STATE.INTERPOLATE_THROUGH; i++)
+				player.Execute(GameObject.Find("2DSceneSkipBtn") != null ? "tap 2DSceneSkipBtn" : "wait 0.5");
+			Assert.Equal(CAMERA_STATE.INTERPOLATE_THROUGH, cameras.CameraState);
+			Assert.False(cameras.m_bFinishToInterpolate);
+			Assert.True(player.WaitUntil(() => cameras.CameraState == CAMERA_STATE.NONE, 15f));
+			Assert.True(cameras.m_bFinishToInterpolate);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void TurningPastTheLastPageClosesTheBookThenCreditsTheEndAndTheEscapePanel()
 	{
 		using (var player = PlayerRun.OpenPage(9, "9/0/0/0/0/0/0/0/0/0"))
