@@ -93,6 +93,7 @@ public class TbSoundManager : TbBasic {
 
     void Update()
     {
+        CheckAudioStop();
         //배경음 음량 제어
         if (m_iBGMState > 0)
         {
@@ -325,6 +326,8 @@ public class TbSoundManager : TbBasic {
         {
             //작아지다 중지!
             m_iBGMState = 2;
+            // A clip queued by PlayBGM would start after the fade.
+            m_nextAudioClip = null;
         }
     }
     public void PauseBGM()
@@ -348,7 +351,8 @@ public class TbSoundManager : TbBasic {
     }
 
     /// <summary>
-    /// The fade looks up the source by name, so it reaches the first pooled source with that name.
+    /// The fade looks up the source by name, so it reaches the first playing pooled source with
+    /// that name.
     /// </summary>
     public void StopLastSound()
     {
@@ -362,8 +366,8 @@ public class TbSoundManager : TbBasic {
     }
 
     /// <summary>
-    /// Pause, Stop, FadeOut and PlayCont act only on the first name match, and names repeat when a
-    /// clip plays twice.
+    /// Pause and PlayCont act only on the first name match, and names repeat when a clip plays
+    /// twice. Stop passes over stopped matches and FadeOut over matches not playing.
     /// </summary>
     public void Pause(string strResourceName)
     {
@@ -389,7 +393,8 @@ public class TbSoundManager : TbBasic {
         int iAudioObjectCount = m_audioObjectPoolList.Count;
         for (int i = 0; i < iAudioObjectCount; ++i)
         {
-            if (m_audioObjectPoolList[i].name.CompareTo(strResourceName) == 0)
+            if (m_audioObjectPoolList[i].name.CompareTo(strResourceName) == 0 &&
+                (m_audioObjectPoolList[i].audio.isPlaying || m_audioObjectPoolList[i].GetComponent<TbSound>().m_bPause))
             {
                 m_audioObjectPoolList[i].audio.Stop();
                 m_audioObjectPoolList[i].GetComponent<TbSound>().m_bPause = false;
@@ -412,8 +417,10 @@ public class TbSoundManager : TbBasic {
             if (m_audioObjectPoolList[i] && m_audioObjectPoolList[i].name.CompareTo(strResourceName) == 0)
             {
                 if (m_audioObjectPoolList[i].audio.isPlaying)
+                {
                     StartCoroutine(CoFadeOut(m_audioObjectPoolList[i].gameObject));
-                break;
+                    break;
+                }
             }
         }
     }

@@ -190,6 +190,34 @@ public class TitleMapTests
 	}
 
 	[Fact]
+	public void StopAndFadeOutReachTheSourceThatPlaysAClipAndASegmentEndsOnTime()
+	{
+		using (GamePlayer player = PlayerRun.Boot())
+		{
+			TbSoundManager sound = World.SoundManager;
+			Func<bool> playing = () => sound.GetComponentsInChildren<AudioSource>().Any(a => a.name == "EFX_02" && a.isPlaying);
+			// A faded clip leaves a stopped source with its name; played again beside another sound it takes a later one.
+			sound.Play("EFX_02", true);
+			sound.Play("EFX_04", true);
+			sound.FadeOut("EFX_02");
+			player.Wait(1f);
+			sound.Play("EFX_02", true);
+			sound.StopLastSound();
+			player.Wait(1f);
+			Assert.False(playing());
+			sound.Play("EFX_02", true);
+			sound.Stop("EFX_02");
+			Assert.False(playing());
+			// A segment of a 0.5 s clip stops at its own end.
+			sound.CreateSound("segment", 0f, 0.2f, 0);
+			sound.PlayCont("segment");
+			player.Wait(0.3f);
+			Assert.False(GameObject.Find("segment").audio.isPlaying);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void SettingsSlidersSetTheVolumesAndTheCheckBoxTurnsBgmOffAndOn()
 	{
 		using (GamePlayer player = PlayerRun.Boot())
