@@ -765,8 +765,9 @@ public class TbBookManager : TbBasic
 		bool
 			bIsSame		= false; 
 		
+		// Indexed by page number: the pages run from 3 to m_iTotalPage + 2 (9).
 		int[]
-			numOfunique	= new int[m_iTotalPage];
+			numOfunique	= new int[m_iTotalPage + 3];
 		
 		for(int i = 0; i < numOfunique.Length; i++) 
 		{

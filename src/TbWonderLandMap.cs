@@ -512,9 +512,9 @@ public class TbWonderLandMap : MonoBehaviour
             AddMushroom(i, iPagePreferenceValue);
         }
 
-        // When the book now shows a different page, the previously selected button returns to its
-        // normal look.
-        if (curPage - 1 != m_iCurSelectedPage)
+        // When the book now shows a different page, the previously selected button (if any) returns
+        // to its normal look.
+        if (curPage - 1 != m_iCurSelectedPage && m_iCurSelectedPage >= 0)
         {
             m_buttonArray[m_iCurSelectedPage].ResetButtonTexture(m_texNormalPageList[m_iCurSelectedPage], m_texSelectedPageList[m_iCurSelectedPage]);
             m_buttonArray[m_iCurSelectedPage].animation[m_strSelectAnimationName].speed = 1.0f;
@@ -523,7 +523,7 @@ public class TbWonderLandMap : MonoBehaviour
             m_buttonArray[m_iCurSelectedPage].SetSelected(false);
         }
         // Skips a current page that has no map button.
-        if (m_buttonArray.Length > curPage - 1)
+        if (curPage > 0 && m_buttonArray.Length > curPage - 1)
         {
             m_buttonArray[curPage - 1].ResetButtonTexture(m_texCurrentPageList[curPage - 1], m_texSelectedPageList[curPage - 1]);
 
@@ -534,7 +534,7 @@ public class TbWonderLandMap : MonoBehaviour
             m_iFirstPageAtFirstTime = m_iCurSelectedPage = curPage - 1;
         }
 
-        if (m_buttonArray.Length > curPage - 1)
+        if (curPage > 0 && m_buttonArray.Length > curPage - 1)
         {
             m_buttonArray[curPage - 1].SetSelected(false);
         }
@@ -570,9 +570,12 @@ public class TbWonderLandMap : MonoBehaviour
         // Input is blocked at once so no tap lands while the map fades.
         m_bViewing = false;
         SetEnable(false);
-        // m_iCurSelectedPage must be a valid button index here.
-        m_buttonArray[m_iCurSelectedPage].animation[m_strSelectAnimationName].speed = 0.0f;
-        m_buttonArray[m_iCurSelectedPage].animation[m_strSelectAnimationName].normalizedTime = 0.0f;
+        // -1 (no page selected, as when the saved page has no button) has no animation to stop.
+        if (m_iCurSelectedPage >= 0)
+        {
+            m_buttonArray[m_iCurSelectedPage].animation[m_strSelectAnimationName].speed = 0.0f;
+            m_buttonArray[m_iCurSelectedPage].animation[m_strSelectAnimationName].normalizedTime = 0.0f;
+        }
         TbIllustEffector illustEffector = gameObject.GetComponent<TbIllustEffector>();
         illustEffector.StartEffect(ILLUST_EFFECT.FADEOUT, fFadeTime, false, false);
         // Deactivation waits 0.2 s past the fade time so the fade can complete first.
