@@ -27,8 +27,8 @@ public class TbConversationCam : MonoBehaviour
 		
 		Gizmos.color = Color.red;
 		Vector3 wireCubePos = this.gameObject.transform.position;
-		// The box is centred halfway between the near and far clip distances.
-		wireCubePos.z = (camera.nearClipPlane + camera.farClipPlane)*0.5f;
+		// The box is centred halfway between the near and far clip distances from the camera.
+		wireCubePos.z += (camera.nearClipPlane + camera.farClipPlane)*0.5f;
 		Gizmos.DrawWireCube(wireCubePos, new Vector3(upperRightBottom.x - lowerLeftBottom.x, upperRightBottom.y - upperRightTop.y, camera.farClipPlane - camera.nearClipPlane));
 		
 	}

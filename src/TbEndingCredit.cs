@@ -67,6 +67,7 @@ public class TbEndingCredit : MonoBehaviour {
                 float fTime = 1.0f;
                 m_effector.StartEffect(ILLUST_EFFECT.FADEOUT, fTime, false, false);
                 StartCoroutine(Deactivate(fTime));
+                return;
             }
 
             if (m_transformCamPosList.Count > m_iCounter)

@@ -697,7 +697,7 @@ public class TbGameUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Each result panel hides itself after 3 s through AutoDisappear.
+    /// Each result panel hides itself after fDisappearTime seconds through AutoDisappear.
     /// </summary>
     public void ViewMidResult(bool bSuccess, float fDisappearTime)
     {
@@ -722,7 +722,7 @@ public class TbGameUIManager : MonoBehaviour
 
             TbGameUI gameUI = editObj.GetComponent<TbGameUI>();
             gameUI.AutoDisappear = true;
-            gameUI.DEFAULT_DISPLAYTIME = 3;
+            gameUI.DEFAULT_DISPLAYTIME = fDisappearTime;
             ShowPanel(editObj, true);
         }
         else
@@ -742,7 +742,7 @@ public class TbGameUIManager : MonoBehaviour
 
             TbGameUI gameUI = editObj.GetComponent<TbGameUI>();
             gameUI.AutoDisappear = true;
-            gameUI.DEFAULT_DISPLAYTIME = 3;
+            gameUI.DEFAULT_DISPLAYTIME = fDisappearTime;
             ShowPanel(editObj, true);
         }
     }

@@ -133,6 +133,8 @@ public class TbStoryBook : MonoBehaviour {
 	public void DeleteStoryBook()
 	{
 		m_bDeleteStoryBook = true;
+		// The fade-out counts from here.
+		m_fTime = 0;
 		TbWorldManager.WorldManager.UIManager.m_goSkipButton.SetActive(false);
 	}
 }
