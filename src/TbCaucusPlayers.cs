@@ -384,6 +384,7 @@ public class TbCaucusPlayers : MonoBehaviour
 			if (m_iCurPos >= m_iPosCount - 3)
 			{
 				m_iCurPos = 0;
+				m_fAccumTime = 0.0f;
 			}
 			else
 			{
@@ -615,14 +616,12 @@ public class TbCaucusPlayers : MonoBehaviour
 
 	public bool CheckCollision(string sType)
 	{
-		// The hit is only flagged here. Update handles it on the next frame and then clears the
-		// flag.
-		m_bCollision = true;
-
-		if (sType == "Stone") { m_iCollisionType = 1; return true; }
-		else if (sType == "Puddle") { m_iCollisionType = 2; return true; }
-		else if (sType == "Mushroom_1") { m_iCollisionType = 3; return true; }
-		else if (sType == "Mushroom_2") { m_iCollisionType = 4; return true; }
+		// A known hit is only flagged here. Update handles it on the next frame and then clears the
+		// flag. Any other type flags nothing.
+		if (sType == "Stone") { m_iCollisionType = 1; m_bCollision = true; return true; }
+		else if (sType == "Puddle") { m_iCollisionType = 2; m_bCollision = true; return true; }
+		else if (sType == "Mushroom_1") { m_iCollisionType = 3; m_bCollision = true; return true; }
+		else if (sType == "Mushroom_2") { m_iCollisionType = 4; m_bCollision = true; return true; }
 
 		return false;
 	}

@@ -92,6 +92,11 @@ public class CaucusTests
 				return fell;
 			};
 
+			// A collision of no known kind is refused and neither stops nor slows her.
+			Assert.False(alice.CheckCollision("Tree"));
+			player.Wait(0.5f);
+			Assert.False(alice.m_bActByCollision || anim.IsPlaying("bump"));
+
 			// The left lane passes the mushroom (90 degrees); back on the middle one, the stone (180) fells her.
 			player.Execute("tap left");
 			Assert.False(runTo(100f, CAUCAS_POS_STATE.LEFT));
