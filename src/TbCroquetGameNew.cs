@@ -1328,7 +1328,7 @@ public class TbCroquetGameNew : TbBasicEvent
                         m_alice.SetAnimation("lose",1f,false);
 						WorldManager.SoundManager.Play("EFX_56",false);
                         
-						m_fPoseTime = m_queenScrt.m_fAniTime = m_queen.animation["pleasure"].length;
+						m_fPoseTime = m_queenScrt.m_fAniTime = m_queen.animation["laugh"].length;
                     }
                 }
                 else

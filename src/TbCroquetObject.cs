@@ -106,7 +106,7 @@ public class TbCroquetObject : MonoBehaviour
 
     void OnTriggerStay(Collider other)
     {
-        if (m_gameScrt.IsGoalIn == false)
+        if (other.tag == "CroquetGoal" && m_gameScrt.IsGoalIn == false)
         {
             Debug.Log("Goal");
             m_gameScrt.GoalIn();
@@ -115,7 +115,7 @@ public class TbCroquetObject : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (m_gameScrt.IsGoalIn == false)
+        if (other.tag == "CroquetGoal" && m_gameScrt.IsGoalIn == false)
         {
             Debug.Log("Goal");
             m_gameScrt.GoalIn();

@@ -68,7 +68,7 @@ public class TbPowerGauge : MonoBehaviour
 					Vector3 vBottRightReal = m_vBottRightViewport;
 					// Steps drawn run 0,1,...,6,5,...,1,0,1,... so one full back-and-forth takes
 					// 12 steps, 6 s at the defaults.
-					vBottRightReal.x = m_fGaugeLength * m_fStepCnt;
+					vBottRightReal.x = m_vTopLeftViewport.x + m_fGaugeLength * m_fStepCnt;
 					
 					Vector3 vWorldBott = m_2DSceneCam.ViewportToWorldPoint(vBottRightReal);
 					vWorldBott.z = m_fChildDepth;
@@ -90,7 +90,7 @@ public class TbPowerGauge : MonoBehaviour
 				else
 				{
 					Vector3 vBottRightReal = m_vBottRightViewport;
-					vBottRightReal.x = m_fGaugeLength * m_fStepCnt;
+					vBottRightReal.x = m_vTopLeftViewport.x + m_fGaugeLength * m_fStepCnt;
 					
 					Vector3 vWorldBott = m_2DSceneCam.ViewportToWorldPoint(vBottRightReal);
 					vWorldBott.z = m_fChildDepth;
@@ -260,6 +260,8 @@ public class TbPowerGauge : MonoBehaviour
 		
 		m_vTopLeftViewport = vTopLeftViewport;
 		m_vBottRightViewport = vBottomRightViewport;
+		// One step of the filling animation: m_fStep steps span the whole width.
+		m_fGaugeLength = (m_vBottRightViewport.x - m_vTopLeftViewport.x) / m_fStep;
 		
 		// Keeps the rectangle's vertical centre and changes its height by (top + bottom) × (1 −
 		// factor). For example, top 0.8, bottom 0.2 and factor 0.9 move each edge 0.05, giving
