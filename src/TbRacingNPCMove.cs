@@ -235,8 +235,9 @@ public class TbRacingNPCMove : MonoBehaviour
           return;
         }
 
-        // m_fAccumTime is not reset here, so the next frame advances again straight to index 1.
+        // The lap's first segment starts from its beginning, under the new unit time.
         m_iCurPos = 0;
+        m_fAccumTime = 0;
       }
       else
       {

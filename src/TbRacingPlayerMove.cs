@@ -219,6 +219,7 @@ public class TbRacingPlayerMove : MonoBehaviour
 					return;
 				}
 				m_iCurPos = 0;
+				m_fAccumTime = 0f;
 			}
 			else
 			{

@@ -325,6 +325,7 @@ public partial class TbRacingRefree : TbBasicEvent {
 			m_iNPCTurnningCount_1 = 0;
 			m_iNPCTurnningCount_2 = 0;
 			m_iNPCTurnningCount_3 = 0;
+			m_iNPCTurnningCount_4 = 0;
 			// Overrides the inspector value, so the race is two laps.
 			m_iMaxTurningCount = 2;
 			
@@ -377,6 +378,7 @@ public partial class TbRacingRefree : TbBasicEvent {
 			
 			Transform o = scene4.FindChild( "Mushrooms" );
 			int iTemp = o.childCount;
+			m_transformObstacleList.Clear( );
 			
 			for( int i = 0 ; i < iTemp; i++ )
 			{
@@ -555,6 +557,7 @@ public partial class TbRacingRefree : TbBasicEvent {
 	{
 		Debug.Log( "SetObstaclesAngle()" );
 		int iCount = m_transformObstacleList.Count;
+		m_fObstaclesAnglePositionList.Clear( );
 		
 		for( int i = 0; i < iCount; i++ )
 		{
@@ -691,7 +694,7 @@ public partial class TbRacingRefree : TbBasicEvent {
 		// Ends when a checked lap counter equals the maximum exactly. It returns true only while
 		// that equality holds.
 		if( m_iPlayerTurnningCount == m_iMaxTurningCount || m_iNPCTurnningCount_1 == m_iMaxTurningCount 
-			|| m_iNPCTurnningCount_2 == m_iMaxTurningCount || m_iNPCTurnningCount_3 == m_iMaxTurningCount )
+			|| m_iNPCTurnningCount_2 == m_iMaxTurningCount || m_iNPCTurnningCount_3 == m_iMaxTurningCount || m_iNPCTurnningCount_4 == m_iMaxTurningCount )
 		{
 			m_alice.SetAnimation( 0 );
 			m_npc1.SetAnimation( 0 );
