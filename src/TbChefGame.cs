@@ -139,6 +139,14 @@ public class TbChefGame : TbBasicEvent
 		
 		CreateCharacters();
 
+		// A restart's Init replaces the camera positions the last Init made.
+		if(m_goCamGamePos)
+		{
+			Destroy(transform.parent.Find("intro Cam Position").gameObject);
+			Destroy(m_goCamGamePos);
+			Destroy(m_goCamFinalPos);
+		}
+
 		GameObject tempCamPos = new GameObject("intro Cam Position");
 		tempCamPos.transform.position = new Vector3(2.275144f, 4.572183f, 9.204364f);
 		tempCamPos.transform.eulerAngles = new Vector3(7.367968f, 182.8124f, 0.3609536f);
@@ -171,7 +179,9 @@ public class TbChefGame : TbBasicEvent
 	private void LoadAudio()
 	{
 		// Slot order matters: 0 throw, 1 split, 2 cry, 3 fall. StartStage and SplitSuccess use
-		// these indexes.
+		// these indexes. A restart replaces the sources the last call made.
+		foreach(AudioSource oldSrc in m_audioSrcArry)
+			if(oldSrc) Destroy(oldSrc.gameObject);
 		AudioClip newClip = Resources.Load("Audio/EFX/EFX_32") as AudioClip;
 		GameObject goAudio = transform.Find("Audio").gameObject;
 		GameObject child = new GameObject("throw");
