@@ -102,10 +102,10 @@ public class TbAlice : TbBasicMover {
     public override void Init()
     {
         base.Init();
-        // Infinite sentinels until a run sets the start time or accumulated time. Adding a section
-        // time to negative infinity leaves it unchanged.
-        m_fStartTime = float.PositiveInfinity;
-        m_fTotalAccumTime = float.NegativeInfinity;
+        // Both start at 0 until a run sets the start time or accumulated time, so that adding
+        // section times gives a usable total.
+        m_fStartTime = 0.0f;
+        m_fTotalAccumTime = 0.0f;
         m_bFinished = true;
         m_sectionData = new List<TbSectionData>();
         m_strMotion = m_strPrevMotion = "idle";
@@ -454,8 +454,8 @@ public class TbAlice : TbBasicMover {
         }
         m_sectionData.Clear();
         m_iSectionCount = 0;
-        // The negative-infinity sentinel marks that no section time has been accumulated.
-        m_fTotalAccumTime = float.NegativeInfinity;
+        // No section time has been accumulated: the total starts again from the start time.
+        m_fTotalAccumTime = m_fStartTime;
 	}
 	
 	public void RecreateSequencMesh()

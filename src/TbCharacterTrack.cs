@@ -155,7 +155,8 @@ public class TbCharacterTrack : TbTimeTrack
 		float endTime = 0.0f;
 		
 		Vector3 tmpCamTrackPos = m_camSection.transform.position;
-		// The section camera is moved to the timeline's origin x before projecting.
+		// The section camera is moved to the timeline's origin x before projecting, and put back
+		// after.
 		m_camSection.transform.position = new Vector3( m_timelineManager.CamSectionOriginPos.x, m_camSection.transform.position.y, m_camSection.transform.position.z );
 		
 		for(int i = 0; i < sectionData.Count; ++i)
@@ -207,5 +208,6 @@ public class TbCharacterTrack : TbTimeTrack
 			}
 			startTime = endTime;
 		}
+		m_camSection.transform.position = tmpCamTrackPos;
 	}
 }

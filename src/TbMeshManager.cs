@@ -56,7 +56,7 @@ public class TbMeshManager : TbBasic
         origin.y = origin.y + 0.01f;
         m_curMeshScrt.transform.position = origin;
         // Setting parent keeps the world position just set, so origin stays a world coordinate.
-        m_curMeshScrt.transform.parent = this.transform;
+        m_goCurObject.transform.parent = this.transform;
 
         return m_goCurObject;
     }
@@ -80,7 +80,7 @@ public class TbMeshManager : TbBasic
 
         origin.y = origin.y + 0.01f;
         m_curMeshScrt.transform.position = origin;
-        m_curMeshScrt.transform.parent = this.transform;
+        m_goCurObject.transform.parent = this.transform;
 
         return m_goCurObject;
     }
@@ -103,7 +103,7 @@ public class TbMeshManager : TbBasic
 
         origin.y = origin.y + 0.01f;
         m_curMeshScrt.transform.position = origin;
-        m_curMeshScrt.transform.parent = this.transform;
+        m_goCurObject.transform.parent = this.transform;
 
         return m_goCurObject;
     }
@@ -137,7 +137,7 @@ public class TbMeshManager : TbBasic
             m_curMeshScrt.SetVerticalMesh(positionArray, iStart, iEnd, fHeight, color, twoFace);
 
             m_curMeshScrt.transform.position = origin;
-            m_curMeshScrt.transform.parent = this.transform;
+            m_goCurObject.transform.parent = this.transform;
         }
 
         return m_curMeshScrt;
@@ -170,7 +170,7 @@ public class TbMeshManager : TbBasic
             m_curMeshScrt.SetVerticalMesh(positionArray, iStart, iEnd, fHeight, color, twoFace);
 
             m_curMeshScrt.transform.position = origin;
-            m_curMeshScrt.transform.parent = this.transform;
+            m_goCurObject.transform.parent = this.transform;
         }
 
         return m_curMeshScrt;
@@ -202,7 +202,7 @@ public class TbMeshManager : TbBasic
             m_curMeshScrt.SetVerticalMesh(positionArray, iStart, iEnd, fHeight, color, twoFace);
 
             m_curMeshScrt.transform.position = origin;
-            m_curMeshScrt.transform.parent = this.transform;
+            m_goCurObject.transform.parent = this.transform;
         }
 
         return m_curMeshScrt;
@@ -224,6 +224,9 @@ public class TbMeshManager : TbBasic
     /// </summary>
     public void Reset()
     {
+        // The engine may send Reset before Start or Init has made the list.
+        if (m_goMeshList == null)
+            return;
         GameObject curGameObj;
         for (int i = 0; i < m_goMeshList.Count; i++)
         {

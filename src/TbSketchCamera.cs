@@ -138,6 +138,11 @@ public class TbSketchCamera : TbBasic
 			m_vCameraSplineArray[2].Set(m_vCameraPathArray[nStart + 2].x, m_vCameraPathArray[nStart + 2].y, m_vCameraPathArray[nStart + 2].z);
 			m_vCameraSplineArray[3].Set(m_vCameraPathArray[nStart + 3].x, m_vCameraPathArray[nStart + 3].y, m_vCameraPathArray[nStart + 3].z);
 
+			m_vTargetSplineArray[0].Set(m_vTargetPathArray[nStart].x, m_vTargetPathArray[nStart].y, m_vTargetPathArray[nStart].z);
+			m_vTargetSplineArray[1].Set(m_vTargetPathArray[nStart + 1].x, m_vTargetPathArray[nStart + 1].y, m_vTargetPathArray[nStart + 1].z);
+			m_vTargetSplineArray[2].Set(m_vTargetPathArray[nStart + 2].x, m_vTargetPathArray[nStart + 2].y, m_vTargetPathArray[nStart + 2].z);
+			m_vTargetSplineArray[3].Set(m_vTargetPathArray[nStart + 3].x, m_vTargetPathArray[nStart + 3].y, m_vTargetPathArray[nStart + 3].z);
+
 			Vector3 vUp = m_sketchObj.m_rotation * Vector3.up;
 
 			TbCalcSpline.CalcBSpline(m_vCameraSplineArray, out m_vCameraPos, 0.0f);
@@ -261,7 +266,7 @@ public class TbSketchCamera : TbBasic
 
 		m_camera.transform.position = m_vCameraPos + vDiff.normalized * 2.5f + m_vOriginPos;
 
-		m_camera.transform.LookAt(m_vTargetPos + m_vOriginPos, Vector3.up);
+		m_camera.transform.LookAt(m_vTargetPos + m_vOriginPos, vUp);
 
 		m_fCameraTime = m_fCameraTime + fDt;
 	}

@@ -144,8 +144,8 @@ public class TbSketchObject : TbBasic {
     }
 
     /// <summary>
-    /// Empties the display but keeps the point list. Resetting the flag and rotation lets the next
-    /// Localize run again from identity.
+    /// Empties the display but keeps the point list, put back in world coordinates. Resetting the
+    /// flag and rotation lets the next Localize run again from identity.
     /// </summary>
     public void ClearLine()
     {
@@ -162,6 +162,8 @@ public class TbSketchObject : TbBasic {
             m_goMesh = null;
         }
 
+        if (m_bLocalized)
+            for (int i = 0; i < m_vDrawPositionList.Count; i++) m_vDrawPositionList[i] += m_vOriginPos;
         m_bLocalized = false;
         m_rotation = Quaternion.identity;
     }
@@ -452,6 +454,7 @@ public class TbSketchObject : TbBasic {
     {
         for (int i = 0; i < m_vDrawPositionList.Count; i++) m_vDrawPositionList[i] = quat * m_vDrawPositionList[i];
 
-        CreateLine(m_vDrawPositionList, m_vDrawPositionList.Count, m_vOriginPos + new Vector3(0, 0.02f, 0));
+        if (bDrawLine)
+            CreateLine(m_vDrawPositionList, m_vDrawPositionList.Count, m_vOriginPos + new Vector3(0, 0.02f, 0));
     }
 }

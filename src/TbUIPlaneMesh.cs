@@ -141,6 +141,7 @@ public class TbUIPlaneMesh : MonoBehaviour {
 		else
 		{
 			m_mesh.Clear();
+			Destroy(m_mesh);
 			m_mesh = new Mesh();
 			m_mesh.subMeshCount = 1;
 			m_meshFilter.mesh = null;
@@ -154,12 +155,14 @@ public class TbUIPlaneMesh : MonoBehaviour {
 
 		float fCenterXToGo = (rightBottom.x + leftTop.x) * 0.5f;
 		float fCenterYYoGo = (leftTop.y + rightBottom.y) * 0.5f;
+		float fCenterZToGo = leftTop.z;
 		float fWidth = rightBottom.x - leftTop.x;
 		float fHeight = leftTop.y - rightBottom.y;
 				
-		leftTop = new Vector3(-fWidth * 0.5f, fHeight * 0.5f, leftTop.z);
-		rightBottom = new Vector3(fWidth * 0.5f, -fHeight * 0.5f, rightBottom.z);
-		// Taken from the recentred corners, so the centre is (0, 0, z) and the top centre (0,
+		// The depth goes to the transform alone, so the corners are built at z 0.
+		leftTop = new Vector3(-fWidth * 0.5f, fHeight * 0.5f, 0.0f);
+		rightBottom = new Vector3(fWidth * 0.5f, -fHeight * 0.5f, rightBottom.z - fCenterZToGo);
+		// Taken from the recentred corners, so the centre is (0, 0, 0) and the top centre (0,
 		// fHeight / 2).
 		CalcCenter(leftTop, rightBottom);
 		CalcTopCenter(leftTop, rightBottom);
@@ -211,7 +214,7 @@ public class TbUIPlaneMesh : MonoBehaviour {
 				
 		this.renderer.enabled = true;
 		
-		this.transform.position = new Vector3(fCenterXToGo, fCenterYYoGo, leftTop.z);
+		this.transform.position = new Vector3(fCenterXToGo, fCenterYYoGo, fCenterZToGo);
 	}
 	
 	private IEnumerator WaitForInitialize(Vector3 leftTop, Vector3 rightBottom, Color color, Texture texture)
@@ -228,6 +231,7 @@ public class TbUIPlaneMesh : MonoBehaviour {
 		else
 		{
 			m_mesh.Clear();
+			Destroy(m_mesh);
 			m_mesh = new Mesh();
 			m_mesh.subMeshCount = 1;
 			m_meshFilter.mesh = null;

@@ -229,4 +229,85 @@ public class SketchTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void SectionTimesCountFromAliceStartTime()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			// A first path: its idle bar starts the ruler at x 100, the timeline's time 0.
+			player.Execute("drag 400 300 600 350 900 300");
+			player.Step();
+			TbAlice alice = (TbAlice)World.CharacterManager.CurCharacter;
+			TbUIManager ui = World.UIManager;
+			Bounds bar = ui.SectionLayerRoot.transform.Find("SectionContainer").GetChild(0).renderer.bounds;
+			Assert.Equal(0f, alice.StartTime);
+			Assert.Equal(100f, ui.SectionCamera.WorldToScreenPoint(bar.min).x, 1);
+
+			// Running it (key Z), a gesture (key G) opens a section on the way and a tap closes the one running: the
+			// closed section's time is added up from the start time.
+			player.Execute("key Z");
+			player.Wait(1f);
+			player.Execute("key G");
+			Gesture(player, Walk);
+			player.Execute("tap 640 400");
+			Assert.Equal(2, alice.m_sectionData.Count);
+			Assert.Equal(TbMotionInfo.GetSectionTime(alice.m_sectionData[0], alice), alice.m_fTotalAccumTime, 3);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void GestureModeSeesThroughWhatStandsBetweenTheSketchCameraAndThePath()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			player.Execute("drag 400 300 600 350 900 300");
+			TbSketchObject path = World.SketchManager.m_curSketchObjScrt;
+			// A rock of the scene on the line from the path's first camera target out to its camera, 4 away.
+			Vector3[] cam, target;
+			path.CreateCameraPath(path.m_vDrawPositionList, out cam, out target);
+			Vector3 at = path.m_vOriginPos + target[1] + (cam[1] - target[1]).normalized * 4f;
+			GameObject rock = new GameObject("Rock", typeof(BoxCollider), typeof(MeshRenderer));
+			rock.layer = LayerMask.NameToLayer("SceneLayer");
+			rock.transform.position = new Vector3(at.x, 0.1f, at.z);
+			rock.transform.localScale = Vector3.one * 0.2f;
+
+			player.Execute("key V");
+			Assert.Contains(rock, World.SketchManager.m_sketchCameraScrt.m_hiddenObjectList);
+			Assert.Equal(0.4f, rock.renderer.material.color.a);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void APathsStripsGoWholeAndItsLineClearedKeepsItsPlace()
+	{
+		using (GamePlayer player = OpenPage9())
+		{
+			player.Execute("drag 100 300 400 350 700 250 1000 350 1200 300");
+			TbSketchObject path = World.SketchManager.m_curSketchObjScrt;
+			// A strip from a prefab whose mesh is its child goes with its object.
+			TbMeshManager meshes = World.MeshManager;
+			meshes.m_goPrefab = Host.Prefab(() =>
+			{
+				GameObject root = new GameObject("Strip");
+				new GameObject("StripMesh", typeof(TbMesh)).transform.parent = root.transform;
+				return root;
+			});
+			GameObject strip = meshes.CreatePlaneMesh(path.m_vArray, 0, 5, Color.red, path.m_vOriginPos);
+			TbMesh mesh = meshes.m_curMeshScrt;
+			meshes.DeleteMesh(strip);
+			meshes.m_goPrefab = null;
+			player.Step();
+			Assert.True(mesh == null);
+
+			// A path's line cleared and made again keeps the path where it was.
+			Vector3 origin = path.m_vOriginPos;
+			path.ClearLine();
+			path.Localize();
+			Assert.Equal(origin, path.m_vOriginPos);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }

@@ -131,6 +131,9 @@ public class TitleMapTests
 			Assert.Equal(2, map.SelectedPage);
 			Assert.Equal(2, GameObject.Find("0").transform.Cast<Transform>().Count(t => t.name == "mushroom"));
 			Assert.Equal(0, GameObject.Find("1").transform.Cast<Transform>().Count(t => t.name == "mushroom"));
+			// The page buttons lie 1 before the map's camera, as laid out, in front of the map 2.8 away.
+			Camera cam = GameObject.Find("2DScene Camera").camera;
+			Assert.Equal(1f, cam.WorldToViewportPoint(GameObject.Find("0").renderer.bounds.center).z, 3);
 			player.Execute("tap 3");
 			Assert.Equal(2, map.SelectedPage);
 			// A first tap selects a page, a second goes there.
