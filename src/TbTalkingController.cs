@@ -30,10 +30,11 @@ public class TbTalkingController : MonoBehaviour
 		}
 		else
 		{
-			// This retries every frame while the list is empty. It appends without clearing, so
-			// each re-init adds the characters again.
+			// This retries every frame while the list is empty. Each re-init rebuilds the list
+			// from the page's current start points.
 			if( !m_bInitTalks || m_talkingList.Count == 0)
 			{
+				m_talkingList.Clear();
 				for( int i=0; i< m_curPage.m_startPointList.Count; i++)
 				{
 					TbCharacterTalk talk = m_curPage.m_startPointList[i].m_character.GetComponent<TbCharacterTalk>();
@@ -95,8 +96,8 @@ public class TbTalkingController : MonoBehaviour
 		Debug.Log("m_talkingList Count : " + m_talkingList.Count);
 		Debug.Log("m_someOne talking : " + m_bSomeoneTalking);
 		
-		// If nobody is talking, start at once. Otherwise the new talk starts only inside the loop,
-		// once for each character found talking. If none is found, it does not start at all.
+		// If nobody is talking, start at once. Otherwise every listed character found talking is
+		// stopped first, and the new talk starts once, whether or not one was found.
 		if( !m_bSomeoneTalking)
 		{			
 			m_bSomeoneTalking = true;
@@ -116,16 +117,17 @@ public class TbTalkingController : MonoBehaviour
 					curTalik.StopTalk();
 					
 					Debug.Log("Stop & Start");
-					talk.SetMessage(m_curWayPoint.m_strText);
-					talk.StartTalk();
 				}
 			}
+			talk.SetMessage(m_curWayPoint.m_strText);
+			talk.StartTalk();
 		}
 	}
 
 	public void EndTalking( TbCharacterTalk talk)
 	{
-		// The busy flag is cleared only when the given talk is in the list.
+		// The busy flag is cleared when the given talk is in the list, and also when it is not (the
+		// list may be empty or rebuilt, or the talk may belong to an earlier story event).
 		foreach( TbCharacterTalk curTalk in m_talkingList)
 		{
 			if( talk == curTalk)
@@ -136,6 +138,12 @@ public class TbTalkingController : MonoBehaviour
 				curTalk.TalkContinue = false;
 				talk.StopTalk();
 			}
+		}
+		if( !m_talkingList.Contains( talk))
+		{
+			m_bSomeoneTalking = false;
+			talk.TalkContinue = false;
+			talk.StopTalk();
 		}
 	}
 
