@@ -279,7 +279,7 @@ public class TbMediaArtObject : MonoBehaviour
 				}
 
 				// The sound index follows the particle index, so each particle plays its matching
-				// clip.
+				// clip. A particle past the last clip plays none.
 				if( m_soundSrcArry != null )
 				{
 					if( m_soundSrcArry.Length > 0 )
@@ -289,7 +289,7 @@ public class TbMediaArtObject : MonoBehaviour
 							iCurIndex = 0;
 						}
 
-						if( m_soundSrcArry[iCurIndex] != null )
+						if( iCurIndex < m_soundSrcArry.Length && m_soundSrcArry[iCurIndex] != null )
 						{
 							m_soundSrcArry[iCurIndex].Play();
 						}
@@ -354,7 +354,7 @@ public class TbMediaArtObject : MonoBehaviour
 			m_anime[m_animeClip.name].speed = 1.0f;
 			m_bAnimeForward = true;
 			m_bAnimeReverse = false;
-			m_anime.Play();
+			m_anime.Play( m_animeClip.name );
 		}
 	}
 
