@@ -44,8 +44,9 @@ public class TbNPCStartPoint : MonoBehaviour
 	//=================
 	public void CreateStartPointCharacter ()
 	{
-		// The manager may hand back a reused pooled character, so per-page pose and scale are
-		// reapplied here. Page 2 gets a falling pose tilted 15 degrees, and page 7 is scaled 3x.
+		// The manager may hand back a reused pooled character, so pose and scale are reset and the
+		// per-page ones reapplied here. Page 2 gets a falling pose tilted 15 degrees, and page 7 is
+		// scaled 3x.
 		m_character = TbWorldManager.WorldManager.CharacterManager.CreateNPCCharacter (m_iCharacterID) as TbNPCharacter;  //NPC Character 생성!
 		// Returns this component, so the character can report waypoint changes back here.
 		m_character.m_StartPoint = transform.GetComponent<TbNPCStartPoint> (); //자신을 넘겨줌...
@@ -54,6 +55,8 @@ public class TbNPCStartPoint : MonoBehaviour
 			m_character.transform.parent.gameObject.SetActive(m_bOnVisibleCharAtStart);
 		}
 		m_tail = null;
+		m_character.transform.localRotation = Quaternion.identity;
+		m_character.transform.localScale = Vector3.one;
 
 		if (TbWorldManager.WorldManager.BookManager.CurPage == 2) {
 			m_character.SetAnimation("falling", 1f, false);

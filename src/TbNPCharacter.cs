@@ -230,6 +230,7 @@ public class TbNPCharacter : TbCharacter
 	
 	public override void SetMoveMotionSpeed(float fSpeed)  {
 		string motionName =  string.Empty;
+		float fMotionSpeed = 1f;
 		// Below 0 is idle, 0 up to 0.5 is walk, and 0.5 or more is run.
 		if( fSpeed < 0 ) {
 			motionName = "idle";
@@ -238,13 +239,13 @@ public class TbNPCharacter : TbCharacter
 		} else {
 			motionName = "run";
 			if( gameObject.name == "alice" || gameObject.name == "Eagle_idle" ) {
-				animation[motionName].speed = 1.25f;	
+				fMotionSpeed = 1.25f;	
 			}
 		}
 		
 		// While a jump is in progress, the move clip is held back so the jump plays out.
 		if( m_bJumpByInput == false ) {
-			SetAnimation(motionName);
+			SetAnimation(motionName, fMotionSpeed);
 		}
 	}
 		
@@ -373,6 +374,10 @@ public class TbNPCharacter : TbCharacter
 		if( WorldManager.BookManager.CurPage == 4 ) {
 			string strTmp = other.name;
 			TbCaucusPlayers cp = transform.GetComponent("TbCaucusPlayers") as TbCaucusPlayers;
+			
+			if( cp == null ) {
+				return ;
+			} 
 			
 			if( strTmp.Contains("Puddle") ) {
 
