@@ -78,6 +78,8 @@ public class TbIllustButton : MonoBehaviour {
 			//we want to make this active..when it is active already..no matter
 			if (bActive)
 			{
+				// A hide asked for during the tap flash is called off.
+				m_bDeactive = false;
 				this.gameObject.SetActive(true);
 			}
 			//the object is active, but we want it not to be active!

@@ -259,9 +259,10 @@ public class TbIllustEffector : MonoBehaviour {
 					// fading
 					float fAlpha = 1.0f - (m_fAccTime / m_fEffectDuration);
 
-					// Finishes once alpha drops below 0.001, then writes exactly 0. For example,
-					// 1.5 s into a 2 s fade gives alpha 0.25.
-					if (fAlpha < 0.001f)
+					// Finishes once alpha drops below 0.001, or at once with zero duration (the
+					// division gives NaN), then writes exactly 0. For example, 1.5 s into a 2 s fade
+					// gives alpha 0.25.
+					if (fAlpha < 0.001f ||  m_fEffectDuration == 0.0f)
 					{
 						if (m_bLoop)
 						{
@@ -502,10 +503,12 @@ public class TbIllustEffector : MonoBehaviour {
 				// s.
 				case ILLUST_EFFECT.STOP:
 				{
-					// This also clears the queue, so effects queued after the STOP are dropped.
+					// This also clears the queue, so effects queued after the STOP are dropped. The
+					// chain flag is read before Initialize clears it.
+					bool bChainedLight = m_bChainedLight;
 					Initialize();
 				
-					if (m_bChainedLight && m_nextEffector)
+					if (bChainedLight && m_nextEffector)
 						m_nextEffector.StartEffect(ILLUST_EFFECT.STOP, 0, false, true);
 					
 					break;
@@ -613,33 +616,29 @@ public class TbIllustEffector : MonoBehaviour {
 					
 					// lerp
 					Color lerpColor = Color.Lerp(colorHigh, colorLow, fRate);
-					// Each renderer's own transform receives this scale and this local position.
+					// This object's own transform receives this scale and this local position, so
+					// its child renderers keep their places under it.
 					Vector3 lerpScale = Vector3.Lerp(lowScale, highScale, fRate);
 					Vector3 lerpPosition = Vector3.Lerp(highPosition, lowPosition, fRate);
-					
+					transform.localScale = lerpScale;
+					transform.localPosition = lerpPosition;
 
 					int numMeshRenderer = m_meshRendererArray.Length;
 					for (int i=0;i<numMeshRenderer;i++)
 					{
 						m_meshRendererArray[i].material.color = lerpColor;
-						m_meshRendererArray[i].transform.localScale = lerpScale;
-						m_meshRendererArray[i].transform.localPosition = lerpPosition;
 					}
 					
 					numMeshRenderer = m_textMeshArray.Length;
 					for (int i=0;i<numMeshRenderer;i++)
 					{
 						m_textMeshArray[i].color = lerpColor;
-						m_textMeshArray[i].transform.localScale = lerpScale;
-						m_textMeshArray[i].transform.localPosition = lerpPosition;
 					}					
 
 					numMeshRenderer = m_skinnedMeshRendererArray.Length;
 					for (int i=0;i<numMeshRenderer;i++)
 					{
 						m_skinnedMeshRendererArray[i].material.color = lerpColor;
-						m_skinnedMeshRendererArray[i].transform.localScale = lerpScale;
-						m_skinnedMeshRendererArray[i].transform.localPosition = lerpPosition;
 					}
 
 					
@@ -677,30 +676,25 @@ public class TbIllustEffector : MonoBehaviour {
 					Color lerpColor = Color.Lerp(colorLow, colorHigh, fRate);
 					Vector3 lerpScale = Vector3.Lerp(lowScale, highScale, fRate);
 					Vector3 lerpPosition = Vector3.Lerp(lowPosition, highPosition, fRate);
-					
+					transform.localScale = lerpScale;
+					transform.localPosition = lerpPosition;
 
 					int numMeshRenderer = m_meshRendererArray.Length;
 					for (int i=0;i<numMeshRenderer;i++)
 					{
 						m_meshRendererArray[i].material.color = lerpColor;
-						m_meshRendererArray[i].transform.localScale = lerpScale;
-						m_meshRendererArray[i].transform.localPosition = lerpPosition;
 					}
 					
 					numMeshRenderer = m_textMeshArray.Length;
 					for (int i=0;i<numMeshRenderer;i++)
 					{
 						m_textMeshArray[i].color = lerpColor;
-						m_textMeshArray[i].transform.localScale = lerpScale;
-						m_textMeshArray[i].transform.localPosition = lerpPosition;
 					}					
 
 					numMeshRenderer = m_skinnedMeshRendererArray.Length;
 					for (int i=0;i<numMeshRenderer;i++)
 					{
 						m_skinnedMeshRendererArray[i].material.color = lerpColor;
-						m_skinnedMeshRendererArray[i].transform.localScale = lerpScale;
-						m_skinnedMeshRendererArray[i].transform.localPosition = lerpPosition;
 					}
 
 					

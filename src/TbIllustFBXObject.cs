@@ -185,6 +185,7 @@ public class TbIllustFBXObject : MonoBehaviour {
 		{
 			m_goFBX.animation.Play(m_strAnimationName);
 			m_bPlaying = true;
+			m_bPlayingTime = 0;
 		}
 
 		

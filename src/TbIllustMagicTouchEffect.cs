@@ -30,11 +30,13 @@ public class TbIllustMagicTouchEffect : MonoBehaviour {
         ParticleSystem particle = Instantiate(m_particle) as ParticleSystem;
         particle.startSize = 0.3f;
         // GetComponentsInChildren includes the root system, so every system in the copy is moved
-        // to the GUI layer and drawn by the camera that renders that layer.
+        // to the GUI layer and drawn by the camera that renders that layer. The child systems
+        // get size 0.5; the root keeps its 0.3.
         foreach (ParticleSystem child in particle.GetComponentsInChildren<ParticleSystem>())
         {
             child.gameObject.layer = LayerMask.NameToLayer("GUI Layer");
-            particle.startSize = 0.5f;
+            if (child != particle)
+                child.startSize = 0.5f;
         }
         particle.transform.parent = this.transform;
         particle.gameObject.layer = LayerMask.NameToLayer("GUI Layer");
