@@ -68,7 +68,7 @@ public class TbObjectControl : MonoBehaviour
 								}
 							}
 							
-							if( m_curWayPoint.m_goGameObjectArry.Length == 0 ) {
+							if( m_curWayPoint.m_goGameObjectArry == null ) {
 								return ;	
 							}
 							

@@ -72,7 +72,7 @@ public class TbTestInput : MonoBehaviour {
 			m_worldManager.BookManager.CurPageScrt.SetReady();
 			Debug.Log( "Start To Play" );
 		}
-		if( Input.GetKeyUp( KeyCode.End ) )
+		if( Input.GetKeyUp( KeyCode.End ) && m_npcCharacter != null )
 		{
 			m_npcCharacter.GetComponent<TbCharacterTalk>().StopTalk();
 		}
