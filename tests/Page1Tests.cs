@@ -218,4 +218,26 @@ public class Page1Tests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void J6_ASunLightOnTheIntrosCaptionLeavesItsPanelAndTextInPlace()
+	{
+		using (GamePlayer player = PlayerRun.OpenPage(1, "1/0/-1/-1/-1/-1/-1/-1/-1/-1"))
+		{
+			// The first caption's effect map (an inspector list) runs SUN_LIGHT on the caption's own effector.
+			TbIllustNarrator narrator = UnityEngine.Object.FindObjectOfType<TbIllustSceneA>().GetComponentsInChildren<TbIllustNarrator>(true)[0];
+			TbIllustEffectMap map = new TbIllustEffectMap { EffectorObject = narrator.GetComponent<TbIllustEffector>(), Effect = ILLUST_EFFECT.SUN_LIGHT, EffectDuration = 0.5f };
+			SceneBuilder.Set(narrator, "m_effectMapList", new System.Collections.Generic.List<TbIllustEffectMap> { map });
+			Assert.True(player.WaitUntil(() => narrator.gameObject.activeSelf, 10f));
+			Transform caption = narrator.transform.Find("Caption"), text = narrator.transform.Find("Text");
+			Vector3 panel = caption.localScale, panelAt = caption.localPosition, textAt = text.localPosition;
+
+			// After the fade-in, the light and its way back (0.5 s each): the panel keeps its size and both their places.
+			player.Wait(1.8f);
+			Assert.Equal(panel, caption.localScale);
+			Assert.Equal(panelAt, caption.localPosition);
+			Assert.Equal(textAt, text.localPosition);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }

@@ -182,4 +182,69 @@ public class StoryTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void TurningThePageEndsTheTalkOfACharacterFromAnEarlierEvent()
+	{
+		using (GamePlayer player = OpenPage(9))
+		{
+			// The rabbit still speaks when the next event starts (as Alice's trigger starts it); the page is turned.
+			TbCharacterTalk rabbit = Npc("Rabbit_Idle").GetComponent<TbCharacterTalk>();
+			Assert.True(player.WaitUntil(() => rabbit.IsTalking, 3f));
+			Page.SetEvent("StoryMove");
+			player.Execute("tap NextPageBtn");
+			Assert.False(rabbit.IsTalking);
+			Assert.Null(Caption);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void OnTheCaucusPageACharacterWithoutARacerPartPassesTheMushroom()
+	{
+		using (GamePlayer player = OpenPage(4))
+		{
+			// The developer key C makes the sister (no TbCaucusPlayers); she is put on the mushroom, then off it.
+			player.Execute("key C");
+			TbNPCharacter sister = World.CharacterManager.m_characterList.OfType<TbNPCharacter>().Last(c => c.m_iCharacterID == 10);
+			sister.transform.parent.position = GameObject.Find("Mushroom_01").transform.position;
+			player.Wait(0.2f);
+			sister.transform.parent.position = new Vector3(0f, 0f, -20f);
+			player.Wait(0.2f);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void APropSoundsOnlyTheParticlesWithAClipAndAHoldPlaysItsClipOverTheModelsOwn()
+	{
+		using (GamePlayer player = OpenPage(3, false))
+		{
+			GameObject fan = GameObject.Find("Fan"), bottle = GameObject.Find("Bottle");
+			Assert.True(player.WaitUntil(() => Page.IsStart, 20f));
+			Assert.True(player.WaitUntil(() => Page.FinishedStory, 20f));
+
+			// The fan sprays three particles in turn but has clips for two: the third sprays without a sound.
+			TbMediaArtObject prop = fan.GetComponent<TbMediaArtObject>();
+			prop.m_bUseConsecutiveParticles = true;
+			prop.m_particleArry = new[] { prop.m_particleArry[0], prop.m_particleArry[1], prop.m_particleArry[0] };
+			for (int i = 0; i < 3; i++)
+			{
+				player.Execute("tap Fan");
+				player.Wait(1.2f);
+			}
+			Assert.Equal(3, fan.transform.Cast<Transform>().Count(t => t.name.EndsWith("(Clone)")));
+			Assert.Empty(Host.Exceptions);
+
+			// The bottle's Animation has a looping idle of the model's own as its default clip: a hold plays the prop's clip.
+			Animation model = bottle.animation;
+			model.AddClip(AnimationClip.Blank("bottle_idle", 1f), "bottle_idle");
+			model.clip = model.GetClip("bottle_idle");
+			AnimationState grow = model["bottle_grow"];
+			Input.SetMousePosition(GamePlayer.ScreenPointOf(bottle));
+			Input.SetMouseButton(0, true);
+			player.Wait(1f);
+			Assert.True(grow.enabled && grow.normalizedTime > 0.4f);
+		}
+	}
 }
