@@ -394,13 +394,13 @@ public class TbAssetManager : MonoBehaviour
             if (m_bLiteVersion)
             {
                 m_progressBar.sliderValue = Mathf.Lerp(m_progressBar.sliderValue, m_iLiteCounting / 10.0f, Time.deltaTime * 10.0f);
-                if (((float)m_iLiteCounting / 10.0f) > 0.99f)
+                if ((m_iLiteCounting / 10.0f) > 0.99f)
                     m_progressBar.sliderValue = 1.0f;
             }
             else
             {
                 m_progressBar.sliderValue = Mathf.Lerp(m_progressBar.sliderValue, (m_iCurIndex + 1) / 43.0f, Time.deltaTime * 10.0f);
-                if (((float)m_iCurIndex / 43.0f) > 0.99f)
+                if ((m_iCurIndex / 43.0f) > 0.99f)
                     m_progressBar.sliderValue = 1.0f;
             }
 		}

@@ -895,7 +895,7 @@ public class TbBookManager : TbBasic
             {
                 GameObject _evtObj              = m_sceneMapObject.transform.FindChild("Event_01").gameObject;
                 
-                TbTutorialGame _evtScrt         = _evtObj.AddComponent<TbTutorialGame>() as TbTutorialGame;
+                TbTutorialGame _evtScrt         = _evtObj.AddComponent<TbTutorialGame>();
                 _evtScrt.m_goEvent              = _evtObj;
 
                 m_curPageScript.m_currentEvent  = _evtScrt;
@@ -917,7 +917,7 @@ public class TbBookManager : TbBasic
             {
                 GameObject _evtObj                  = m_sceneMapObject.transform.FindChild("Event_01"
                     ).gameObject;
-                TbCaucusGame _evtScrt               = _evtObj.AddComponent<TbCaucusGame>() as TbCaucusGame;
+                TbCaucusGame _evtScrt               = _evtObj.AddComponent<TbCaucusGame>();
                 _evtScrt.m_goEvent                  = _evtObj;
 
                 m_curPageScript.m_currentEvent      = _evtScrt;
@@ -929,7 +929,7 @@ public class TbBookManager : TbBasic
             {
                 GameObject _evtObj                  = m_sceneMapObject.transform.FindChild("Event_01").gameObject;
                 
-                TbLarvaGame _evtScrt                = _evtObj.AddComponent<TbLarvaGame>() as TbLarvaGame;
+                TbLarvaGame _evtScrt                = _evtObj.AddComponent<TbLarvaGame>();
                 
                 m_curPageScript.m_currentEvent      = _evtScrt;
                 break;
@@ -939,7 +939,7 @@ public class TbBookManager : TbBasic
             {
                 GameObject _evtObj                  = m_sceneMapObject.transform.FindChild("Event_1").gameObject;
                 
-                TbChefGame _evtScrt                 = _evtObj.AddComponent<TbChefGame>() as TbChefGame;
+                TbChefGame _evtScrt                 = _evtObj.AddComponent<TbChefGame>();
                 
                 m_curPageScript.m_currentEvent      = _evtScrt;
                 break;
@@ -949,7 +949,7 @@ public class TbBookManager : TbBasic
             {
                 GameObject _evtObj                  = m_sceneMapObject.transform.FindChild("Event_1").gameObject;
                 
-                TbCheshireCatGame _evtScrt          = _evtObj.AddComponent<TbCheshireCatGame>() as TbCheshireCatGame;
+                TbCheshireCatGame _evtScrt          = _evtObj.AddComponent<TbCheshireCatGame>();
                 
                 m_curPageScript.m_currentEvent      = _evtScrt;
 
@@ -960,7 +960,7 @@ public class TbBookManager : TbBasic
                 Debug.Log("Croquet game");
             {
                 GameObject _evtObj                  = m_sceneMapObject.transform.FindChild("Event_1").gameObject;
-                TbCroquetGameNew _evtScrt           = _evtObj.AddComponent<TbCroquetGameNew>() as TbCroquetGameNew;
+                TbCroquetGameNew _evtScrt           = _evtObj.AddComponent<TbCroquetGameNew>();
                 
                 m_curPageScript.m_currentEvent      = _evtScrt;
                 break;

@@ -62,7 +62,7 @@ public class TbResourceManager : MonoBehaviour
         m_wonderLandMapResource = goMapResource;
         Debug.Log("SetWonderLandMapResource");
 
-        GameObject goMap = (GameObject)Instantiate(m_wonderLandMapResource) as GameObject;
+        GameObject goMap = (GameObject)Instantiate(m_wonderLandMapResource);
 
 		// The instance name depends on the language flag.
 		goMap.name = m_bIsKorean ? "WonderLandMap" : "WonderLandMap_eng";

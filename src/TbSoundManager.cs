@@ -188,8 +188,8 @@ public class TbSoundManager : TbBasic {
     /// </summary>
     GameObject GetAudioObject()
     {
-        AudioSource audioComponent = (AudioSource)m_audioObjectPoolList[m_iCurAudioObjectPos].GetComponent<AudioSource>();
-        TbSound scriptSoundComponent = (TbSound)m_audioObjectPoolList[m_iCurAudioObjectPos].GetComponent<TbSound>();
+        AudioSource audioComponent = m_audioObjectPoolList[m_iCurAudioObjectPos].GetComponent<AudioSource>();
+        TbSound scriptSoundComponent = m_audioObjectPoolList[m_iCurAudioObjectPos].GetComponent<TbSound>();
 
         int chechEmergencyCount = 1;
         while (audioComponent.isPlaying)
@@ -206,7 +206,7 @@ public class TbSoundManager : TbBasic {
                 break;
             }
             m_iCurAudioObjectPos = (m_iCurAudioObjectPos + 1) % m_audioObjectPoolList.Count;
-            audioComponent = (AudioSource)m_audioObjectPoolList[m_iCurAudioObjectPos].GetComponent<AudioSource>();
+            audioComponent = m_audioObjectPoolList[m_iCurAudioObjectPos].GetComponent<AudioSource>();
         }
 
         // Resets the source so no earlier clip or position carries over.
