@@ -37,7 +37,7 @@ public class TbBasicMover : TbCharacter
 	//============
 	// GET / SET 부분
 	//============
-	public virtual void ConnectSketchObject (TbSketchObject sketchObject, bool bChange = false, int iInitialMotion = 11)
+	public virtual void ConnectSketchObject (TbSketchObject sketchObject, bool bChange = false, int iInitialMotion = (int)TbMotionInfo.MotionIndex.IDLE)
 	{
 	}
 

@@ -126,7 +126,7 @@ public class TbTestInput : MonoBehaviour {
 		if( Input.GetKeyUp( KeyCode.V ) )
 		{
 			m_worldManager.SketchManager.m_sketchCameraScrt.ConnectSketchObject( m_worldManager.SketchManager.m_curSketchObjScrt );
-			((TbBasicMover)m_worldManager.CharacterManager.CurCharacter).ConnectSketchObject(  m_worldManager.SketchManager.m_curSketchObjScrt, false, 11 );
+			((TbBasicMover)m_worldManager.CharacterManager.CurCharacter).ConnectSketchObject(  m_worldManager.SketchManager.m_curSketchObjScrt, false, (int)TbMotionInfo.MotionIndex.IDLE );
 			m_worldManager.CharacterManager.StartCharacterGesture();
 		}
 		if( Input.GetKeyUp( KeyCode.B ) )
@@ -143,7 +143,7 @@ public class TbTestInput : MonoBehaviour {
 			m_worldManager.WorldState = TBWORLD_STATE.TWS_PLAY_MODE;
 			m_worldManager.BookManager.BookState = TBBOOK_STATE.TBS_MOVE;
 			m_worldManager.SketchManager.m_sketchCameraScrt.ConnectSketchObject( m_worldManager.SketchManager.m_curSketchObjScrt );
-			((TbBasicMover)m_worldManager.CharacterManager.CurCharacter).ConnectSketchObject( m_worldManager.SketchManager.m_curSketchObjScrt, false, 7 );
+			((TbBasicMover)m_worldManager.CharacterManager.CurCharacter).ConnectSketchObject( m_worldManager.SketchManager.m_curSketchObjScrt, false, (int)TbMotionInfo.MotionIndex.RUN );
 			((TbBasicMover)m_worldManager.CharacterManager.CurCharacter).StartMove();
 			m_worldManager.SketchManager.SketchState = TBSKETCH_STATE.TSS_IDLE;
 		}
