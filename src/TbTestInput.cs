@@ -22,22 +22,22 @@ public class TbTestInput : MonoBehaviour {
 		// Power gauge test
 		if( powerGauge )
 		{
-			float a;
+			float fGauge;
 			if( bPingPong )
 			{
 				// The gauge sweeps 0 to 1 over 3 seconds, then back down. For example, fTime 1.5
 				// gives 0.5 on either leg.
-				a = fTime / 3.0f;
+				fGauge = fTime / 3.0f;
 			}
 			else
 			{
-				a = 1.0f - fTime / 3.0f;
+				fGauge = 1.0f - fTime / 3.0f;
 			}
-			powerGauge.SetGauge( a );
+			powerGauge.SetGauge( fGauge );
 			fTime += Time.deltaTime;
-			// The direction flips only after a leaves 0..1, so SetGauge gets one value just past
+			// The direction flips only after fGauge leaves 0..1, so SetGauge gets one value just past
 			// the end before the sweep reverses.
-			if( a > 1.0f || a < 0.0f )
+			if( fGauge > 1.0f || fGauge < 0.0f )
 			{
 				bPingPong = !bPingPong;
 				fTime = 0.0f;
