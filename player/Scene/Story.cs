@@ -1,4 +1,4 @@
-// The parts of the 3D pages' story events (J7) and touchable props (J23), used by PageN.cs. A story event is a child of
+// The parts of the 3D pages' story events and touchable props, used by PageN.cs. A story event is a child of
 // the page root named "StoryMove_start", "StoryMove", "StoryMove_sub1".."_sub4" or "StoryMove_end", inactive until
 // TbPage.SetEvent activates it, holding a TbTalkingController (it finds the page as its parent), a
 // TbCameraSceneControl and TbNPCStartPoint children (unrotated, unscaled: their control points' local positions are
