@@ -20,9 +20,8 @@ namespace Player
 		{
 			Camera loadingCamera;
 			GameObject ui = NguiRoot("LoadingUI", "GUI Layer", 6f, out loadingCamera);
-			GameObject go = ui;
-			go.name = "AssetManager";
-			TbAssetManager a = m_assetManager = go.AddComponent<TbAssetManager>();
+			ui.name = "AssetManager";
+			TbAssetManager a = m_assetManager = ui.AddComponent<TbAssetManager>();
 			a.m_strBasePath = m_player.Server.BaseUrl;
 			for (int i = 0; i < a.m_strPageName.Length; i++) a.m_strPageName[i] = PageBundle(i + 1);
 			for (int i = 0; i < a.m_strCharacterName.Length; i++) a.m_strCharacterName[i] = CharacterBundle(i);
@@ -50,7 +49,7 @@ namespace Player
 				Sprite(popup, "Background", Vector3.zero, new Vector2(700f, 400f));
 				Label(popup, "Message", new Vector3(0f, 60f, 0f), text);
 				for (int i = 0; i < buttons.Length; i++)
-					Button(popup, buttons[i].button, new Vector3((i - (buttons.Length - 1) * 0.5f) * 260f, -120f, 0f), new Vector2(220f, 70f), go, buttons[i].function);
+					Button(popup, buttons[i].button, new Vector3((i - (buttons.Length - 1) * 0.5f) * 260f, -120f, 0f), new Vector2(220f, 70f), ui, buttons[i].function);
 				popup.SetActive(false);
 				return popup;
 			}

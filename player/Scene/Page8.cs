@@ -60,10 +60,7 @@ namespace Player
 			netBox.size = new Vector3(8f, 5f, 0.5f);
 			net.SetActive(false);
 			foreach (string effect in new[] { "ball_hit", "ball_bound", "ball_change" })
-			{
-				GameObject fx = Child(ev, effect, typeof(ParticleSystem));
-				fx.SetActive(false);
-			}
+				Child(ev, effect, typeof(ParticleSystem)).SetActive(false);
 			GameObject walking = Child(ev, "walkingHedgehog");
 			Panel(walking).transform.localScale = Vector3.one * 0.2f;
 			Loop(Anim(walking, ("walk", 1f)), "walk");
