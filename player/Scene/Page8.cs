@@ -84,7 +84,7 @@ namespace Player
 				Anim(CharacterBody(index), ("worry", 2f), ("surprise", 2f), ("talk", 2f), ("cheer", 2f));
 		}
 
-		/// <summary>A tagged static box collider (a placeholder quad on its top face).</summary>
+		/// <summary>A tagged static box collider.</summary>
 		private static void Block(GameObject parent, string name, string tag, Vector3 position, Vector3 size)
 		{
 			GameObject go = Child(parent, name, position);
