@@ -119,44 +119,44 @@ namespace Player
 		/// <summary>Runs one typed command.</summary>
 		public void Execute(string line)
 		{
-			string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) return;
-			switch (w[0])
+			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) return;
+			switch (words[0])
 			{
 				case "wait":
-					Wait(Number(w, 1));
+					Wait(Number(words, 1));
 					break;
 				case "tap":
-					if (w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
-						Tap(new Vector2(Number(w, 1), Number(w, 2)));
-					else if (w.Length >= 2)
+					if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+						Tap(new Vector2(Number(words, 1), Number(words, 2)));
+					else if (words.Length >= 2)
 						Tap(line.Trim().Substring(3).Trim());
 					else throw new ArgumentException("tap <x> <y> | tap <object name>");
 					break;
 				case "drag":
-					if (w.Length < 5 || w.Length % 2 == 0) throw new ArgumentException("drag <x1> <y1> <x2> <y2> ...");
+					if (words.Length < 5 || words.Length % 2 == 0) throw new ArgumentException("drag <x1> <y1> <x2> <y2> ...");
 					List<Vector2> pts = new List<Vector2>();
-					for (int i = 1; i < w.Length; i += 2) pts.Add(new Vector2(Number(w, i), Number(w, i + 1)));
+					for (int i = 1; i < words.Length; i += 2) pts.Add(new Vector2(Number(words, i), Number(words, i + 1)));
 					Drag(pts);
 					break;
 				case "key":
 					KeyCode key;
-					if (w.Length != 2 || !Enum.TryParse(w[1], true, out key)) throw new ArgumentException("key <KeyCode>");
+					if (words.Length != 2 || !Enum.TryParse(words[1], true, out key)) throw new ArgumentException("key <KeyCode>");
 					Key(key);
 					break;
 				case "quit":
 					Quit();
 					break;
 				default:
-					throw new ArgumentException("unknown command " + w[0]);
+					throw new ArgumentException("unknown command " + words[0]);
 			}
 		}
 
-		private static float Number(string[] w, int i)
+		private static float Number(string[] words, int i)
 		{
 			float v;
-			if (i >= w.Length || !float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v))
-				throw new ArgumentException(w[0] + ": number expected");
+			if (i >= words.Length || !float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+				throw new ArgumentException(words[0] + ": number expected");
 			return v;
 		}
 

@@ -20,23 +20,23 @@ namespace Player
 
 		public static PlayerOptions Parse(string[] args)
 		{
-			PlayerOptions o = new PlayerOptions();
+			PlayerOptions options = new PlayerOptions();
 			if (args.Length == 0 || Array.IndexOf(Levels, args[0]) < 0) throw new ArgumentException("first argument: a level");
-			o.Level = args[0];
+			options.Level = args[0];
 			for (int i = 1; i < args.Length; i++)
 			{
 				switch (args[i])
 				{
-					case "--offline": o.Reachability = NetworkReachability.NotReachable; break;
-					case "--carrier": o.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork; break;
-					case "--data": o.DataFolder = Value(args, ++i); break;
-					case "--server-version": o.ServerVersion = Value(args, ++i); break;
-					case "--fail-bundle": o.FailingBundle = Value(args, ++i); break;
+					case "--offline": options.Reachability = NetworkReachability.NotReachable; break;
+					case "--carrier": options.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork; break;
+					case "--data": options.DataFolder = Value(args, ++i); break;
+					case "--server-version": options.ServerVersion = Value(args, ++i); break;
+					case "--fail-bundle": options.FailingBundle = Value(args, ++i); break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
 			}
-			if (o.DataFolder == null) o.DataFolder = Path.Combine(".player-data", o.Level);
-			return o;
+			if (options.DataFolder == null) options.DataFolder = Path.Combine(".player-data", options.Level);
+			return options;
 		}
 
 		private static string Value(string[] args, int i)
