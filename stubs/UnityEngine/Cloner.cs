@@ -20,9 +20,7 @@ namespace UnityEngine
 			if (source == null) return original.CloneAsset();
 
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-			List<GameObject> created = new List<GameObject>();
-			GameObject root;
-			root = CopyTree(source.transform, null, map, created);
+			GameObject root = CopyTree(source.transform, null, map);
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
 
@@ -33,7 +31,7 @@ namespace UnityEngine
 			return comp != null ? map[comp] : root;
 		}
 
-		private static GameObject CopyTree(Transform src, Transform parent, Dictionary<Object, Object> map, List<GameObject> created)
+		private static GameObject CopyTree(Transform src, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject s = src.gameObject;
 			GameObject d = new GameObject(s.name);
@@ -51,7 +49,6 @@ namespace UnityEngine
 			dt.m_localScale = src.m_localScale;
 			map[s] = d;
 			map[src] = dt;
-			created.Add(d);
 			foreach (Component c in s.m_components)
 			{
 				if (c is Transform || c.m_destroyed) continue;
@@ -59,7 +56,7 @@ namespace UnityEngine
 				d.Attach(copy);
 				map[c] = copy;
 			}
-			foreach (Transform child in src.m_children) CopyTree(child, dt, map, created);
+			foreach (Transform child in src.m_children) CopyTree(child, dt, map);
 			if (parent == null) d.m_activeSelf = s.m_activeSelf;
 			return d;
 		}
