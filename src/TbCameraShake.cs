@@ -6,10 +6,10 @@ public class TbCameraShake : MonoBehaviour
 	public float m_fShakeIntensity;
 
 	private Vector3 m_vOriginPosition;
-	private Quaternion m_vOriginRotation;
+	private Quaternion m_qOriginRotation;
 
 	private Vector3 m_vPosition;
-	private Quaternion m_vRotation;
+	private Quaternion m_qRotation;
 
 	private float m_fShakeTime;
 	private float m_fTime;
@@ -32,10 +32,10 @@ public class TbCameraShake : MonoBehaviour
 				transform.position = m_vOriginPosition + Random.insideUnitSphere * m_fShakeIntensity;
 				// Each quaternion component gets up to ±0.2 × intensity of noise.
 				transform.rotation = new Quaternion(
-						m_vOriginRotation.x + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f,
-						m_vOriginRotation.y + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f,
-						m_vOriginRotation.z + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f,
-						m_vOriginRotation.w + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f);
+						m_qOriginRotation.x + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f,
+						m_qOriginRotation.y + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f,
+						m_qOriginRotation.z + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f,
+						m_qOriginRotation.w + Random.Range(-m_fShakeIntensity, m_fShakeIntensity) * .2f);
 				m_fShakeIntensity -= m_fShakeDecay;
 			}
 			else
@@ -43,7 +43,7 @@ public class TbCameraShake : MonoBehaviour
 				m_bEnable = false;
 				// Restores the pose captured when Shake was called.
 				transform.position = m_vPosition;
-				transform.rotation = m_vRotation;
+				transform.rotation = m_qRotation;
 			}
 
 			m_fTime += Time.deltaTime;
@@ -57,7 +57,7 @@ public class TbCameraShake : MonoBehaviour
 	public void Shake(float fTime = 0.5f, float fIntensity = 0.2f)
 	{
 		m_vPosition = m_vOriginPosition = transform.position;
-		m_vRotation = m_vOriginRotation = transform.rotation;
+		m_qRotation = m_qOriginRotation = transform.rotation;
 		m_fShakeIntensity = fIntensity;
 		m_fShakeDecay = 0.001f;
 		m_fShakeTime = fTime;

@@ -205,9 +205,9 @@ public class TbEndingCredit : MonoBehaviour {
         gameObject.SetActive(false);
     }
     
-    static int SortByName(Transform go1, Transform go2)
+    static int SortByName(Transform t1, Transform t2)
     {
-        return go1.name.CompareTo(go2.name);
+        return t1.name.CompareTo(t2.name);
     }
 
     /// <summary>

@@ -227,8 +227,8 @@ public class TbUIManager : TbBasic {
 		m_goGameResultSpriteList [(int)GAME_RESULT.FAIL].transform.localScale = new Vector3(Screen.width * (450.0f / ms_baseScreenSize.x), Screen.height * (164.0f / ms_baseScreenSize.y)*ms_fHeightFactor, 1.0f);
 		
 		// 게임 결과 버튼
-		Vector3 goResultButtonScale = new Vector3(Screen.width * (216.0f / ms_baseScreenSize.x), Screen.height * (95.0f / ms_baseScreenSize.y)*ms_fHeightFactor, 1.0f);
-		m_goGameResultBtnList [(int)GAME_RESULT.SUCCESS].transform.FindChild ("Background").localScale = m_goGameResultBtnList[(int)GAME_RESULT.SUCCESS].GetComponent<BoxCollider>().size = m_goGameResultBtnList [(int)GAME_RESULT.FAIL].transform.FindChild ("Background").localScale = m_goGameResultBtnList [(int)GAME_RESULT.FAIL].GetComponent<BoxCollider>().size = goResultButtonScale;
+		Vector3 vResultButtonScale = new Vector3(Screen.width * (216.0f / ms_baseScreenSize.x), Screen.height * (95.0f / ms_baseScreenSize.y)*ms_fHeightFactor, 1.0f);
+		m_goGameResultBtnList [(int)GAME_RESULT.SUCCESS].transform.FindChild ("Background").localScale = m_goGameResultBtnList[(int)GAME_RESULT.SUCCESS].GetComponent<BoxCollider>().size = m_goGameResultBtnList [(int)GAME_RESULT.FAIL].transform.FindChild ("Background").localScale = m_goGameResultBtnList [(int)GAME_RESULT.FAIL].GetComponent<BoxCollider>().size = vResultButtonScale;
 		// Y is measured from the screen centre: (257 - 400)/800 of the height, i.e. -143 at 800
 		// pixels high. FAIL below gives (156 - 400)/800, i.e. -244.
 		m_goGameResultBtnList [(int)GAME_RESULT.SUCCESS].transform.localPosition = new Vector3(Screen.width * (38.0f / ms_baseScreenSize.x), Screen.height * ((257.0f - ms_baseScreenSize.y*0.5f) / ms_baseScreenSize.y), 0.0f);
