@@ -834,9 +834,9 @@ public class TbCameraManager : TbBasic
 		{
 			// The view direction blends from the chord into this segment toward the chord out of
 			// it, which needs four control points in vArray.
-			Quaternion qTest = Quaternion.LookRotation(vArray[2] - vArray[1], Vector3.up);
-			Quaternion qTest2 = Quaternion.LookRotation(vArray[3] - vArray[2], Vector3.up);
-			Quaternion lerpQuat = Quaternion.Slerp(qTest, qTest2, fU);
+			Quaternion qFrom = Quaternion.LookRotation(vArray[2] - vArray[1], Vector3.up);
+			Quaternion qTo = Quaternion.LookRotation(vArray[3] - vArray[2], Vector3.up);
+			Quaternion lerpQuat = Quaternion.Slerp(qFrom, qTo, fU);
 			
 			m_currentCamera.transform.rotation = lerpQuat;
 		}

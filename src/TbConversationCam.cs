@@ -20,16 +20,16 @@ public class TbConversationCam : MonoBehaviour
 	/// </summary>
 	void OnDrawGizmos()
 	{
-		Vector3 lowerLeftBottom = camera.ViewportToWorldPoint(new Vector3(0, 1, 0));
-		Vector3 upperRightBottom = camera.ViewportToWorldPoint(new Vector3(1, 1, 0));
-		Vector3 upperRightTop = camera.ViewportToWorldPoint(new Vector3(1, 0, 0));
-		Vector3 lowerLeftTop = camera.ViewportToWorldPoint(new Vector3(0, 0, 0));
+		Vector3 upperLeft = camera.ViewportToWorldPoint(new Vector3(0, 1, 0));
+		Vector3 upperRight = camera.ViewportToWorldPoint(new Vector3(1, 1, 0));
+		Vector3 lowerRight = camera.ViewportToWorldPoint(new Vector3(1, 0, 0));
+		Vector3 lowerLeft = camera.ViewportToWorldPoint(new Vector3(0, 0, 0));
 		
 		Gizmos.color = Color.red;
 		Vector3 wireCubePos = this.gameObject.transform.position;
 		// The box is centred halfway between the near and far clip distances from the camera.
 		wireCubePos.z += (camera.nearClipPlane + camera.farClipPlane)*0.5f;
-		Gizmos.DrawWireCube(wireCubePos, new Vector3(upperRightBottom.x - lowerLeftBottom.x, upperRightBottom.y - upperRightTop.y, camera.farClipPlane - camera.nearClipPlane));
+		Gizmos.DrawWireCube(wireCubePos, new Vector3(upperRight.x - upperLeft.x, upperRight.y - lowerRight.y, camera.farClipPlane - camera.nearClipPlane));
 		
 	}
 

@@ -179,11 +179,11 @@ public class TbEndingCredit : MonoBehaviour {
         }
 
 		//워터마크 오브젝트
-		Transform transformYes = transformCreditSet.FindChild("credit_zenrolio");
-		if(transformYes)
+		Transform transformWatermark = transformCreditSet.FindChild("credit_zenrolio");
+		if(transformWatermark)
 		{
 			// WATERMARK is read only here, so changing it after init has no effect.
-			transformYes.gameObject.SetActive(WATERMARK == true ? true : false);
+			transformWatermark.gameObject.SetActive(WATERMARK == true ? true : false);
 		}
 
         if (m_goText)

@@ -85,10 +85,10 @@ public class TbWonderLandMap : MonoBehaviour
             {
                 // Before Awake has run, the instance is found by object name, falling back to the
                 // _eng name; one of the two objects must exist.
-                GameObject goBook = GameObject.Find("WonderLandMap");
-                if (goBook == null)
-                    goBook = GameObject.Find("WonderLandMap_eng");
-                ms_wonderLandMap = goBook.GetComponent<TbWonderLandMap>();
+                GameObject goMap = GameObject.Find("WonderLandMap");
+                if (goMap == null)
+                    goMap = GameObject.Find("WonderLandMap_eng");
+                ms_wonderLandMap = goMap.GetComponent<TbWonderLandMap>();
             }
             return ms_wonderLandMap;
         }
