@@ -205,22 +205,22 @@ public class TbCameraManager : TbBasic
 		
 		// Both cameras get the same four effects, disabled, so the Set* toggles find them on
 		// whichever camera is current.
-		DepthOfField34 ddd_c1 = m_goCurrentCameraObj.AddComponent<DepthOfField34>();
+		DepthOfField34 dof_c1 = m_goCurrentCameraObj.AddComponent<DepthOfField34>();
 		GlobalFog gf_c1 = m_goCurrentCameraObj.AddComponent<GlobalFog>();
 		GlowEffect ge_c1 = m_goCurrentCameraObj.AddComponent<GlowEffect>();
 		MotionBlur mb_c1 = m_goCurrentCameraObj.AddComponent<MotionBlur>();
 		mb_c1.enabled = false;
 		ge_c1.enabled = false;
 		gf_c1.enabled = false;
-		ddd_c1.enabled = false;
-		DepthOfField34 ddd_c2 = m_goPrevCameraObj.AddComponent<DepthOfField34>();
+		dof_c1.enabled = false;
+		DepthOfField34 dof_c2 = m_goPrevCameraObj.AddComponent<DepthOfField34>();
 		GlobalFog gf_c2= m_goPrevCameraObj.AddComponent<GlobalFog>();
 		GlowEffect ge_c2 = m_goPrevCameraObj.AddComponent<GlowEffect>();
 		MotionBlur mb_c2 = m_goPrevCameraObj.AddComponent<MotionBlur>();
 		mb_c2.enabled = false;
 		ge_c2.enabled = false;
 		gf_c2.enabled = false;
-		ddd_c2.enabled = false;
+		dof_c2.enabled = false;
 	}
 
 	void Start ()

@@ -154,7 +154,7 @@ public class TbUIPlaneMesh : MonoBehaviour {
 		this.transform.position = new Vector3(0,0,0);
 
 		float fCenterXToGo = (rightBottom.x + leftTop.x) * 0.5f;
-		float fCenterYYoGo = (leftTop.y + rightBottom.y) * 0.5f;
+		float fCenterYToGo = (leftTop.y + rightBottom.y) * 0.5f;
 		float fCenterZToGo = leftTop.z;
 		float fWidth = rightBottom.x - leftTop.x;
 		float fHeight = leftTop.y - rightBottom.y;
@@ -214,7 +214,7 @@ public class TbUIPlaneMesh : MonoBehaviour {
 				
 		this.renderer.enabled = true;
 		
-		this.transform.position = new Vector3(fCenterXToGo, fCenterYYoGo, fCenterZToGo);
+		this.transform.position = new Vector3(fCenterXToGo, fCenterYToGo, fCenterZToGo);
 	}
 	
 	private IEnumerator WaitForInitialize(Vector3 leftTop, Vector3 rightBottom, Color color, Texture texture)
