@@ -343,7 +343,7 @@ public class TbUIPlaneMesh : MonoBehaviour {
 	
 	public Vector2 Size()
 	{
-		if ((bool)m_mesh)
+		if (m_mesh)
 			return m_mesh.bounds.size;
 		
 		return Vector2.zero;
