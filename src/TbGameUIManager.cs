@@ -908,12 +908,12 @@ public class TbGameUIManager : MonoBehaviour
         {
             m_bShowPanel = true;
             goPanel.SetActive(true);
-            goPanel.GetComponent<TbGameUI>().StartFade(1, 0.3f);
+            goPanel.GetComponent<TbGameUI>().StartFade(1, TbGameUI.DEFAULT_FADEDURATIONTIME);
         }
         else
         {
             m_bShowPanel = false;
-            goPanel.GetComponent<TbGameUI>().StartFade(-1, 0.3f);
+            goPanel.GetComponent<TbGameUI>().StartFade(-1, TbGameUI.DEFAULT_FADEDURATIONTIME);
         }
     }
 

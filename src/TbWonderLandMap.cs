@@ -629,7 +629,7 @@ public class TbWonderLandMap : MonoBehaviour
         // x = -29.5, -6.5 and 16.5.
         float fX = vButtonSize.x * (-29.5f / vPivot.x);
         float fY = vButtonSize.y * (-91.0f / vPivot.y);
-        float fXOffset = vButtonSize.x * (23f / vPivot.x);
+        float fXOffset = vButtonSize.x * (vMushroom.x / vPivot.x);
 
         int iMushroom = m_iMushroomCntArray[iIndex];
         if (iMushroom < 0)
