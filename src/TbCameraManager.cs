@@ -836,18 +836,14 @@ public class TbCameraManager : TbBasic
 			// it, which needs four control points in vArray.
 			Quaternion qFrom = Quaternion.LookRotation(vArray[2] - vArray[1], Vector3.up);
 			Quaternion qTo = Quaternion.LookRotation(vArray[3] - vArray[2], Vector3.up);
-			Quaternion lerpQuat = Quaternion.Slerp(qFrom, qTo, fU);
-			
-			m_currentCamera.transform.rotation = lerpQuat;
+			m_currentCamera.transform.rotation = Quaternion.Slerp(qFrom, qTo, fU);
 		}
 		else if (mode == CAMERA_MODE.TARGET)
 		{
 			if(m_goTarget != null)
 			{
 				Quaternion wantedRotation = Quaternion.LookRotation(m_goTarget.transform.position - m_currentCamera.transform.position);
-				Quaternion quat = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2f * fSpeed);
-
-				m_currentCamera.transform.rotation = quat;
+				m_currentCamera.transform.rotation = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2f * fSpeed);
 			}
 		}
 
@@ -899,8 +895,7 @@ public class TbCameraManager : TbBasic
 		m_currentCamera.transform.position = Vector3.Lerp(m_currentCamera.transform.position, vPos, Time.deltaTime * fSpeed);
 
 		Quaternion wantedRotation = Quaternion.LookRotation(goTarget.transform.position - m_currentCamera.transform.position);
-		Quaternion quat = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * fSpeed);
-		m_currentCamera.transform.rotation = quat;
+		m_currentCamera.transform.rotation = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * fSpeed);
 	}
 
 	/// <summary>
@@ -971,8 +966,7 @@ public class TbCameraManager : TbBasic
 			}
 
 			Quaternion wantedRotation = Quaternion.LookRotation(m_goTarget.transform.position - m_currentCamera.transform.position);
-			Quaternion quat = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2 * fSpeed);
-			m_currentCamera.transform.rotation = quat;
+			m_currentCamera.transform.rotation = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2 * fSpeed);
 		}
 	}
 	#endregion
