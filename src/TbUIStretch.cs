@@ -31,11 +31,11 @@ public class TbUIStretch : MonoBehaviour {
 	/// </summary>
 	void Stretch() {
 		m_bInit = true;
-		Vector3 vLocalPos = m_UIManager.UICamera.ViewportToWorldPoint(m_centerPos);
+		Vector3 vWorldPos = m_UIManager.UICamera.ViewportToWorldPoint(m_centerPos);
 		Vector3 vLeftTop = m_UIManager.UICamera.ViewportToScreenPoint(m_leftTop);
 		Vector3 vRightBottom = m_UIManager.UICamera.ViewportToScreenPoint(m_rightBottom);
 		
-		this.gameObject.transform.position = new Vector3(vLocalPos.x, vLocalPos.y, this.gameObject.transform.position.z);
+		this.gameObject.transform.position = new Vector3(vWorldPos.x, vWorldPos.y, this.gameObject.transform.position.z);
 		this.gameObject.transform.localScale = new Vector3(vRightBottom.x - vLeftTop.x, vLeftTop.y - vRightBottom.y, this.gameObject.transform.localScale.z);
 		
 		if( m_bResizeCollider )
