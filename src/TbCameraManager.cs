@@ -205,22 +205,22 @@ public class TbCameraManager : TbBasic
 		
 		// Both cameras get the same four effects, disabled, so the Set* toggles find them on
 		// whichever camera is current.
-		DepthOfField34 ddd_c1 = m_goCurrentCameraObj.AddComponent<DepthOfField34>();
+		DepthOfField34 dof_c1 = m_goCurrentCameraObj.AddComponent<DepthOfField34>();
 		GlobalFog gf_c1 = m_goCurrentCameraObj.AddComponent<GlobalFog>();
 		GlowEffect ge_c1 = m_goCurrentCameraObj.AddComponent<GlowEffect>();
 		MotionBlur mb_c1 = m_goCurrentCameraObj.AddComponent<MotionBlur>();
 		mb_c1.enabled = false;
 		ge_c1.enabled = false;
 		gf_c1.enabled = false;
-		ddd_c1.enabled = false;
-		DepthOfField34 ddd_c2 = m_goPrevCameraObj.AddComponent<DepthOfField34>();
+		dof_c1.enabled = false;
+		DepthOfField34 dof_c2 = m_goPrevCameraObj.AddComponent<DepthOfField34>();
 		GlobalFog gf_c2= m_goPrevCameraObj.AddComponent<GlobalFog>();
 		GlowEffect ge_c2 = m_goPrevCameraObj.AddComponent<GlowEffect>();
 		MotionBlur mb_c2 = m_goPrevCameraObj.AddComponent<MotionBlur>();
 		mb_c2.enabled = false;
 		ge_c2.enabled = false;
 		gf_c2.enabled = false;
-		ddd_c2.enabled = false;
+		dof_c2.enabled = false;
 	}
 
 	void Start ()
@@ -834,20 +834,16 @@ public class TbCameraManager : TbBasic
 		{
 			// The view direction blends from the chord into this segment toward the chord out of
 			// it, which needs four control points in vArray.
-			Quaternion qTest = Quaternion.LookRotation(vArray[2] - vArray[1], Vector3.up);
-			Quaternion qTest2 = Quaternion.LookRotation(vArray[3] - vArray[2], Vector3.up);
-			Quaternion lerpQuat = Quaternion.Slerp(qTest, qTest2, fU);
-			
-			m_currentCamera.transform.rotation = lerpQuat;
+			Quaternion qFrom = Quaternion.LookRotation(vArray[2] - vArray[1], Vector3.up);
+			Quaternion qTo = Quaternion.LookRotation(vArray[3] - vArray[2], Vector3.up);
+			m_currentCamera.transform.rotation = Quaternion.Slerp(qFrom, qTo, fU);
 		}
 		else if (mode == CAMERA_MODE.TARGET)
 		{
 			if(m_goTarget != null)
 			{
 				Quaternion wantedRotation = Quaternion.LookRotation(m_goTarget.transform.position - m_currentCamera.transform.position);
-				Quaternion quat = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2f * fSpeed);
-
-				m_currentCamera.transform.rotation = quat;
+				m_currentCamera.transform.rotation = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2f * fSpeed);
 			}
 		}
 
@@ -899,8 +895,7 @@ public class TbCameraManager : TbBasic
 		m_currentCamera.transform.position = Vector3.Lerp(m_currentCamera.transform.position, vPos, Time.deltaTime * fSpeed);
 
 		Quaternion wantedRotation = Quaternion.LookRotation(goTarget.transform.position - m_currentCamera.transform.position);
-		Quaternion quat = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * fSpeed);
-		m_currentCamera.transform.rotation = quat;
+		m_currentCamera.transform.rotation = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * fSpeed);
 	}
 
 	/// <summary>
@@ -971,8 +966,7 @@ public class TbCameraManager : TbBasic
 			}
 
 			Quaternion wantedRotation = Quaternion.LookRotation(m_goTarget.transform.position - m_currentCamera.transform.position);
-			Quaternion quat = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2 * fSpeed);
-			m_currentCamera.transform.rotation = quat;
+			m_currentCamera.transform.rotation = Quaternion.Slerp(m_currentCamera.transform.rotation, wantedRotation, Time.deltaTime * 2 * fSpeed);
 		}
 	}
 	#endregion

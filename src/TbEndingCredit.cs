@@ -179,11 +179,11 @@ public class TbEndingCredit : MonoBehaviour {
         }
 
 		//워터마크 오브젝트
-		Transform transformYes = transformCreditSet.FindChild("credit_zenrolio");
-		if(transformYes)
+		Transform transformWatermark = transformCreditSet.FindChild("credit_zenrolio");
+		if(transformWatermark)
 		{
 			// WATERMARK is read only here, so changing it after init has no effect.
-			transformYes.gameObject.SetActive(WATERMARK == true ? true : false);
+			transformWatermark.gameObject.SetActive(WATERMARK == true ? true : false);
 		}
 
         if (m_goText)
@@ -205,9 +205,9 @@ public class TbEndingCredit : MonoBehaviour {
         gameObject.SetActive(false);
     }
     
-    static int SortByName(Transform go1, Transform go2)
+    static int SortByName(Transform t1, Transform t2)
     {
-        return go1.name.CompareTo(go2.name);
+        return t1.name.CompareTo(t2.name);
     }
 
     /// <summary>

@@ -85,10 +85,10 @@ public class TbWonderLandMap : MonoBehaviour
             {
                 // Before Awake has run, the instance is found by object name, falling back to the
                 // _eng name; one of the two objects must exist.
-                GameObject goBook = GameObject.Find("WonderLandMap");
-                if (goBook == null)
-                    goBook = GameObject.Find("WonderLandMap_eng");
-                ms_wonderLandMap = goBook.GetComponent<TbWonderLandMap>();
+                GameObject goMap = GameObject.Find("WonderLandMap");
+                if (goMap == null)
+                    goMap = GameObject.Find("WonderLandMap_eng");
+                ms_wonderLandMap = goMap.GetComponent<TbWonderLandMap>();
             }
             return ms_wonderLandMap;
         }
@@ -629,7 +629,7 @@ public class TbWonderLandMap : MonoBehaviour
         // x = -29.5, -6.5 and 16.5.
         float fX = vButtonSize.x * (-29.5f / vPivot.x);
         float fY = vButtonSize.y * (-91.0f / vPivot.y);
-        float fXOffset = vButtonSize.x * (23f / vPivot.x);
+        float fXOffset = vButtonSize.x * (vMushroom.x / vPivot.x);
 
         int iMushroom = m_iMushroomCntArray[iIndex];
         if (iMushroom < 0)
