@@ -40,8 +40,7 @@ public class TbCharacterTrack : TbTimeTrack
 	/// </summary>
 	public override void AddSectionToTimeline()
 	{
-		if (m_character.GetType() != typeof(TbAlice)
-		    && m_character.GetType() != typeof(TbAlice))
+		if (m_character.GetType() != typeof(TbAlice))
 			return;
 		
 		TbAlice alice = (TbAlice)m_character;
