@@ -153,7 +153,7 @@ public class TbCharacterTrack : TbTimeTrack
 		float startTime = alice.StartTime;
 		float endTime = 0.0f;
 		
-		Vector3 tmpCamTrackPos = m_camSection.transform.position;
+		Vector3 camSectionPos = m_camSection.transform.position;
 		// The section camera is moved to the timeline's origin x before projecting, and put back
 		// after.
 		m_camSection.transform.position = new Vector3( m_timelineManager.CamSectionOriginPos.x, m_camSection.transform.position.y, m_camSection.transform.position.z );
@@ -176,14 +176,14 @@ public class TbCharacterTrack : TbTimeTrack
 			leftTopPos  = m_camSection.ScreenToWorldPoint ( leftTopPos );
 			rightBottomPos = m_camSection.ScreenToWorldPoint( rightBottomPos );
 
-			GameObject section1 = new GameObject( "section", typeof(TbTimelineSection) );
-			section1.name = TbMotionInfo.GetMotionString(section.Motion);
+			GameObject goSection = new GameObject( "section", typeof(TbTimelineSection) );
+			goSection.name = TbMotionInfo.GetMotionString(section.Motion);
 			
-			section1.layer = LayerMask.NameToLayer("Section Layer");
-			section1.transform.parent = m_UIManager.SectionLayerRoot.transform.Find("SectionContainer");
-			section1.transform.localScale = new Vector3( section1.transform.localScale.x, section1.transform.localScale.y, 1 );
+			goSection.layer = LayerMask.NameToLayer("Section Layer");
+			goSection.transform.parent = m_UIManager.SectionLayerRoot.transform.Find("SectionContainer");
+			goSection.transform.localScale = new Vector3( goSection.transform.localScale.x, goSection.transform.localScale.y, 1 );
 			
-			TbTimelineSection thisSect = section1.GetComponent<TbTimelineSection>();
+			TbTimelineSection thisSect = goSection.GetComponent<TbTimelineSection>();
 			thisSect.LeftTop = leftTopPos;
 			thisSect.RightBottom = rightBottomPos;
 			thisSect.SetColor(TbMotionInfo.GetMotionColor(section.Motion));
@@ -207,6 +207,6 @@ public class TbCharacterTrack : TbTimeTrack
 			}
 			startTime = endTime;
 		}
-		m_camSection.transform.position = tmpCamTrackPos;
+		m_camSection.transform.position = camSectionPos;
 	}
 }
