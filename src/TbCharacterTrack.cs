@@ -140,8 +140,6 @@ public class TbCharacterTrack : TbTimeTrack
 		
 		TbAlice alice = (TbAlice)m_character;
 		
-		TbTimelineManager timelineManager = m_UIManager.WorldManager.TimelineManager;
-		
 		List<TbSectionData> sectionData = alice.m_sectionData;
 		if ( sectionData.Count == 1 )
 		{
