@@ -171,13 +171,13 @@ public class TbAlice : TbBasicMover {
 			if ( m_bInterpolation )
 			{
                 if (!m_bJumpStop)
-                    animation.CrossFade(TbMotionInfo.GetMotionString(0));
+                    animation.CrossFade(TbMotionInfo.GetMotionString(TbMotionInfo.MotionIndex.STAND));
 			}
 			else
 			{
                 if (motionName != null)
                     animation.CrossFade(motionName);
-                else if (TbMotionInfo.GetMotionType(m_iMotion, m_bMoveForward) == 0) 
+                else if (TbMotionInfo.GetMotionType(m_iMotion, m_bMoveForward) == (int)TbMotionInfo.MotionType.WALK) 
                     animation.CrossFade(TbMotionInfo.GetMotionString(m_iMotion));
 			}
 			m_bInterpolation = !m_bInterpolation;
@@ -646,7 +646,7 @@ public class TbAlice : TbBasicMover {
 				m_bInterpolation = false;
 				m_bFinished = true;
 
-                animation.CrossFade(TbMotionInfo.GetMotionString(0));
+                animation.CrossFade(TbMotionInfo.GetMotionString(TbMotionInfo.MotionIndex.STAND));
 
                 WorldManager.SketchManager.SketchState = TBSKETCH_STATE.TSS_PATH;
 				return;
@@ -665,7 +665,7 @@ public class TbAlice : TbBasicMover {
                 {
                     m_bInterpolation = false;
                     m_bFinished = true;
-                    animation.CrossFade(TbMotionInfo.GetMotionString(0));
+                    animation.CrossFade(TbMotionInfo.GetMotionString(TbMotionInfo.MotionIndex.STAND));
                     return;
                 }
             }

@@ -34,7 +34,7 @@ public static class TbMotionInfo
 
 	/// <summary>
 	/// WALK moves along the path, JUMP runs the jump chain over the section, SPOT plays in place
-	/// for the recorded time. Callers compare with the literals 0 and 1.
+	/// for the recorded time.
 	/// </summary>
 	public enum MotionType
 	{
