@@ -138,7 +138,7 @@ public class TbAlice : TbBasicMover {
                 //check current animation
 				if ( m_bJump )
 				{
-                    if (m_iJumpState == 1)
+                    if (m_iJumpState == (int)TbMotionInfo.JumpState.RUN)
                         animation[m_jumpStateName[m_iJumpState]].speed = m_fJumpingTime / m_fSectionTime;
                     else animation[m_jumpStateName[m_iJumpState]].speed = 1.0f;
 					animation[m_jumpStateName[m_iJumpState]].time = m_fTmpTime;
@@ -360,7 +360,7 @@ public class TbAlice : TbBasicMover {
         // A jump cut short while in the air becomes a jump stop. The rest of the run clip plays at
         // normal speed, the figure lands on the current path point, and the time is pushed past
         // the section end so the walk logic moves on.
-        if (m_bJump && m_iJumpState == 1)
+        if (m_bJump && m_iJumpState == (int)TbMotionInfo.JumpState.RUN)
         {
             animation[m_jumpStateName[1]].speed = 1.0f;
             m_fJumpTmpTime = animation[m_jumpStateName[1]].length - animation[m_jumpStateName[1]].time;
@@ -781,7 +781,7 @@ public class TbAlice : TbBasicMover {
         TbMotionInfo.SetJumpState(iMotion, out m_jumpStateName);
 
         m_fJumpTime = 0;
-        m_iJumpState = 0;
+        m_iJumpState = (int)TbMotionInfo.JumpState.READY;
 
         animation[m_jumpStateName[0]].speed = 1.0f;
         m_fJumpTmpTime = animation[m_jumpStateName[0]].length;
