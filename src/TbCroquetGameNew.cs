@@ -1206,10 +1206,10 @@ public class TbCroquetGameNew : TbBasicEvent
                     // fractions. The needle reports back through the "ButtonHit" message on this
                     // object. m_iStage - 1 passes a zero-based stage.
                     m_protractor.Set(
-                        new Vector3(395f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 447f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // 각도계 CenterPoint(각도계의 중앙축을 중심으로 회전함)
-                        new Vector3(699f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 143f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // NeedleHandle(각도를 조절하기 위해 LineDrag할 때 마우스가 있어야 하는 곳)
-                        new Vector3(910f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 243f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // protractorBgr(각도 표시판) sprite 크기
-                        new Vector3(1078f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 69f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // 각도 바늘(NeedleSprite) 크기
+                        new Vector3(395f / TbUIManager.ms_baseScreenSize.x, 447f / TbUIManager.ms_baseScreenSize.y, 0),       // 각도계 CenterPoint(각도계의 중앙축을 중심으로 회전함)
+                        new Vector3(699f / TbUIManager.ms_baseScreenSize.x, 143f / TbUIManager.ms_baseScreenSize.y, 0),       // NeedleHandle(각도를 조절하기 위해 LineDrag할 때 마우스가 있어야 하는 곳)
+                        new Vector3(910f / TbUIManager.ms_baseScreenSize.x, 243f / TbUIManager.ms_baseScreenSize.y, 0),       // protractorBgr(각도 표시판) sprite 크기
+                        new Vector3(1078f / TbUIManager.ms_baseScreenSize.x, 69f / TbUIManager.ms_baseScreenSize.y, 0),       // 각도 바늘(NeedleSprite) 크기
                         m_iStage - 1,
                         fCircleTime,
                         null,
@@ -1231,10 +1231,10 @@ public class TbCroquetGameNew : TbBasicEvent
                     
 		            // Reports back through "ButtonHit" on this object, like the protractor.
 		            m_powerGauge.Set(
-						new Vector3(1099f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 566f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // PowerGauge CenterPoint(파워 게이지 조절되는 중앙 축)
-			            new Vector3(1225f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 69f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),        // PowerGauge Needle(Handle이 움직이면 NeedleSprite도 이에 따라 움직임), Needle이 중앙 위치해있을 때 power는 0
-						new Vector3(910f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 243f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // powerBgr(파워 게이지 표시판)에 대한 크기
-					    new Vector3(1078f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 69f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // NeedleSprite 크기
+						new Vector3(1099f / TbUIManager.ms_baseScreenSize.x, 566f / TbUIManager.ms_baseScreenSize.y, 0),       // PowerGauge CenterPoint(파워 게이지 조절되는 중앙 축)
+			            new Vector3(1225f / TbUIManager.ms_baseScreenSize.x, 69f / TbUIManager.ms_baseScreenSize.y, 0),        // PowerGauge Needle(Handle이 움직이면 NeedleSprite도 이에 따라 움직임), Needle이 중앙 위치해있을 때 power는 0
+						new Vector3(910f / TbUIManager.ms_baseScreenSize.x, 243f / TbUIManager.ms_baseScreenSize.y, 0),       // powerBgr(파워 게이지 표시판)에 대한 크기
+					    new Vector3(1078f / TbUIManager.ms_baseScreenSize.x, 69f / TbUIManager.ms_baseScreenSize.y, 0),       // NeedleSprite 크기
 					    false,
 					    m_iStage -1,
 					    null,

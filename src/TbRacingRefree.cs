@@ -313,7 +313,7 @@ public partial class TbRacingRefree : TbBasicEvent {
 		// six racers are set.
 		if( m_player != null && m_npc1 != null && m_npc2 != null && m_npc3 != null && m_npc4 != null && m_npc5 != null )
 		{
-			m_curPage = transform.parent.GetComponent<TbPage>( ) as TbPage;
+			m_curPage = transform.parent.GetComponent<TbPage>( );
 			
 			m_bIsPlayingEvent = false;
 			m_bCompleteEvent = false;
