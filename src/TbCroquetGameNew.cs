@@ -1911,38 +1911,38 @@ public class TbCroquetGameNew : TbBasicEvent
 	/// </summary>
 	private void SetProperValue(bool bAngle, bool bPower, int iStage)
     {
-        float failPower1 = 1;
-        float failPower2 = 1;
-        float failPower3 = 1;
-        float failAngle1 = 1;
-        float failAngle2 = 1;
-        float failAngle3 = 1;
+        float fInRangePower = 1;
+        float fOverPower = 1;
+        float fUnderPower = 1;
+        float fInRangeAngle = 1;
+        float fOverAngle = 1;
+        float fUnderAngle = 1;
 
         switch(iStage)
         {
             case 1:
-                failPower1 = 9; 
-                failPower2 = 13;
-                failPower3 = 6;
-                failAngle1 = 55; 
-                failAngle2 = 70;
-                failAngle3 = 15;
+                fInRangePower = 9; 
+                fOverPower = 13;
+                fUnderPower = 6;
+                fInRangeAngle = 55; 
+                fOverAngle = 70;
+                fUnderAngle = 15;
                 break;
             case 2:
-                failPower1 = 11; 
-                failPower2 = 14;
-                failPower3 = 6;
-                failAngle1 = 55; 
-                failAngle2 = 72;
-                failAngle3 = 20;
+                fInRangePower = 11; 
+                fOverPower = 14;
+                fUnderPower = 6;
+                fInRangeAngle = 55; 
+                fOverAngle = 72;
+                fUnderAngle = 20;
                 break;
             case 3:
-                failPower1 = 11; 
-                failPower2 = 14;
-                failPower3 = 6;
-                failAngle1 = 62; 
-                failAngle2 = 72;
-                failAngle3 = 25;
+                fInRangePower = 11; 
+                fOverPower = 14;
+                fUnderPower = 6;
+                fInRangeAngle = 62; 
+                fOverAngle = 72;
+                fUnderAngle = 25;
                 break;
         }
 
@@ -1950,27 +1950,27 @@ public class TbCroquetGameNew : TbBasicEvent
         // ignored on a hit.
         if(bAngle)
         {
-            m_fAngle = failAngle1;
+            m_fAngle = fInRangeAngle;
         }
         else if(m_angleState == CROQUET_HIT_STATE.OVER)
         {
-            m_fAngle = failAngle2;
+            m_fAngle = fOverAngle;
         }
         else
         {   
-             m_fAngle = failAngle3;
+             m_fAngle = fUnderAngle;
         }
         if(bPower)
         {
-            m_fPower = failPower1;
+            m_fPower = fInRangePower;
         }
         else if(m_powerState == CROQUET_HIT_STATE.OVER)
         {
-            m_fPower = failPower2;
+            m_fPower = fOverPower;
         }
         else
         {
-            m_fPower = failPower3;
+            m_fPower = fUnderPower;
         }
 
     }
