@@ -737,19 +737,19 @@ public class TbCroquetGameNew : TbBasicEvent
             m_goNPCList = new List<GameObject>();
             for(int i = 15; i <= 21; i++)
             {
-                int iTemp = 0;
+                int iCharacterID = 0;
                 // Loop indices 15–19 map to IDs 15–19, and 20–21 map to 23–24.
                 if(i<20)
                 {
-                    iTemp = i;
+                    iCharacterID = i;
                 }
                 else
                 {
-                    iTemp = i + 3;
+                    iCharacterID = i + 3;
                 }
-                TbNPCharacter temp = WorldManager.CharacterManager.CreateNPCCharacter(iTemp,false) as TbNPCharacter;
-                temp.transform.localPosition = Vector3.zero;
-                m_goNPCList.Add(temp.transform.parent.gameObject);
+                TbNPCharacter npc = WorldManager.CharacterManager.CreateNPCCharacter(iCharacterID,false) as TbNPCharacter;
+                npc.transform.localPosition = Vector3.zero;
+                m_goNPCList.Add(npc.transform.parent.gameObject);
                 m_bInitNPC = true;
             }
         }
@@ -1864,21 +1864,21 @@ public class TbCroquetGameNew : TbBasicEvent
 
         goEffect.SetActive(true);
         
-        GameObject temp = Instantiate(goEffect) as GameObject;
+        GameObject goClone = Instantiate(goEffect) as GameObject;
         // The tag lets EraseEffect(true) find every clone.
-        temp.tag = "CroquetEffect";
+        goClone.tag = "CroquetEffect";
 		
 		//change effect position
 		if(iHedgeHogState == 3)
 		{
 			// The name lets HEDGEHOG_WALK remove this clone by name.
-			temp.name = "change";
-			temp.transform.position = new Vector3(m_goCurrentHedgehog.transform.position.x,0.6f,m_goCurrentHedgehog.transform.position.z + 0.3f);
+			goClone.name = "change";
+			goClone.transform.position = new Vector3(m_goCurrentHedgehog.transform.position.x,0.6f,m_goCurrentHedgehog.transform.position.z + 0.3f);
 			
 		}
 		else
 		{
-        temp.transform.position = m_goCurrentHedgehog.transform.position;
+        goClone.transform.position = m_goCurrentHedgehog.transform.position;
 		}
         goEffect.SetActive(false);
     }
