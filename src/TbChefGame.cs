@@ -147,10 +147,10 @@ public class TbChefGame : TbBasicEvent
 			Destroy(m_goCamFinalPos);
 		}
 
-		GameObject tempCamPos = new GameObject("intro Cam Position");
-		tempCamPos.transform.position = new Vector3(2.275144f, 4.572183f, 9.204364f);
-		tempCamPos.transform.eulerAngles = new Vector3(7.367968f, 182.8124f, 0.3609536f);
-		tempCamPos.transform.parent = transform.parent;
+		GameObject introPos = new GameObject("intro Cam Position");
+		introPos.transform.position = new Vector3(2.275144f, 4.572183f, 9.204364f);
+		introPos.transform.eulerAngles = new Vector3(7.367968f, 182.8124f, 0.3609536f);
+		introPos.transform.parent = transform.parent;
 
 		GameObject gamePos = new GameObject("Game Cam Position");
 		gamePos.transform.position = new Vector3(-2.963544f, 3.071945f, 0.8199515f);
@@ -164,7 +164,7 @@ public class TbChefGame : TbBasicEvent
 
 		m_mainCam = WorldManager.CameraManager.CurrentCamera;
 		WorldManager.CameraManager.FollowSpeed = 5f;
-		WorldManager.CameraManager.SetTransformForInterpolate(tempCamPos.transform);
+		WorldManager.CameraManager.SetTransformForInterpolate(introPos.transform);
 		WorldManager.CameraManager.CameraState = CAMERA_STATE.INTERPOLATE_TRANSFORM;
 
 		GameObject goObjs = transform.FindChild("Objects").gameObject;
@@ -432,21 +432,21 @@ public class TbChefGame : TbBasicEvent
 		go.GetComponent<Rigidbody>().isKinematic = false;
 		// Speed 7.7 gives (-7.7, 5.775, 0). Then z adds 1.3 for lane -1, 0.5 for lane 1, and 1 for
 		// lane 0.
-		Vector3 temp = new Vector3(-1f, 0.75f, 0f) * fInitSpeed;
+		Vector3 vImpulse = new Vector3(-1f, 0.75f, 0f) * fInitSpeed;
 		if(iPos < 0)
 		{
-			temp += new Vector3(0, 0, 1.3f);
+			vImpulse += new Vector3(0, 0, 1.3f);
 		}
 		else if(iPos > 0)
 		{
-			temp += new Vector3(0, 0, 0.5f);
+			vImpulse += new Vector3(0, 0, 0.5f);
 		}
 		else
 		{
-			temp += new Vector3(0, 0, 1);
+			vImpulse += new Vector3(0, 0, 1);
 		}
 
-		go.GetComponent<Rigidbody>().AddForce(temp, ForceMode.Impulse);
+		go.GetComponent<Rigidbody>().AddForce(vImpulse, ForceMode.Impulse);
 		m_goCurSpawnObj = go;
 	}
 
