@@ -330,13 +330,13 @@ public partial class TbRacingRefree : TbBasicEvent {
 			m_iMaxTurningCount = 2;
 			
 			m_player.transform.parent = m_goEvent.transform;
-			GameObject tempgo = m_goEvent.transform.FindChild( "NPCs" ).gameObject;
+			GameObject goNPCs = m_goEvent.transform.FindChild( "NPCs" ).gameObject;
 			
-			m_npc1Pos = tempgo.transform.FindChild( "Npc1" );
-			m_npc2Pos = tempgo.transform.FindChild( "Npc2" );
-			m_npc3Pos = tempgo.transform.FindChild( "Npc3" );
-			m_npc4Pos = tempgo.transform.FindChild( "Npc4" );
-			m_npc5Pos = tempgo.transform.FindChild( "Npc5" );
+			m_npc1Pos = goNPCs.transform.FindChild( "Npc1" );
+			m_npc2Pos = goNPCs.transform.FindChild( "Npc2" );
+			m_npc3Pos = goNPCs.transform.FindChild( "Npc3" );
+			m_npc4Pos = goNPCs.transform.FindChild( "Npc4" );
+			m_npc5Pos = goNPCs.transform.FindChild( "Npc5" );
 			
 			m_npc1.transform.localPosition = Vector3.zero;
 			m_npc1.transform.localRotation = Quaternion.identity;
@@ -367,37 +367,37 @@ public partial class TbRacingRefree : TbBasicEvent {
 			m_NPC3Scrt = m_npc3Pos.gameObject.AddComponent<TbRacingNPCMove>();
 			m_NPC4Scrt = m_npc4Pos.gameObject.AddComponent<TbRacingNPCMove>();
 			
-			GameObject tempgoPos = m_goEvent.transform.FindChild( "Position" ).gameObject;
+			GameObject goPosition = m_goEvent.transform.FindChild( "Position" ).gameObject;
 			
-			Debug.Log( tempgoPos.name );
-			m_vPlayerLeft = tempgoPos.transform.FindChild( "PosLeft" );
-			m_vPlayerRight = tempgoPos.transform.FindChild( "PosRight" );
-			m_vPlayerMiddle = tempgoPos.transform.FindChild( "PosMiddle" );
+			Debug.Log( goPosition.name );
+			m_vPlayerLeft = goPosition.transform.FindChild( "PosLeft" );
+			m_vPlayerRight = goPosition.transform.FindChild( "PosRight" );
+			m_vPlayerMiddle = goPosition.transform.FindChild( "PosMiddle" );
 			
 			Transform scene4 = transform.parent.FindChild( "Scene_04" );
 			
-			Transform o = scene4.FindChild( "Mushrooms" );
-			int iTemp = o.childCount;
+			Transform obstacleGroup = scene4.FindChild( "Mushrooms" );
+			int iCount = obstacleGroup.childCount;
 			m_transformObstacleList.Clear( );
 			
-			for( int i = 0 ; i < iTemp; i++ )
+			for( int i = 0 ; i < iCount; i++ )
 			{
-				m_transformObstacleList.Add( o.GetChild( i ) );
+				m_transformObstacleList.Add( obstacleGroup.GetChild( i ) );
 			}
 			
-			o = scene4.FindChild( "Puddles" );
+			obstacleGroup = scene4.FindChild( "Puddles" );
 			
-			iTemp = o.childCount;
-			for( int i = 0; i < iTemp; i++ )
+			iCount = obstacleGroup.childCount;
+			for( int i = 0; i < iCount; i++ )
 			{
-				m_transformObstacleList.Add( o.GetChild( i ) );
+				m_transformObstacleList.Add( obstacleGroup.GetChild( i ) );
 			}
 			
-			o = scene4.FindChild( "Stones" );
-			iTemp = o.childCount;
-			for( int i = 0; i < iTemp; i++ )
+			obstacleGroup = scene4.FindChild( "Stones" );
+			iCount = obstacleGroup.childCount;
+			for( int i = 0; i < iCount; i++ )
 			{
-				m_transformObstacleList.Add( o.GetChild( i ) );
+				m_transformObstacleList.Add( obstacleGroup.GetChild( i ) );
 			}
 			
 			// Also set in GameOver before the manual is shown.
@@ -588,8 +588,8 @@ public partial class TbRacingRefree : TbBasicEvent {
 			{
 				// The type is the name up to the first '_', e.g. "Stone_2" gives "Stone". Names
 				// with any other prefix are ignored.
-				string tag = m_transformObstacleList[i].name.Split('_')[0];
-				switch( tag )
+				string strType = m_transformObstacleList[i].name.Split('_')[0];
+				switch( strType )
 				{
 				case "Mushroom":
 					{
