@@ -273,16 +273,16 @@ public class TbCaucusGame : TbBasicEvent
 			// over all five entries, so none may be left null.
 			m_playerScripts = new TbCaucusPlayers[5];
 			
-			TbCaucusPlayers m_playerScrt;
+			TbCaucusPlayers playerScrt;
 			
 			// Alice
-			m_playerScrt = m_alice.gameObject.AddComponent<TbCaucusPlayers>();
-			m_aliceScrt = m_playerScrt;
+			playerScrt = m_alice.gameObject.AddComponent<TbCaucusPlayers>();
+			m_aliceScrt = playerScrt;
 			
-			m_playerScrt.m_iCharacterID = 2;
-			m_playerScrt.Character = m_alice;
+			playerScrt.m_iCharacterID = 2;
+			playerScrt.Character = m_alice;
 			
-			m_playerScripts[0] = m_playerScrt;
+			m_playerScripts[0] = playerScrt;
 			
 			// As a trigger, the collider reports overlaps without pushing bodies apart. With
 			// gravity off the rigidbody does not fall on its own. Alice uses a CapsuleCollider and
@@ -291,67 +291,67 @@ public class TbCaucusGame : TbBasicEvent
 			
 			m_alice.gameObject.GetComponent<Rigidbody>().useGravity = false;
 			
-			m_playerScrt = null;
+			playerScrt = null;
 			// Alice 끝
 			
 			// Rat
-			m_playerScrt = m_rat.gameObject.AddComponent<TbCaucusPlayers>();
+			playerScrt = m_rat.gameObject.AddComponent<TbCaucusPlayers>();
 			
-			m_playerScrt.m_iCharacterID = 5;
-			m_playerScrt.Character = m_rat;
+			playerScrt.m_iCharacterID = 5;
+			playerScrt.Character = m_rat;
 			
-			m_playerScripts[1] = m_playerScrt;
+			m_playerScripts[1] = playerScrt;
 			
 			m_rat.GetComponent<BoxCollider>().isTrigger = true;
 			
 			m_rat.gameObject.GetComponent<Rigidbody>().useGravity = false;
 			
-			m_playerScrt = null;
+			playerScrt = null;
 			// Rat 끝
 		
 			// Eagle
-			m_playerScrt = m_eagle.gameObject.AddComponent<TbCaucusPlayers>();
+			playerScrt = m_eagle.gameObject.AddComponent<TbCaucusPlayers>();
 			
-			m_playerScrt.m_iCharacterID = 6;
-			m_playerScrt.Character = m_eagle;
+			playerScrt.m_iCharacterID = 6;
+			playerScrt.Character = m_eagle;
 			
-			m_playerScripts[2] = m_playerScrt;
+			m_playerScripts[2] = playerScrt;
 			
 			m_eagle.GetComponent<BoxCollider>().isTrigger = true;
 			
 			m_eagle.gameObject.GetComponent<Rigidbody>().useGravity = false;
 			
-			m_playerScrt = null;
+			playerScrt = null;
 			// Eagle 끝
 			
 			// Duck
-			m_playerScrt = m_duck.gameObject.AddComponent<TbCaucusPlayers>();
+			playerScrt = m_duck.gameObject.AddComponent<TbCaucusPlayers>();
 			
-			m_playerScrt.m_iCharacterID = 7;
-			m_playerScrt.Character = m_duck;
+			playerScrt.m_iCharacterID = 7;
+			playerScrt.Character = m_duck;
 			
-			m_playerScripts[3] = m_playerScrt;
+			m_playerScripts[3] = playerScrt;
 			
 			m_duck.GetComponent<BoxCollider>().isTrigger = true;
 			
 			m_duck.gameObject.GetComponent<Rigidbody>().useGravity = false;
 			
-			m_playerScrt = null;
+			playerScrt = null;
 			// Duck 끝
 			
 			// Parrot
-			m_playerScrt = m_parrot.gameObject.AddComponent<TbCaucusPlayers>();
+			playerScrt = m_parrot.gameObject.AddComponent<TbCaucusPlayers>();
 			
-			m_playerScrt.m_iCharacterID = 8;
-			m_playerScrt.Character = m_parrot;
+			playerScrt.m_iCharacterID = 8;
+			playerScrt.Character = m_parrot;
 			
-			m_playerScripts[4] = m_playerScrt;
+			m_playerScripts[4] = playerScrt;
 			
 			m_parrot.GetComponent<BoxCollider>().isTrigger = true;
 			
 			m_parrot.gameObject.GetComponent<Rigidbody>().useGravity = false;
 			
-			m_playerScrt = null;
+			playerScrt = null;
 			// Parrot 끝
 			
 			m_goNoticeNet_1 = transform.FindChild("NoticeNet_1").gameObject;

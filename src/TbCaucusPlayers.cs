@@ -364,9 +364,9 @@ public class TbCaucusPlayers : MonoBehaviour
 	{
 		if (bJump == true)
 		{
-			GameObject goTmp = Instantiate(m_goJumpEffect) as GameObject;
-			goTmp.transform.position = transform.position + Vector3.up * 0.1f;
-			goTmp.SetActive(true);
+			GameObject goJumpClone = Instantiate(m_goJumpEffect) as GameObject;
+			goJumpClone.transform.position = transform.position + Vector3.up * 0.1f;
+			goJumpClone.SetActive(true);
 			m_goDustEffect.SetActive(!bOn);
 		}
 		else
@@ -744,7 +744,7 @@ public class TbCaucusPlayers : MonoBehaviour
 	
 	public float CalcRunningAngle(Vector3 vPos)
 	{
-		float FinalRadian = 0;
+		float fTotalAngle = 0;
 
 		if (m_fPrevRunningAngle != m_fRunningAngle)
 		{
@@ -772,8 +772,8 @@ public class TbCaucusPlayers : MonoBehaviour
 		
 		// Laps plus the current angle give one growing progress value. For example, 2 laps at 90
 		// degrees gives 810.
-		FinalRadian = 360 * m_iTurnningCount + m_fRunningAngle;
-		return FinalRadian;
+		fTotalAngle = 360 * m_iTurnningCount + m_fRunningAngle;
+		return fTotalAngle;
 	}
 	
 	// 점의 판별식.
