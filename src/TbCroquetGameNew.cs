@@ -737,19 +737,19 @@ public class TbCroquetGameNew : TbBasicEvent
             m_goNPCList = new List<GameObject>();
             for(int i = 15; i <= 21; i++)
             {
-                int iTemp = 0;
+                int iCharacterID = 0;
                 // Loop indices 15–19 map to IDs 15–19, and 20–21 map to 23–24.
                 if(i<20)
                 {
-                    iTemp = i;
+                    iCharacterID = i;
                 }
                 else
                 {
-                    iTemp = i + 3;
+                    iCharacterID = i + 3;
                 }
-                TbNPCharacter temp = WorldManager.CharacterManager.CreateNPCCharacter(iTemp,false) as TbNPCharacter;
-                temp.transform.localPosition = Vector3.zero;
-                m_goNPCList.Add(temp.transform.parent.gameObject);
+                TbNPCharacter npc = WorldManager.CharacterManager.CreateNPCCharacter(iCharacterID,false) as TbNPCharacter;
+                npc.transform.localPosition = Vector3.zero;
+                m_goNPCList.Add(npc.transform.parent.gameObject);
                 m_bInitNPC = true;
             }
         }
@@ -1206,10 +1206,10 @@ public class TbCroquetGameNew : TbBasicEvent
                     // fractions. The needle reports back through the "ButtonHit" message on this
                     // object. m_iStage - 1 passes a zero-based stage.
                     m_protractor.Set(
-                        new Vector3(395f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 447f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // 각도계 CenterPoint(각도계의 중앙축을 중심으로 회전함)
-                        new Vector3(699f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 143f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // NeedleHandle(각도를 조절하기 위해 LineDrag할 때 마우스가 있어야 하는 곳)
-                        new Vector3(910f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 243f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // protractorBgr(각도 표시판) sprite 크기
-                        new Vector3(1078f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 69f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // 각도 바늘(NeedleSprite) 크기
+                        new Vector3(395f / TbUIManager.ms_baseScreenSize.x, 447f / TbUIManager.ms_baseScreenSize.y, 0),       // 각도계 CenterPoint(각도계의 중앙축을 중심으로 회전함)
+                        new Vector3(699f / TbUIManager.ms_baseScreenSize.x, 143f / TbUIManager.ms_baseScreenSize.y, 0),       // NeedleHandle(각도를 조절하기 위해 LineDrag할 때 마우스가 있어야 하는 곳)
+                        new Vector3(910f / TbUIManager.ms_baseScreenSize.x, 243f / TbUIManager.ms_baseScreenSize.y, 0),       // protractorBgr(각도 표시판) sprite 크기
+                        new Vector3(1078f / TbUIManager.ms_baseScreenSize.x, 69f / TbUIManager.ms_baseScreenSize.y, 0),       // 각도 바늘(NeedleSprite) 크기
                         m_iStage - 1,
                         fCircleTime,
                         null,
@@ -1231,10 +1231,10 @@ public class TbCroquetGameNew : TbBasicEvent
                     
 		            // Reports back through "ButtonHit" on this object, like the protractor.
 		            m_powerGauge.Set(
-						new Vector3(1099f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 566f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // PowerGauge CenterPoint(파워 게이지 조절되는 중앙 축)
-			            new Vector3(1225f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 69f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),        // PowerGauge Needle(Handle이 움직이면 NeedleSprite도 이에 따라 움직임), Needle이 중앙 위치해있을 때 power는 0
-						new Vector3(910f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 243f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // powerBgr(파워 게이지 표시판)에 대한 크기
-					    new Vector3(1078f / ((Vector2)TbUIManager.ms_baseScreenSize).x, 69f / ((Vector2)TbUIManager.ms_baseScreenSize).y, 0),       // NeedleSprite 크기
+						new Vector3(1099f / TbUIManager.ms_baseScreenSize.x, 566f / TbUIManager.ms_baseScreenSize.y, 0),       // PowerGauge CenterPoint(파워 게이지 조절되는 중앙 축)
+			            new Vector3(1225f / TbUIManager.ms_baseScreenSize.x, 69f / TbUIManager.ms_baseScreenSize.y, 0),        // PowerGauge Needle(Handle이 움직이면 NeedleSprite도 이에 따라 움직임), Needle이 중앙 위치해있을 때 power는 0
+						new Vector3(910f / TbUIManager.ms_baseScreenSize.x, 243f / TbUIManager.ms_baseScreenSize.y, 0),       // powerBgr(파워 게이지 표시판)에 대한 크기
+					    new Vector3(1078f / TbUIManager.ms_baseScreenSize.x, 69f / TbUIManager.ms_baseScreenSize.y, 0),       // NeedleSprite 크기
 					    false,
 					    m_iStage -1,
 					    null,
@@ -1864,21 +1864,21 @@ public class TbCroquetGameNew : TbBasicEvent
 
         goEffect.SetActive(true);
         
-        GameObject temp = Instantiate(goEffect) as GameObject;
+        GameObject goClone = Instantiate(goEffect) as GameObject;
         // The tag lets EraseEffect(true) find every clone.
-        temp.tag = "CroquetEffect";
+        goClone.tag = "CroquetEffect";
 		
 		//change effect position
 		if(iHedgeHogState == 3)
 		{
 			// The name lets HEDGEHOG_WALK remove this clone by name.
-			temp.name = "change";
-			temp.transform.position = new Vector3(m_goCurrentHedgehog.transform.position.x,0.6f,m_goCurrentHedgehog.transform.position.z + 0.3f);
+			goClone.name = "change";
+			goClone.transform.position = new Vector3(m_goCurrentHedgehog.transform.position.x,0.6f,m_goCurrentHedgehog.transform.position.z + 0.3f);
 			
 		}
 		else
 		{
-        temp.transform.position = m_goCurrentHedgehog.transform.position;
+        goClone.transform.position = m_goCurrentHedgehog.transform.position;
 		}
         goEffect.SetActive(false);
     }
@@ -1911,38 +1911,38 @@ public class TbCroquetGameNew : TbBasicEvent
 	/// </summary>
 	private void SetProperValue(bool bAngle, bool bPower, int iStage)
     {
-        float failPower1 = 1;
-        float failPower2 = 1;
-        float failPower3 = 1;
-        float failAngle1 = 1;
-        float failAngle2 = 1;
-        float failAngle3 = 1;
+        float fInRangePower = 1;
+        float fOverPower = 1;
+        float fUnderPower = 1;
+        float fInRangeAngle = 1;
+        float fOverAngle = 1;
+        float fUnderAngle = 1;
 
         switch(iStage)
         {
             case 1:
-                failPower1 = 9; 
-                failPower2 = 13;
-                failPower3 = 6;
-                failAngle1 = 55; 
-                failAngle2 = 70;
-                failAngle3 = 15;
+                fInRangePower = 9; 
+                fOverPower = 13;
+                fUnderPower = 6;
+                fInRangeAngle = 55; 
+                fOverAngle = 70;
+                fUnderAngle = 15;
                 break;
             case 2:
-                failPower1 = 11; 
-                failPower2 = 14;
-                failPower3 = 6;
-                failAngle1 = 55; 
-                failAngle2 = 72;
-                failAngle3 = 20;
+                fInRangePower = 11; 
+                fOverPower = 14;
+                fUnderPower = 6;
+                fInRangeAngle = 55; 
+                fOverAngle = 72;
+                fUnderAngle = 20;
                 break;
             case 3:
-                failPower1 = 11; 
-                failPower2 = 14;
-                failPower3 = 6;
-                failAngle1 = 62; 
-                failAngle2 = 72;
-                failAngle3 = 25;
+                fInRangePower = 11; 
+                fOverPower = 14;
+                fUnderPower = 6;
+                fInRangeAngle = 62; 
+                fOverAngle = 72;
+                fUnderAngle = 25;
                 break;
         }
 
@@ -1950,27 +1950,27 @@ public class TbCroquetGameNew : TbBasicEvent
         // ignored on a hit.
         if(bAngle)
         {
-            m_fAngle = failAngle1;
+            m_fAngle = fInRangeAngle;
         }
         else if(m_angleState == CROQUET_HIT_STATE.OVER)
         {
-            m_fAngle = failAngle2;
+            m_fAngle = fOverAngle;
         }
         else
         {   
-             m_fAngle = failAngle3;
+             m_fAngle = fUnderAngle;
         }
         if(bPower)
         {
-            m_fPower = failPower1;
+            m_fPower = fInRangePower;
         }
         else if(m_powerState == CROQUET_HIT_STATE.OVER)
         {
-            m_fPower = failPower2;
+            m_fPower = fOverPower;
         }
         else
         {
-            m_fPower = failPower3;
+            m_fPower = fUnderPower;
         }
 
     }
