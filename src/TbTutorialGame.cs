@@ -805,7 +805,7 @@ public class TbTutorialGame : TbBasicEvent {
             // Unlike GetAnimation, both ends are exclusive here, so a boundary index yields -1.
             if (iPosIndex > start && iPosIndex < end)
             {
-                node = (int)data.Motion;
+                node = data.Motion;
                 break;
             }
         }
