@@ -390,7 +390,7 @@ public class TbCheshireCatGame : TbBasicEvent
 		else if(m_currentState == CHESHIRE_GAME_STATE.GAME_RESULT)
 		{
 			WorldManager.SoundManager.PlayBGM(WorldManager.BookManager.m_pageBGMLIst[5], true);
-			SetMushroon(m_iScore);
+			SetMushroom(m_iScore);
 			// Two or more correct rounds out of four count as a win.
 			if(m_iScore > 1)
 			{
@@ -479,7 +479,7 @@ public class TbCheshireCatGame : TbBasicEvent
 	/// <summary>
 	/// Rating from the score out of four: 4 gives 3, 3 gives 2, and 0 to 2 give 1.
 	/// </summary>
-	private void SetMushroon(int iScore)
+	private void SetMushroom(int iScore)
 	{
 		if(iScore > 3)
 			WorldManager.BookManager.SetMushroom(3);

@@ -789,7 +789,7 @@ public class TbTutorialGame : TbBasicEvent {
         return name;
     }
 
-    private int GetAnimationIdex(int iPosIndex)
+    private int GetAnimationIndex(int iPosIndex)
     {
         if (m_alice.m_sectionData.Count < 1)
         {
