@@ -512,7 +512,7 @@ public class TbTutorialGame : TbBasicEvent {
     /// </summary>
     private void UpdateRabbitPosition()
     {
-        float elapsedTime = m_alice.m_fTmpU;
+        float u = m_alice.m_fTmpU;
         // The rabbit reads the path three points ahead of Alice and reuses her segment parameter
         // m_fTmpU, so the two move in step along the same path.
         int iPosIndex = m_alice.m_iCurPos + 3;
@@ -542,12 +542,12 @@ public class TbTutorialGame : TbBasicEvent {
             Vector3[] splinePos;
             TbCalcSpline.SetSplineArray(out splinePos, m_vRabbitPositionArray, iPosIndex);
 
-            TbCalcSpline.CalcCatmul(splinePos, out m_vRabbitPos, elapsedTime);
+            TbCalcSpline.CalcCatmul(splinePos, out m_vRabbitPos, u);
             Quaternion frontRot = Quaternion.LookRotation(splinePos[2] - splinePos[1], Vector3.up);
             Quaternion backRot = Quaternion.LookRotation(splinePos[3] - splinePos[2], Vector3.up);
             // The heading is blended between the current and next segment directions by the same
             // parameter, so it turns smoothly across a point.
-            Quaternion rot = Quaternion.Slerp(frontRot, backRot, elapsedTime);
+            Quaternion rot = Quaternion.Slerp(frontRot, backRot, u);
             m_rabbit.transform.position = m_vRabbitPos;
             m_rabbit.transform.rotation = rot;
         }
