@@ -174,7 +174,7 @@ public class TbIllustBase : MonoBehaviour
 
 			for (int i = 0; i < iSentence; ++i)
 			{
-				temp.ViewingTime = (SoundSourceLength/(float)(iSentence));
+				temp.ViewingTime = (SoundSourceLength/iSentence);
 
 				temp = temp.Next;
 			}

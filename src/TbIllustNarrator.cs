@@ -55,8 +55,8 @@ public class TbIllustNarrator : TbIllustBase {
         // These are viewport corners (0,0), (1,0) and (0,1) at z 0. The distances between them
         // give the viewport's world width and height.
         Vector3 UL = conversationCam.ViewportToWorldPoint(Vector3.zero);
-        Vector3 UR = conversationCam.ViewportToWorldPoint((Vector2)Vector2.right);
-        Vector3 LL = conversationCam.ViewportToWorldPoint((Vector2)Vector2.up);
+        Vector3 UR = conversationCam.ViewportToWorldPoint(Vector2.right);
+        Vector3 LL = conversationCam.ViewportToWorldPoint(Vector2.up);
 
         // The height is a 223-pixel band of the base screen height. For example, with a base
         // height of 800 this is 223/800 = 0.279 of the viewport height, before the height factor

@@ -241,7 +241,7 @@ public class TbMediaArtObject : MonoBehaviour
 			return;
 		}
 
-		Ray ray = m_cam.ScreenPointToRay( ( Vector3 ) gesture.position );
+		Ray ray = m_cam.ScreenPointToRay( gesture.position );
 		RaycastHit hit;
 		if( collider.Raycast( ray, out hit, Mathf.Infinity ) == true )
 		{
@@ -301,7 +301,7 @@ public class TbMediaArtObject : MonoBehaviour
 				goParticle.SetActive( true );
 			}
 
-			if( ( bool ) m_anime )
+			if( m_anime )
 			{
 				if( m_anime.clip != m_animeClip )
 				{
@@ -341,7 +341,7 @@ public class TbMediaArtObject : MonoBehaviour
 			return;
 		}
 
-		Ray ray = m_cam.ScreenPointToRay( ( Vector3 ) gesture.position );
+		Ray ray = m_cam.ScreenPointToRay( gesture.position );
 		RaycastHit hit;
 		if( collider.Raycast( ray, out hit, Mathf.Infinity ) == true )
 		{
