@@ -186,7 +186,7 @@ public class TbCharacterManager : TbBasic
 				continue;
 			mover.m_bInterpolation = false;
 			mover.StartPosition ();
-			mover.SetAnimation (0);
+			mover.SetAnimation ((int)TbMotionInfo.MotionIndex.STAND);
 		}
 		m_bPlay = false; //PlayCharacter -> false
 		m_bPause = true;

@@ -114,8 +114,8 @@ public class TbNPCharacter : TbCharacter
 	}
 	
 	public override void SetAnimation(int iMotion)  {
-		// Motion type 1 goes through Jump instead of a crossfade.
-		if( TbMotionInfo.GetMotionType(iMotion) == 1 ) {
+		// A jump-type motion goes through Jump instead of a crossfade.
+		if( TbMotionInfo.GetMotionType(iMotion) == (int)TbMotionInfo.MotionType.JUMP ) {
 			Jump();
 		} else {
 			string strMotion = TbMotionInfo.GetMotionString(iMotion);
