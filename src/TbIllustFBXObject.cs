@@ -31,9 +31,9 @@ public class TbIllustFBXObject : MonoBehaviour {
 	/// <summary>
 	/// Seconds counted while m_bPlaying, compared with EndingEffectStartTime.
 	/// </summary>
-	private float m_bPlayingTime = 0;
+	private float m_fPlayingTime = 0;
 	
-	private Collider[]	m_collerArray;
+	private Collider[]	m_colliderArray;
 	private Camera		m_camera;
 	private Camera		m_particleCamera;
 	
@@ -129,7 +129,7 @@ public class TbIllustFBXObject : MonoBehaviour {
 					
 				// Fires once. EndingEffectStartTime defaults to 0.1 s before the clip ends, e.g.
 				// 1.9 s for a 2 s clip.
-				if (EndingEffectStartTime < m_bPlayingTime)
+				if (EndingEffectStartTime < m_fPlayingTime)
 				{
 					if (EndingEffect.EffectorObject == null)
 						EndingEffect.EffectorObject = this.gameObject.GetComponent<TbIllustEffector>();
@@ -138,7 +138,7 @@ public class TbIllustFBXObject : MonoBehaviour {
 					m_bPlaying = false;
 				}
 				
-				m_bPlayingTime += Time.deltaTime;
+				m_fPlayingTime += Time.deltaTime;
 			}
 		}
 	}
@@ -156,7 +156,7 @@ public class TbIllustFBXObject : MonoBehaviour {
 			EndingEffectStartTime = m_goFBX.animation.clip.length - 0.1f;
 			
 		// initialize variables
-		m_collerArray = this.transform.GetComponentsInChildren<Collider>();
+		m_colliderArray = this.transform.GetComponentsInChildren<Collider>();
 			
 		// Throws if no object is tagged "2DScene" or it has no child with that name.
 		m_camera = GameObject.FindGameObjectWithTag("2DScene").transform.FindChild("2DScene Camera").camera;
@@ -185,7 +185,7 @@ public class TbIllustFBXObject : MonoBehaviour {
 		{
 			m_goFBX.animation.Play(m_strAnimationName);
 			m_bPlaying = true;
-			m_bPlayingTime = 0;
+			m_fPlayingTime = 0;
 		}
 
 		
@@ -210,12 +210,12 @@ public class TbIllustFBXObject : MonoBehaviour {
 
 		
 		RaycastHit hitInfo;
-		int length = m_collerArray.Length;
+		int length = m_colliderArray.Length;
 		for (int i=0;i<length;i++)
 		{
-			if (m_collerArray[i].Raycast(ray, out hitInfo, 100.0f))
+			if (m_colliderArray[i].Raycast(ray, out hitInfo, 100.0f))
 			{
-				TbIllustEffector effector = m_collerArray[i].gameObject.GetComponent<TbIllustEffector>();
+				TbIllustEffector effector = m_colliderArray[i].gameObject.GetComponent<TbIllustEffector>();
 				
 				if (effector)
 				{
@@ -226,7 +226,7 @@ public class TbIllustFBXObject : MonoBehaviour {
 				{
 					// The colliders belong to this object or its children, and this object carries
 					// a TbIllustEffector, so the upward walk stops there at the latest.
-					Transform curObj = m_collerArray[i].transform;
+					Transform curObj = m_colliderArray[i].transform;
 					while(true)
 					{
 						curObj = curObj.parent;

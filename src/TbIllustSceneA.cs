@@ -23,9 +23,9 @@ public class TbIllustSceneA : MonoBehaviour {
     private TbIllustEffector m_scrollEffector1;
     private TbIllustEffector m_scrollEffector2;
     private TbIllustEffector m_sceneEffector;
-    private SkinnedMeshRenderer m_matScene;
-    private MeshRenderer m_matScroll1;
-    private MeshRenderer m_matScroll2;
+    private SkinnedMeshRenderer m_sceneRenderer;
+    private MeshRenderer m_scrollRenderer1;
+    private MeshRenderer m_scrollRenderer2;
     private GameObject m_goSkipBtn;
 
     [SerializeField]
@@ -189,14 +189,14 @@ public class TbIllustSceneA : MonoBehaviour {
 
         m_scrollEffector1 = scrollObj1.GetComponent<TbIllustEffector>();
         m_scrollEffector2 = scrollObj2.GetComponent<TbIllustEffector>();
-        m_matScroll1 = scrollObj1.GetComponent<MeshRenderer>();
-        m_matScroll2 = scrollObj2.GetComponent<MeshRenderer>();
+        m_scrollRenderer1 = scrollObj1.GetComponent<MeshRenderer>();
+        m_scrollRenderer2 = scrollObj2.GetComponent<MeshRenderer>();
 
-        m_matScene = sceneObj.GetComponent<SkinnedMeshRenderer>();
-        m_matScene.material.mainTexture = m_texBaseImage;
+        m_sceneRenderer = sceneObj.GetComponent<SkinnedMeshRenderer>();
+        m_sceneRenderer.material.mainTexture = m_texBaseImage;
         Color color = Color.white;
         color.a = 0.0f;
-        m_matScene.material.color = color;
+        m_sceneRenderer.material.color = color;
 
         m_goScroll.animation["open"].time = 0.0f;
         m_goScroll.animation["open"].speed = m_fOpenAnimaTime;
@@ -332,10 +332,10 @@ public class TbIllustSceneA : MonoBehaviour {
     {
         m_sceneEffector.StopEffect();
 
-        Material material = m_matScroll1.material;
+        Material material = m_scrollRenderer1.material;
         Color color = Color.white;
 
-        m_matScroll2.material.color = color;
+        m_scrollRenderer2.material.color = color;
 
         material.color = color;
     }
