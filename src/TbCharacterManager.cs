@@ -150,11 +150,11 @@ public class TbCharacterManager : TbBasic
 	public void DeleteAllCharacter (bool bVisible = false, bool bDeleteModel = false)
 	{
 		Debug.Log ("Delete All Characters");
-		TbCharacter tmp = null;
+		TbCharacter alice = null;
 		foreach (TbCharacter character in m_characterList) {
 			if (character.GetType () == typeof(TbAlice))
 			{
-				tmp = character;
+				alice = character;
 			} else {
 				if (bDeleteModel) {
 					Destroy (character.gameObject.transform.parent.gameObject);
@@ -167,11 +167,11 @@ public class TbCharacterManager : TbBasic
 		}
 		if (bDeleteModel)
 			m_characterList.Clear ();
-		if (tmp != null && bDeleteModel) {
-			m_characterList.Add (tmp);
+		if (alice != null && bDeleteModel) {
+			m_characterList.Add (alice);
 		}
-		if (tmp != null)
-			m_curCharacterScrt = tmp;
+		if (alice != null)
+			m_curCharacterScrt = alice;
 		m_bPause = false; //pause -> false
 		m_bPlay = false; //play -> false
 	}	

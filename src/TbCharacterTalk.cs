@@ -248,17 +248,17 @@ public class TbCharacterTalk : MonoBehaviour
 				bLastLine = true;
 			}
 
-			int m_iCurrentLength = iMaximumLength;
-			for (; m_iCurrentLength > 0 && (!bLastLine && text [iIndex + m_iCurrentLength - 1] != ' '); m_iCurrentLength--) {
+			int iCurrentLength = iMaximumLength;
+			for (; iCurrentLength > 0 && (!bLastLine && text [iIndex + iCurrentLength - 1] != ' '); iCurrentLength--) {
 			}
-			if (m_iCurrentLength == 0) {
-				m_iCurrentLength = iMaximumLength;
+			if (iCurrentLength == 0) {
+				iCurrentLength = iMaximumLength;
 			}
 
 			//Stores the line.
-			m_linesList.Add (text.Substring (iIndex, m_iCurrentLength));
+			m_linesList.Add (text.Substring (iIndex, iCurrentLength));
 
-			iIndex += m_iCurrentLength;
+			iIndex += iCurrentLength;
 		}
 
 		// Creates result text.

@@ -28,16 +28,16 @@ public class TbIllustConversationA : TbIllustBase
 		}
 
 		//make text mesh
-		int iCharPerLine = 0;
+		int iNewLine = 0;
 		// The Korean layout uses a smaller font, spacing 1.0 and 9 characters per line.
 		if (!TbResourceManager.ResourceManager.m_bIsKorean)
 		{
 			// Text and panel start at alpha 0, so the FADEIN effect brings them into view.
-			SetTextMesh(new Color(50f / 255f, 50f / 255f, 50f / 255f, 0f), 0.034f, 22, 0.8f, 10, out iCharPerLine);
+			SetTextMesh(new Color(50f / 255f, 50f / 255f, 50f / 255f, 0f), 0.034f, 22, 0.8f, 10, out iNewLine);
 		}
 		else
 		{
-			SetTextMesh(new Color(50f / 255f, 50f / 255f, 50f / 255f, 0f), 0.034f, 20, 1.0f, 9, out iCharPerLine);
+			SetTextMesh(new Color(50f / 255f, 50f / 255f, 50f / 255f, 0f), 0.034f, 20, 1.0f, 9, out iNewLine);
 		}
 		Color MatColor = Color.white;
 		MatColor.a = 0f;

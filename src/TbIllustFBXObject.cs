@@ -114,9 +114,9 @@ public class TbIllustFBXObject : MonoBehaviour {
 					// The sparkle appears on every hit, whether or not a copy was made.
 					if (m_touchEffect != null)
 					{
-						Vector3 m_vConverted = m_particleCamera.ScreenToWorldPoint(Input.mousePosition);
+						Vector3 vConverted = m_particleCamera.ScreenToWorldPoint(Input.mousePosition);
 						
-						m_touchEffect.TouchEffect(m_vConverted);
+						m_touchEffect.TouchEffect(vConverted);
 					}
 				}
 

@@ -271,10 +271,10 @@ public class TbIllustSceneA : MonoBehaviour {
 
         m_bEnabled = false;
 
-        for (TbIllustBase base2 = m_head; base2 != null; base2 = base2.Next)
+        for (TbIllustBase illust = m_head; illust != null; illust = illust.Next)
         {
-            if (base2.gameObject.activeInHierarchy)
-                base2.Stop();
+            if (illust.gameObject.activeInHierarchy)
+                illust.Stop();
         }
 
         for (TbIllustLayer layer = m_layerHead; layer != null; layer = layer.Next)

@@ -83,11 +83,11 @@ public class TbNPCStartPoint : MonoBehaviour
 		if(waypoint.name == "26_DodoBird_draw")
 		{
 			// FindWithTag returns one active tagged object or null, so both lookups are checked.
-			GameObject objOne = GameObject.FindWithTag("Track");
+			GameObject goTrack = GameObject.FindWithTag("Track");
 			
-			if(objOne)
+			if(goTrack)
 			{
-				Renderer renderer = objOne.GetComponent<Renderer>();
+				Renderer renderer = goTrack.GetComponent<Renderer>();
 				
 				if(renderer)
 				{

@@ -107,14 +107,14 @@ public class TbTalkingController : MonoBehaviour
 		}
 		else
 		{
-			foreach( TbCharacterTalk curTalik in m_talkingList)
+			foreach( TbCharacterTalk curTalk in m_talkingList)
 			{
-				if( curTalik.IsTalking)
+				if( curTalk.IsTalking)
 				{
 					// The stopped speaker is flagged TalkContinue before StopTalk is called.
-					curTalik.TalkContinue = true;
-					curTalik.m_goCaption.SetActive(false);
-					curTalik.StopTalk();
+					curTalk.TalkContinue = true;
+					curTalk.m_goCaption.SetActive(false);
+					curTalk.StopTalk();
 					
 					Debug.Log("Stop & Start");
 				}
