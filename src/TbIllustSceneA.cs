@@ -350,7 +350,6 @@ public class TbIllustSceneA : MonoBehaviour {
         bool bDone = false;
 
         TbIllustBase current = m_current;
-        TbIllustBase skipCheck = current;
 
         TbWorldManager.WorldManager.SoundManager.StopLastSound();
 

@@ -399,9 +399,7 @@ public class TbNPCharacter : TbCharacter
 		if( animation[strMotion] != null ) {
 			animation[strMotion].speed = 1.0f;
 			
-			float fValue = 0;
-			fValue = Random.value/fRate;
-			animation[strMotion].normalizedTime = fValue; 
+			animation[strMotion].normalizedTime = Random.value/fRate; 
 			animation.CrossFade(strMotion);
 		}				
 	}
@@ -590,8 +588,7 @@ public class TbNPCharacter : TbCharacter
 					transform.localRotation	= lookRotation;
 					
 				} else if( m_curWayPoint.m_next.m_bStand == true && m_curWayPoint.m_next.m_strMotion.Contains("jump")) {
-					float fTime = animation["jump"].length/m_curWayPoint.m_next.m_fTime;
-					animation["jump"].speed = fTime;
+					animation["jump"].speed = animation["jump"].length/m_curWayPoint.m_next.m_fTime;
 					Debug.Log ("jumpByInput Move stand : " +m_bJumpByInput);
 					Jump();
 				}
