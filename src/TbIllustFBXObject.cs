@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Start, ending and touch effects fall back to this effector when none is set, and ObjectHit
+/// Start and ending effects fall back to this effector when none is set, and ObjectHit
 /// relies on it.
 /// </summary>
 [RequireComponent(typeof(TbIllustEffector))]
